@@ -468,7 +468,7 @@ public class ActorVideoControl : MonoBehaviour
         {
             if (_mediaPlayerDshow)
             {
-                _mediaPlayer.Control.Play();
+                _mediaPlayerDshow.Control.Play();
                 _mediaPlayerDshow.Rewind(false);
             }
         }
@@ -925,7 +925,7 @@ public class ActorVideoControl : MonoBehaviour
                 //- Playear벌어짐
                 if (ScreenManager2.Instance.using4KApi)
                 {
-                    _mediaPlayerDshow.Control.SeekFast(masterTime - _toleranceMinMs * _toleranceIntepo);
+                    _mediaPlayerDshow.Control.SeekFast((masterTime - _toleranceMinMs * _toleranceIntepo) / 1000.0);
                     if (_mediaPlayerDshow.Control.IsPaused())
                     {
                         _mediaPlayerDshow.Control.Play();
@@ -933,7 +933,7 @@ public class ActorVideoControl : MonoBehaviour
                 }
                 else
                 {
-                    _mediaPlayer.Control.SeekFast(masterTime - _toleranceMinMs * _toleranceIntepo);
+                    _mediaPlayer.Control.SeekFast((masterTime - _toleranceMinMs * _toleranceIntepo) / 1000.0);
                     if (_mediaPlayer.Control.IsPaused())
                     {
                         _mediaPlayer.Control.Play();
@@ -946,7 +946,7 @@ public class ActorVideoControl : MonoBehaviour
                 //- Playear더짐
                 if (ScreenManager2.Instance.using4KApi)
                 {
-                    _mediaPlayerDshow.Control.SeekFast(masterTime + _toleranceMinMs * _toleranceIntepo);
+                    _mediaPlayerDshow.Control.SeekFast((masterTime + _toleranceMinMs * _toleranceIntepo) / 1000.0);
                     if (_mediaPlayerDshow.Control.IsPaused())
                     {
                         _mediaPlayerDshow.Control.Play();
@@ -954,7 +954,7 @@ public class ActorVideoControl : MonoBehaviour
                 }
                 else
                 {
-                    _mediaPlayer.Control.SeekFast(masterTime + _toleranceMinMs * _toleranceIntepo);
+                    _mediaPlayer.Control.SeekFast((masterTime + _toleranceMinMs * _toleranceIntepo) / 1000.0);
                     if (_mediaPlayer.Control.IsPaused())
                     {
                         _mediaPlayer.Control.Play();

@@ -121,12 +121,12 @@ public class ArrangeController : MonoBehaviour
         // window controls.
         if(ScreenManager2.Instance.curScreenType == ScreenType.VestaStudio)
         {
-            onValueChangedSwitch1(true);
+            OnSetMovieResource();
 
         }
         else
         {
-            onValueChangedSwitch2(true);
+            OnSetWindowResource();
         }
 
     }
@@ -201,6 +201,7 @@ public class ArrangeController : MonoBehaviour
         slideScaleY.ValueMin = d;
         spinnerSY.Value = d;
 
+        if (curArrangeType == eArrangeType.Movie) OnMoveRect(posX, posY, scaleX, scaleY);
     }
     /*
      * @Function : 윈도우 리소스 정렬
@@ -225,6 +226,17 @@ public class ArrangeController : MonoBehaviour
         slideScaleWY.ValueMin = d;
         spinnerWSY.Value = d;
 
+        // The window values belong on the window/Spout rect, never on the movie rect.
+        if (curArrangeType == eArrangeType.Window && curSelRect != rectMovieSource) OnMoveRect(posWinX, posWinY, scaleWinX, scaleWinY);
+    }
+
+    // The slider events move the rect only on a change and by the active panel, so applied values are put on it here.
+    void OnMoveRect(int x, int y, float sx, float sy)
+    {
+        OnMovePosX(x);
+        OnMovePosY(y);
+        OnMoveScaleX(sx);
+        OnMoveScaleY(sy);
     }
 
     /*
@@ -232,7 +244,7 @@ public class ArrangeController : MonoBehaviour
     */
     public void OnSetMovieResource()
     {
-        switchMovie.IsOn = true;
+        if (switchMovie.IsOn) onValueChangedSwitch1(true); else switchMovie.IsOn = true;
     }
 
     /// <summary>
@@ -261,7 +273,7 @@ public class ArrangeController : MonoBehaviour
    */
     public void OnSetWindowResource()
     {
-        switchWindow.IsOn = true;
+        if (switchWindow.IsOn) onValueChangedSwitch2(true); else switchWindow.IsOn = true;
     }
 
     private void onValueChangedSwitch2(bool state)

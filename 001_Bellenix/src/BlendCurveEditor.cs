@@ -965,7 +965,7 @@ public class BlendCurveEditor : MonoBehaviour
                 // 처음과 끝 조절점은 제외한 값으로.
                 if (d1.Entries.Count > 3)
                 {
-                    d1.RemoveEntry((int)chart.selLineEntryIndicator.entry.Value);
+                    d1.RemoveEntry(d1.Entries.IndexOf(chart.selLineEntryIndicator.entry));
                     // The selection and its value popup are cleared, so a later plus or minus
                     // cannot act on the removed point.
                     chart.selLineEntryIndicator = null;
@@ -999,7 +999,7 @@ public class BlendCurveEditor : MonoBehaviour
 
                 if (d1.Entries.Count > 3) //처음과 끝 조절점은 제외한 값으로.
                 {
-                    d1.RemoveEntry((int)chart2.selLineEntryIndicator.entry.Value);
+                    d1.RemoveEntry(d1.Entries.IndexOf(chart2.selLineEntryIndicator.entry));
                     chart2.selLineEntryIndicator = null;
                     if (chart2.currentValuePopup != null)
                     {
@@ -1031,7 +1031,7 @@ public class BlendCurveEditor : MonoBehaviour
 
                 if (d1.Entries.Count > 3) //처음과 끝 조절점은 제외한 값으로.
                 {
-                    d1.RemoveEntry((int)chart3.selLineEntryIndicator.entry.Value);
+                    d1.RemoveEntry(d1.Entries.IndexOf(chart3.selLineEntryIndicator.entry));
                     chart3.selLineEntryIndicator = null;
                     if (chart3.currentValuePopup != null)
                     {
@@ -1063,7 +1063,7 @@ public class BlendCurveEditor : MonoBehaviour
 
                 if (d1.Entries.Count > 3) //처음과 끝 조절점은 제외한 값으로.
                 {
-                    d1.RemoveEntry((int)chart4.selLineEntryIndicator.entry.Value);
+                    d1.RemoveEntry(d1.Entries.IndexOf(chart4.selLineEntryIndicator.entry));
                     chart4.selLineEntryIndicator = null;
                     if (chart4.currentValuePopup != null)
                     {

@@ -2,6 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using System.Collections;
 using System.Collections.Generic;
+using sy = ScreenType;
 [System.Serializable]
 public class MP_ROW_PTS
 {

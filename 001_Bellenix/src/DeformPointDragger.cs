@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using UnityEngine.SceneManagement;
 using UnityEngine;
 using DG.Tweening;
 using Random = UnityEngine.Random;

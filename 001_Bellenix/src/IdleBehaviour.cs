@@ -1,7 +1,5 @@
 using DG.Tweening;
 using UnityEngine;
-using UnityEngine.Rendering;
-using UnityEngine.Serialization;
 
 /// <summary>
 /// Empty per-frame hooks that run HandleStart and HandleUpdate.

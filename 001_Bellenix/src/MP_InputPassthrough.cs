@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
+using DISPLAY_TYPE = MP_MultiScreen.ScreenLayout;
 
 /// <summary>
 /// 미디어서버 입력 전달 (mousesetting 기반).
@@ -127,8 +128,8 @@ public class MP_InputPassthrough : MonoBehaviour
         }
 
         usePassthrough = ms.usemouse != 0;
-        // usemouse 2 : TUIO, 그 외 : PostMessage.
-        backend = (ms.usemouse == 2) ? Backend.TUIO : Backend.PostMessage;
+        // usemouse 1 : TUIO, 그 외 : PostMessage.
+        backend = (ms.usemouse == 1) ? Backend.TUIO : Backend.PostMessage;
         if (!string.IsNullOrEmpty(ms.hwnd)) targetWindowTitle = ms.hwnd;
         if (!string.IsNullOrEmpty(ms.tuiohost)) tuioHost = ms.tuiohost;
         if (ms.tuioport > 0) tuioPort = ms.tuioport;

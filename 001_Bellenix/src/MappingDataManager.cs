@@ -7,7 +7,7 @@ using System.Text;
 using UIWidgets.Examples;
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.Video;
+using sy = ScreenType;
 
 public class MappingDataManager : MonoBehaviour
 {
@@ -472,13 +472,16 @@ public class MappingDataManager : MonoBehaviour
         serialCommData.useAckStartBool = CommPanel.Instance.useAckStartBool;
         serialCommData.dataAckStart = CommPanel.Instance.inputAckStartData.text;
         // These four CommPanel calls run on every save, backups included, before the serial
-        // settings are written. They are not saved here; LoadData restores the request and movie
-        // fields from serialCommData.
+        // settings are written; LoadData restores the request and movie fields from serialCommData.
         CommPanel.Instance.OnValueChangeRequestData();
         CommPanel.Instance.OnValueChangeRequestCmd();
 
         CommPanel.Instance.OnValueChangeMovieData();
         CommPanel.Instance.OnValueChangeMovieCmd();
+        serialCommData.requestSocketData = CommPanel.Instance.requestSocketData;
+        serialCommData.requestSocketCmd = CommPanel.Instance.requestSocketCmd;
+        serialCommData.requestMovieData = CommPanel.Instance.requestMovieData;
+        serialCommData.requestMovieCmd = CommPanel.Instance.requestMovieCmd;
 
         if (isBackup)
         {
@@ -1083,9 +1086,7 @@ public class MappingDataManager : MonoBehaviour
                 ScreenManager2.Instance.customY = sceenData.customY;
                 ScreenManager2.Instance.inputX.text = sceenData.customX.ToString();
                 ScreenManager2.Instance.inputY.text = sceenData.customY.ToString();
-                // Both branches pass the current usingCutomTop, not sceenData.bAllwaysTop, which
-                // is saved but not read here.
-                ScreenManager2.Instance.OnSetCustomTop(ScreenManager2.Instance.usingCutomTop);
+                ScreenManager2.Instance.OnSetCustomTop(sceenData.bAllwaysTop);
 
                 ScreenManager2.Instance.inputWidth.interactable = false;
                 ScreenManager2.Instance.inputHeight.interactable = false;
@@ -1106,7 +1107,7 @@ public class MappingDataManager : MonoBehaviour
                 ScreenManager2.Instance.customY = sceenData.customY;
                 ScreenManager2.Instance.inputX.text = sceenData.customX.ToString();
                 ScreenManager2.Instance.inputY.text = sceenData.customY.ToString();
-                ScreenManager2.Instance.OnSetCustomTop(ScreenManager2.Instance.usingCutomTop);
+                ScreenManager2.Instance.OnSetCustomTop(sceenData.bAllwaysTop);
 
             }
 
@@ -1160,7 +1161,7 @@ public class MappingDataManager : MonoBehaviour
             {
                 // The 4K switch and video API are set only for the Video type, or in the sync
                 // branch above. Other types leave using4KApi unchanged.
-                if (ScreenManager2.Instance.curScreenType == sy.Video)
+                if (ScreenManager2.Instance.curScreenType == sy.Movie)
                 {
                     ScreenManager2.Instance.OnSetMovieScreen();
 
@@ -1368,6 +1369,7 @@ public class MappingDataManager : MonoBehaviour
                 }
                 
             }
+            MP_MultiScreen.Instance.OnApplyGridDatas(screenGridDatas);
 
             if (loadBackup)
             {

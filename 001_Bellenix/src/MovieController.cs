@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-using Vectrosity;
 
 #if UNITY_EDITOR
 using UnityEditor;

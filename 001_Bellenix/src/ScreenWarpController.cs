@@ -83,6 +83,12 @@ public class ScreenWarpController : MonoBehaviour {
     {
         // The last controller to wake becomes Instance.
         instance = this;
+
+        spinnerMoveAmount.onValueChangeFloat.AddListener(OnChangeMoveAmount);
+        switchWindow.OnValueChanged.AddListener(OnToggleWindowResource);
+        switchMovie.OnValueChanged.AddListener(OnToggleMovieResource);
+        switchImage.OnValueChanged.AddListener(OnToggleTexResource);
+        switchColor.OnValueChanged.AddListener(OnToggleColorResource);
     }
 
     // Use this for initialization
@@ -306,7 +312,7 @@ public class ScreenWarpController : MonoBehaviour {
 
         // Picks the warp target from the screen type read in OnEnterMenu. For a type not listed
         // here the previous selection is kept.
-        if (curScreenType == ScreenType.Media)
+        if (curScreenType == ScreenType.Movie)
         {
             selRawImageWrap = rawWarpMovie;
         }

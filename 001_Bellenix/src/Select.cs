@@ -48,8 +48,11 @@ public class Select : MonoBehaviour {
                 outgoingObject.GetComponent<Renderer>().material.color = Color.white;
                 incomingObject = outgoingObject.transform.parent.gameObject;
             }
-            // Whatever is under the cursor turns green every frame; leaving all objects turns the
-            // last one white again.
+            // Whatever is under the cursor turns green every frame; the one it leaves turns white again.
+            if (outgoingObject && outgoingObject != hit.collider.gameObject)
+            {
+                outgoingObject.GetComponent<Renderer>().material.color = Color.white;
+            }
             outgoingObject = hit.collider.gameObject;
             outgoingObject.GetComponent<Renderer>().material.color = Color.green;
         }

@@ -236,8 +236,8 @@ public class SerialSocket : MonoBehaviour
 
 				MappingDataManager.Instance.isLoopMovie = false;
 				ActorVideoControl.Instance.OpenVideoFile(moviePath, true);
-				// The wait movie is stopped and the screen faded in half a second after the file
-				// is opened.
+				// Half a second after the file is opened the wait movie is stopped, the movie
+				// played and the screen faded in.
 				Invoke("OnDelayPlayMovie", 0.5f);
 				return;
 			}
@@ -453,7 +453,7 @@ public class SerialSocket : MonoBehaviour
 		{
 			ScreenManager2.Instance.OnWaitMovieStop();
 		}
-
+		ActorVideoControl.Instance.OnMoviePlay();
 
 		MP_MultiScreen.Instance.OnNetPlayRunMode();
 		MP_MultiScreen.Instance.imgMovieCopy.imgRaw.DOColor(Color.white, 0.5f);

@@ -194,9 +194,8 @@ public class SurfaceDeform : MonoBehaviour
 
 
         // Each StepN type sets controlStep to N, and MakeControlPoints builds an N by N handle
-        // grid from that value. A type with no branch here keeps whatever controlStep it already
-        // had.
-        if (curDeformType == DeformType.None)
+        // grid from that value. The other types give the per-vertex layout (1).
+        if (curDeformType == DeformType.None || curDeformType == DeformType.PointALl || curDeformType == DeformType.Step1 || curDeformType == DeformType.All_Point)
         {
             controlStep = 1;
 
@@ -611,6 +610,7 @@ public class SurfaceDeform : MonoBehaviour
 
 
             }
+            cornerIds = new int[] { 0, countCPRows, (countCPRows + 1) * countCPCols, a1 - 1 };
 
 
 
@@ -2198,7 +2198,7 @@ public class SurfaceDeform : MonoBehaviour
 
 
             // Corner handle ids in an N by N layout are 0, N - 1, N*N - N and N*N - 1. Example: N
-            // = 4 gives 0, 3, 12 and 15. In the per-vertex branch cornerIds stays all zero.
+            // = 4 gives 0, 3, 12 and 15.
             cornerIds[0] = 0;
             cornerIds[1] = controlStep - 1;
             cornerIds[2] = controlPoints.Length - 1 - (controlStep - 1);

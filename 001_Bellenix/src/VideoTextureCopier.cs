@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-using Vectrosity;
 
 
 using RenderHeads.Media.AVProVideo;

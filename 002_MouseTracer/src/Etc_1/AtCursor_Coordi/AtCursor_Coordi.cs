@@ -135,7 +135,25 @@ namespace MouseTracer.Etc_1.AtCursor_Coordi
         }
 
         public void Set_InitialAttribute_OfTextblock()
-        {            
+        {
+            this.Width = AtCursor_Setting._Background_Width;
+            this.Height = AtCursor_Setting._Background_Height;
+            borderBackground.Background = new SolidColorBrush(AtCursor_Setting._Background_Color);
+            borderBackground.Opacity = AtCursor_Setting._Background_Transparency;
+
+            foreach (TextBlock tb in new TextBlock[] { tbTextX_Location_1, tbTextX_Location_2, tbTextY_Location_1, tbTextY_Location_2 })
+            {
+                tb.FontSize = AtCursor_Setting._Text_Size;
+                tb.Foreground = new SolidColorBrush(AtCursor_Setting._Text_Color);
+                tb.FontFamily = AtCursor_Setting._Text_FontFamily;
+                tb.FontWeight = AtCursor_Setting._Text_FontBold;
+                tb.FontStyle = AtCursor_Setting._Text_FontItalic;
+            }
+
+            tbTextX_Location_1.Margin = new Thickness(AtCursor_Setting._TextX_Location_1X, AtCursor_Setting._TextX_Location_1Y, 0, 0);
+            tbTextX_Location_2.Margin = new Thickness(AtCursor_Setting._TextX_Location_2X, AtCursor_Setting._TextX_Location_2Y, 0, 0);
+            tbTextY_Location_1.Margin = new Thickness(AtCursor_Setting._TextY_Location_1X, AtCursor_Setting._TextY_Location_1Y, 0, 0);
+            tbTextY_Location_2.Margin = new Thickness(AtCursor_Setting._TextY_Location_2X, AtCursor_Setting._TextY_Location_2Y, 0, 0);
         }
     }
 }

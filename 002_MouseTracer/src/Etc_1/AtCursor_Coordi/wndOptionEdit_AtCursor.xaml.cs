@@ -409,8 +409,6 @@ namespace MouseTracer.Etc_1.AtCursor_Coordi{
         /// </summary>
         private void Set_TempVariable_ToStaticVarible(){
 
-            AtCursor_Setting._AtCursor_Distance_X=this._Ori_AtCursor_Distance_X;
-            AtCursor_Setting._AtCursor_Distance_Y=this._Ori_AtCursor_Distance_Y;
             AtCursor_Setting._Background_Width=this._Background_Width;
             AtCursor_Setting._Background_Height=this._Background_Height;
             AtCursor_Setting._Background_Color=this._Background_Color;
@@ -457,15 +455,17 @@ namespace MouseTracer.Etc_1.AtCursor_Coordi{
 
         }
         /// <summary>
-        /// Restores size, colours, font and positions of the preview from AtCursor_Setting; margins
-        /// keep their current right and bottom values.
+        /// Restores the distance from before the dialog opened, then size, colours, font and positions
+        /// of the preview from AtCursor_Setting; margins keep their current right and bottom values.
         /// </summary>
         private void Redo_AtCursorWindow_Design(){
 
+            AtCursor_Setting._AtCursor_Distance_X=this._Ori_AtCursor_Distance_X;
+            AtCursor_Setting._AtCursor_Distance_Y=this._Ori_AtCursor_Distance_Y;
             this._Main_Window._Wnd_AtCursor.Width=AtCursor_Setting._Background_Width;
             this._Main_Window._Wnd_AtCursor.Height=AtCursor_Setting._Background_Height;
-            this._Main_Window._Wnd_AtCursor.Background=new SolidColorBrush(AtCursor_Setting._Background_Color);
-            this._Main_Window._Wnd_AtCursor.Opacity=1-(AtCursor_Setting._Background_Transparency/100);
+            this._Main_Window._Wnd_AtCursor.borderBackground.Background=new SolidColorBrush(AtCursor_Setting._Background_Color);
+            this._Main_Window._Wnd_AtCursor.borderBackground.Opacity=AtCursor_Setting._Background_Transparency;
 
             this._Main_Window._Wnd_AtCursor.tbTextX_Location_1.FontSize=this._Main_Window._Wnd_AtCursor.tbTextX_Location_2.FontSize=AtCursor_Setting._Text_Size;
             this._Main_Window._Wnd_AtCursor.tbTextY_Location_1.FontSize=this._Main_Window._Wnd_AtCursor.tbTextY_Location_2.FontSize=AtCursor_Setting._Text_Size;

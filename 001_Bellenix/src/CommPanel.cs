@@ -1,0 +1,308 @@
+using UIWidgets;
+using UnityEngine;
+using UnityEngine.UI;
+
+// 통신 설정 패널: 시리얼(SerialSocket), 네트워크(rt), 키 입력, 싱크 보정값
+public class CommPanel : MonoBehaviour
+{
+    [Header(">시리얼 통신")]
+    public bool bStartSerialMode;
+    public string socketPort = "COM1";
+    public int socketBaud = 9600;
+    public bool startDataBool;
+    public string startData = "01";
+    public string endData = "03";
+    public bool useAckBool;
+    public bool useAckEndBool;
+    public bool useAckStartBool;
+    [Tooltip("쉼표/줄바꿈 구분 목록")]
+    public string requestSocketData = "";
+    public string requestSocketCmd = "";
+    public string requestMovieData = "";
+    public string requestMovieCmd = "";
+
+    public Switch switchSerialMode;
+    public InputField inputComPort;
+    public InputField inputBaudRate;
+    public InputField inputStartData;
+    public InputField inputEndData;
+    public Switch switchStartData;
+    public InputField inputRequestData;
+    public InputField inputRequestCmd;
+    public InputField inputMovieData;
+    public InputField inputMovieCmd;
+    public Switch switchAck;
+    public Switch switchAckEnd;
+    public InputField inputAckEndData;
+    public Switch switchAckStart;
+    public InputField inputAckStartData;
+    public Text txtSerialState;
+    public Text txtReadData;
+
+    [Header(">네트워크 통신")]
+    public bool bStartCommMode;
+    public string serverIP = "";
+    public int serverPort;
+    public string serverPlayerName = "";
+    public Switch switchRunMode;
+    public InputField inputServerIP;
+    public InputField inputServerPort;
+    public InputField inputPlayerName;
+
+    [Header(">네트워크 영상 싱크")]
+    public bool isMovieSynched;
+    public int netMovieCount;
+    public string movieName1 = "";
+    public string movieFullpath1 = "";
+    public string movieName2 = "";
+    public string movieFullpath2 = "";
+    public Text txtPathNetFileName1;
+    public Text txtPathNetFileName2;
+
+    [Header(">키 입력")]
+    public Switch keyinputModeSwitch;
+    public InputField inputKey1;
+    public InputField inputKey2;
+    public InputField inputKey3;
+
+    [Header(">클라이언트 싱크 보정")]
+    public InputField inputLatencyMin;
+    public InputField inputLatencyMax;
+    public InputField inputLatencyInterpo;
+
+    public static CommPanel Instance;
+    void Awake()
+    {
+        Instance = this;
+    }
+
+    public void OnSetComPort(string port)
+    {
+        socketPort = port;
+        inputComPort.text = port;
+    }
+
+    public void OnSetBaudRate(int baud)
+    {
+        socketBaud = baud;
+        inputBaudRate.text = baud.ToString();
+    }
+
+    public void OnSetStartData(string data)
+    {
+        startData = data;
+        inputStartData.text = data;
+    }
+
+    public void OnSetEndData(string data)
+    {
+        endData = data;
+        inputEndData.text = data;
+    }
+
+    public void OnSetRunStartData(bool on)
+    {
+        startDataBool = on;
+        switchStartData.IsOn = on;
+    }
+
+    public void OnSetRequestData(string data)
+    {
+        requestSocketData = data;
+        inputRequestData.text = data;
+    }
+
+    public void OnSetRequestCmd(string cmd)
+    {
+        requestSocketCmd = cmd;
+        inputRequestCmd.text = cmd;
+    }
+
+    public void OnSetMovieData(string data)
+    {
+        requestMovieData = data;
+        inputMovieData.text = data;
+    }
+
+    public void OnSetMovieCmd(string cmd)
+    {
+        requestMovieCmd = cmd;
+        inputMovieCmd.text = cmd;
+    }
+
+    public void OnSetAcktData(bool on)
+    {
+        useAckBool = on;
+        switchAck.IsOn = on;
+    }
+
+    public void OnSetAckEndtData(bool on)
+    {
+        useAckEndBool = on;
+        switchAckEnd.IsOn = on;
+    }
+
+    public void OnSetAckStartData(bool on)
+    {
+        useAckStartBool = on;
+        switchAckStart.IsOn = on;
+    }
+
+    // 입력창의 표 -> SerialSocket 표 (인덱스로 서로 맞춰야 함)
+    public void OnValueChangeRequestData()
+    {
+        requestSocketData = inputRequestData.text;
+        SerialSocket.Instance.socketData = SplitTable(requestSocketData);
+    }
+
+    public void OnValueChangeRequestCmd()
+    {
+        requestSocketCmd = inputRequestCmd.text;
+        SerialSocket.Instance.socketCmd = SplitTable(requestSocketCmd);
+    }
+
+    public void OnValueChangeMovieData()
+    {
+        requestMovieData = inputMovieData.text;
+        SerialSocket.Instance.movieData = SplitTable(requestMovieData);
+    }
+
+    public void OnValueChangeMovieCmd()
+    {
+        requestMovieCmd = inputMovieCmd.text;
+        SerialSocket.Instance.movieCmd = SplitTable(requestMovieCmd);
+    }
+
+    static string[] SplitTable(string text)
+    {
+        text = (text ?? "").Replace("\r", "").Trim();
+        if (text == "")
+        {
+            return new string[0];
+        }
+        string[] items = text.Split(',', '\n', '\t');
+        for (int i = 0; i < items.Length; i++)
+        {
+            items[i] = items[i].Trim();
+        }
+        return items;
+    }
+
+    /// <summary>
+    /// 시리얼 설정을 SerialSocket 에 넣고 포트를 연다 (false: 닫는다)
+    /// </summary>
+    public void OnSetRunSerialMode(bool on)
+    {
+        // 스위치 이벤트로 다시 들어와도 한 번만 열고 닫음
+        bool changed = bStartSerialMode != on;
+        bStartSerialMode = on;
+        switchSerialMode.IsOn = on;
+        if (!changed)
+        {
+            return;
+        }
+
+        if (on)
+        {
+            SerialSocket serial = SerialSocket.Instance;
+            serial.strComPort = new string[] { socketPort };
+            serial.baudRate = socketBaud;
+            serial.startDataBool = startDataBool;
+            serial.startData = startData;
+            serial.endData = endData;
+            OnValueChangeRequestData();
+            OnValueChangeRequestCmd();
+            OnValueChangeMovieData();
+            OnValueChangeMovieCmd();
+            serial.StartSerialSocket();
+        }
+        else
+        {
+            SerialSocket.Instance.StopSerialSocket();
+            OnDisConnectedSerial();
+        }
+    }
+
+    public void OnConnectedSerial()
+    {
+        txtSerialState.text = "Connected : " + socketPort;
+    }
+
+    public void OnDisConnectedSerial()
+    {
+        txtSerialState.text = "Disconnected";
+    }
+
+    public void OnShowReadData(string data)
+    {
+        txtReadData.text = data;
+    }
+
+    public void OnSetServerIP(string ip)
+    {
+        serverIP = ip;
+        inputServerIP.text = ip;
+    }
+
+    public void OnSetServerPort(int port)
+    {
+        serverPort = port;
+        inputServerPort.text = port.ToString();
+    }
+
+    public void OnSetPlayerName(string playerName)
+    {
+        serverPlayerName = playerName;
+        inputPlayerName.text = playerName;
+    }
+
+    /// <summary>
+    /// 네트워크 모드: 마스터 클라이언트(rt) 시작/정지
+    /// </summary>
+    public void OnSetRunMode(bool on)
+    {
+        bool changed = bStartCommMode != on;
+        bStartCommMode = on;
+        switchRunMode.IsOn = on;
+        if (!changed)
+        {
+            return;
+        }
+
+        if (on)
+        {
+            rt.Instance.StartClient();
+        }
+        else
+        {
+            rt.Instance.StopClient();
+        }
+    }
+
+    public void OnSetKeyInputMode(bool on)
+    {
+        keyinputModeSwitch.IsOn = on;
+    }
+
+    // 싱크 보정값: 저장값(MappingDataManager) 과 실제 사용값(ActorVideoControl)
+    public void OnSetLatencyMin(int ms)
+    {
+        MappingDataManager.Instance.minLatecy = ms;
+        ActorVideoControl.Instance._toleranceMinMs = ms;
+        inputLatencyMin.text = ms.ToString();
+    }
+
+    public void OnSetLatencyMax(int ms)
+    {
+        MappingDataManager.Instance.maxLatency = ms;
+        ActorVideoControl.Instance._toleranceMaxMs = ms;
+        inputLatencyMax.text = ms.ToString();
+    }
+
+    public void OnSetLatencyinterpo(float v)
+    {
+        MappingDataManager.Instance.interporLatency = v;
+        ActorVideoControl.Instance._toleranceIntepo = v;
+        inputLatencyInterpo.text = v.ToString();
+    }
+}

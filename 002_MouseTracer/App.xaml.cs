@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace MouseTracer
+{
+    public partial class App : Application
+    {
+    }
+}
