@@ -100,6 +100,7 @@ public class ShowControlTests
                 Thread.Sleep(2);
             }
             Assert.Equal("Data:" + b, S.commPanel.txtReadData.text);
+            Thread.Sleep(100); // the reader queues the byte's command just after its log line
             S.Run(1);
         }
 
