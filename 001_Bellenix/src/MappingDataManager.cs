@@ -935,15 +935,14 @@ public class MappingDataManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Returns false and changes nothing when the file at strPath does not exist. With loadBackup
-    /// set, the existence test still uses strPath while every value is read from backup.dat. bReady
-    /// is set only after every step has run.
+    /// Returns false and changes nothing when the file that it reads (strPath, or backup.dat with
+    /// loadBackup set) does not exist. bReady is set only after every step has run.
     /// </summary>
     public bool LoadData(bool loadBackup = false, string strPath = "..\\data\\mapping.dat")
     {
         Debug.Log("------- [datamgr] load data ");
 
-        if (DataFile.FileExists(strPath))
+        if (DataFile.FileExists(loadBackup ? "..\\data\\backup.dat" : strPath))
         {
             if (loadBackup)
             {

@@ -206,8 +206,9 @@ public class MappingDataTests
         var s = Scene();
         s.arrange.OnSetArrangeData(50, 0, 1, 1);
         s.mappingData.SaveDataBackUp();
-        DataFile.Save("stale", 1, "..\\data\\mapping.dat");
+        s.arrange.OnSetArrangeData(0, 0, 1, 1);
         Assert.True(s.mappingData.LoadData(true));
+        DataFile.Save("stale", 1, "..\\data\\mapping.dat");
         s.mappingData.LoadDataBackUp();
         s.Run(170);
         Assert.Equal(new[] { "stale" }, File("mapping.dat").Properties().Select(p => p.Name));
