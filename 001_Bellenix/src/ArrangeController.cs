@@ -117,9 +117,9 @@ public class ArrangeController : MonoBehaviour
 
     public void OnEnterMenu()
     {
-        // The VestaStudio screen opens on the movie controls; every other screen type opens on the
+        // The movie screen opens on the movie controls; every other screen type opens on the
         // window controls.
-        if(ScreenManager2.Instance.curScreenType == ScreenType.VestaStudio)
+        if(ScreenManager2.Instance.curScreenType == ScreenType.Movie)
         {
             OnSetMovieResource();
 
@@ -157,13 +157,12 @@ public class ArrangeController : MonoBehaviour
         spinnerWSY.Min = 0;
         spinnerWSY.Max = 10;
 
-        // Must be set before the OnSetArrangeData calls below, because their control updates can
-        // reach OnMovePos/OnMoveScale, which write through curSelRect.
-        curSelRect = rectMovieSource;
-
-        // Both sources start at offset (0, 0) and scale 1.
-        OnSetArrangeData(0, 0, 1, 1);
+        // Both sources start at offset (0, 0) and scale 1. The window values go first, onto the
+        // rect still selected; the movie rect must be selected before OnSetArrangeData, because its
+        // control updates can reach OnMovePos/OnMoveScale, which write through curSelRect.
         OnSetArrangeDataWin(0, 0, 1, 1);
+        curSelRect = rectMovieSource;
+        OnSetArrangeData(0, 0, 1, 1);
 
         // Turning the movie switch on is expected to raise its change event and select the movie
         // panel. The listeners are added only after initData returns, so during Awake this does

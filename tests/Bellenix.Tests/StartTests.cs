@@ -167,6 +167,9 @@ public class StartTests
         var s = Scene();
         ArrangeController a = s.arrange;
         Assert.Equal(new Vector3(1, -1, 1), a.rectMovieSource.localScale);
+        a.OnSetWindowResource();
+        a.OnEnterMenu();
+        Assert.Equal(eArrangeType.Movie, a.curArrangeType);
 
         s.screenManager.OnSetWindowScreen();
         a.OnSetArrangeData(30, 0, 1, 1);
@@ -199,5 +202,7 @@ public class StartTests
         Assert.Equal((-70, 15, 1f, 2f), (a.posWinX, a.posWinY, a.scaleWinX, a.scaleWinY));
         Assert.Equal(new Vector2(-70, 15), a.rectWinSource.anchoredPosition);
         Assert.Equal(new Vector3(1, -2, 1), a.rectWinSource.localScale);
+        s.mappingData.OnDeleteSaveFile();
+        Assert.Equal((Vector2.zero, new Vector3(1, -1, 1)), (a.rectWinSource.anchoredPosition, a.rectWinSource.localScale));
     }
 }
