@@ -247,11 +247,10 @@ public class MP_MultiScreen : MonoBehaviour
         g.UpdateAll(false);
     }
 
-    // 파일 저장 대상(isDetailSetting)도 여기서 바뀐다.
+    // 파일 저장 대상(isDetailSetting)만 바뀐다. 테이블은 패널이 만든다.
     public void OnToolChangeBlendType(bool isDetail, int edge)
     {
-        MP_ScreenGrid g = getActiveScreen();
-        g.update_gamma(OnToolGetGammaByWay(g.screen_id, edge), isDetail, edge);
+        getActiveScreen().SetDetailSetting(isDetail, edge);
     }
 
     public void OnToolChangeEdgeGamma(float gamma, int edge)

@@ -118,10 +118,7 @@ public class MP_ScreenGrid : MonoBehaviour
             pts.Add(new Vector2(255, 255));
         }
 
-        if (edge == 0) isDetailSetting = isDetail;
-        else if (edge == 1) isDetailSetting2 = isDetail;
-        else if (edge == 2) isDetailSetting3 = isDetail;
-        else isDetailSetting4 = isDetail;
+        SetDetailSetting(isDetail, edge);
 
         // 조절점이 2개 미만이면 테이블을 그대로 둔다.
         if (pts.Count >= 2)
@@ -135,6 +132,14 @@ public class MP_ScreenGrid : MonoBehaviour
             }
         }
         UpdateAll(false);
+    }
+
+    public void SetDetailSetting(bool isDetail, int edge)
+    {
+        if (edge == 0) isDetailSetting = isDetail;
+        else if (edge == 1) isDetailSetting2 = isDetail;
+        else if (edge == 2) isDetailSetting3 = isDetail;
+        else isDetailSetting4 = isDetail;
     }
 
     // Cubic Hermite through the sorted control points (Catmull-Rom slopes), flat outside them.

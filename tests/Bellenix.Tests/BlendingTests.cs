@@ -323,6 +323,9 @@ public class BlendingTests
         Assert.Equal(new[] { 0f, 178f, 255f }, Mid(s.curveEditor.chart2));
         Assert.Equal(178, g.charValues2[128].y);
         Assert.True(p.objBlandBasic2.activeSelf);
+        p.sliderGammaC2.ValueMin = 0.6f;
+        p.OnBtnSelDetailBlend2();
+        Assert.Equal(75, g.charValues2[100].y);
     }
 
     [Fact]
