@@ -613,9 +613,9 @@ public class BlendingPanel : MonoBehaviour
 
         MP_MultiScreen.Instance. OnToolChangeBlendPercent(0, blendPercent);
 
-        // After a width change, the stored left-edge gamma is applied again so the curve follows
-        // the new width.
-        OnSetGamma(MP_MultiScreen.Instance.getActiveScreen().fScreenGamma);
+        // After a width change, a basic curve gets its stored left-edge gamma again; a detail
+        // curve is kept as it is.
+        if (curBlendType == BlendType.Basic) OnSetGamma(MP_MultiScreen.Instance.getActiveScreen().fScreenGamma);
 
     }
     //2번
@@ -683,7 +683,7 @@ public class BlendingPanel : MonoBehaviour
 
         // The right edge uses fScreenGamma2. Each edge keeps its own gamma field, numbered like
         // its controls.
-        OnSetGamma2(MP_MultiScreen.Instance.getActiveScreen().fScreenGamma2);
+        if (curBlendType2 == BlendType.Basic) OnSetGamma2(MP_MultiScreen.Instance.getActiveScreen().fScreenGamma2);
     }
 
     //3번 up
@@ -750,7 +750,7 @@ public class BlendingPanel : MonoBehaviour
 
         MP_MultiScreen.Instance.OnToolChangeBlendPercent(2, blendPercent3);
 
-        OnSetGamma3(MP_MultiScreen.Instance.getActiveScreen().fScreenGamma3);
+        if (curBlendType3 == BlendType.Basic) OnSetGamma3(MP_MultiScreen.Instance.getActiveScreen().fScreenGamma3);
     }
 
 
@@ -818,7 +818,7 @@ public class BlendingPanel : MonoBehaviour
 
         MP_MultiScreen.Instance.OnToolChangeBlendPercent(3, blendPercent4);
 
-        OnSetGamma4(MP_MultiScreen.Instance.getActiveScreen().fScreenGamma4);
+        if (curBlendType4 == BlendType.Basic) OnSetGamma4(MP_MultiScreen.Instance.getActiveScreen().fScreenGamma4);
     }
 
 

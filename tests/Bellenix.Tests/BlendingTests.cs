@@ -289,6 +289,13 @@ public class BlendingTests
         Assert.Equal(0.6f, p.OnGetGamma2());
         Assert.Equal(101, g.charValues2[128].y);
         Assert.Equal(1f, BlendMesh(g).colors.Max(c => c.a));
+
+        p.OnBtnSelDetailBlend2();
+        s.curveEditor.xInputField.text = "30";
+        s.curveEditor.yInputField.text = "5";
+        s.curveEditor.OnAddEntryClick(1);
+        p.OnApplyBlendPercent2();
+        Assert.Equal((5f, true), (g.charValues2[30].y, g.isDetailSetting2));
     }
 
     [Theory]
