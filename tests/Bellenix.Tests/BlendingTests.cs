@@ -289,6 +289,13 @@ public class BlendingTests
         Assert.Equal(0.6f, p.OnGetGamma2());
         Assert.Equal(101, g.charValues2[128].y);
         Assert.Equal(1f, BlendMesh(g).colors.Max(c => c.a));
+
+        p.OnBtnSelDetailBlend2();
+        s.curveEditor.xInputField.text = "30";
+        s.curveEditor.yInputField.text = "5";
+        s.curveEditor.OnAddEntryClick(1);
+        p.OnApplyBlendPercent2();
+        Assert.Equal((5f, true), (g.charValues2[30].y, g.isDetailSetting2));
     }
 
     [Theory]
@@ -323,6 +330,9 @@ public class BlendingTests
         Assert.Equal(new[] { 0f, 178f, 255f }, Mid(s.curveEditor.chart2));
         Assert.Equal(178, g.charValues2[128].y);
         Assert.True(p.objBlandBasic2.activeSelf);
+        p.sliderGammaC2.ValueMin = 0.6f;
+        p.OnBtnSelDetailBlend2();
+        Assert.Equal(75, g.charValues2[100].y);
     }
 
     [Fact]
