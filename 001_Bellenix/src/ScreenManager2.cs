@@ -75,6 +75,8 @@ public class ScreenManager2 : MonoBehaviour
     public void OnSetLayout(int layoutIndex)
     {
         MP_MultiScreen.Instance.layout = (MP_MultiScreen.ScreenLayout)layoutIndex;
+        // 2~4 화면 레이아웃은 가운데/이음 패널도 그 수에 맞춘다.
+        if (layoutIndex >= 2) ScreenLayoutController.instance.SetScreenCount(layoutIndex);
     }
 
     public void OnSetResolution(int resolutionIndex)
@@ -136,11 +138,13 @@ public class ScreenManager2 : MonoBehaviour
     {
         desktopIndex1 = left;
         desktopIndex2 = right;
+        MP_MultiScreen.Instance.captureController.OnSetDesktopIndex(left, right);
     }
 
     public void OnSetWindowName(string windowName)
     {
         this.windowName = windowName;
+        MP_MultiScreen.Instance.captureController.OnStatCaptureLogic(windowName);
     }
 
     public void OnSetNDIName(string ndiName)

@@ -194,6 +194,35 @@ public class InputPassthroughTests
         Assert.False(c.imgTargetWint.enabled || c.imgTargetLeft.enabled || c.imgTargetRight.enabled);
     }
 
+    [Fact]
+    public void SavedWindowSourceIsCapturedAfterARestart()
+    {
+        string dir = TestFolder.Make();
+        BellenixScene s = BellenixScene.Build(dir);
+        s.Run(1);
+        s.screenManager.OnSetWindowScreen();
+        s.screenManager.windowName = "Player";
+        s.mappingData.SaveData();
+
+        s = BellenixScene.Build(dir);
+        s.windowList.AddWindow("Player", 640, 480);
+        s.Run(60 * 6);
+        Assert.True(s.capture.uwcTextureWin.isValid());
+    }
+
+    [Fact]
+    public void LoadedDesktopSourceStartsBothDesktopCaptures()
+    {
+        BellenixScene s = Scene();
+        s.screenManager.OnSeDesktopScreen();
+        s.screenManager.desktopIndex1 = 1;
+        s.screenManager.desktopIndex2 = 0;
+        s.mappingData.SaveData();
+        Assert.True(s.mappingData.LoadData());
+        Assert.True(s.capture.uwcTextureLeft.isValid() && s.capture.uwcTextureRight.isValid());
+        Assert.Equal((1, 0), (s.capture.uwcTextureLeft.id, s.capture.uwcTextureRight.id));
+    }
+
     // ---- MP_InputPassthrough ----
 
     [Theory]
@@ -401,4 +430,5 @@ public class InputPassthroughTests
         Click(true);
         Assert.Single(Cur(Drain(peer), "set"));
     }
+
 }

@@ -87,6 +87,14 @@ public class StartTests
     }
 
     [Fact]
+    public void ChoosingLayout3ShowsTheDualCentrePanels()
+    {
+        var s = Scene();
+        s.screenManager.OnSetLayout(3);
+        Assert.Equal((false, true), (s.screenLayout.objCenter.activeSelf, s.screenLayout.objDualCenter.activeSelf));
+    }
+
+    [Fact]
     public void VideoTextureCopier_CopiesWhilePlayingKeepsLastCopyWhenPaused()
     {
         var s = Scene();
