@@ -100,7 +100,8 @@ public class BellenixScene
         mappingData = Add<MappingDataManager>("MappingDataManager", r);
         serviceHost = Add<ServiceHost>("ServiceHost", r);
         messages = Add<UIMessageManager>("UIMessageManager", r);
-        buttonBase = Add<ButtonBase>("ButtonBase", r);
+        buttonBase = Widgets(Add<ButtonBase>("ButtonBase", r));
+        buttonBase.switchPreview.OnValueChanged.AddListener(buttonBase.OnSetPreview);
         frameBase = Add<FrameBase>("FrameBase", r);
         layoutColumn = Add<LayoutColumnControl>("LayoutColumnControl", r);
         client = Add<rt>("rt", r);

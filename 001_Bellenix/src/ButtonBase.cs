@@ -1,3 +1,4 @@
+using UIWidgets;
 using UnityEngine;
 
 public class ButtonBase : MonoBehaviour
@@ -5,6 +6,8 @@ public class ButtonBase : MonoBehaviour
     [Header(">실행셋팅")]
     public bool bStartRunMode;
     public float DelayStart;
+    // 'preview 실행' 스위치: 켜면 Run 모드, 끄면 Ready 모드
+    public Switch switchPreview;
 
     public static ButtonBase Instance;
     void Awake()
@@ -20,5 +23,11 @@ public class ButtonBase : MonoBehaviour
     public void OnSetDealyTime(float delay)
     {
         DelayStart = delay;
+    }
+
+    public void OnSetPreview(bool on)
+    {
+        if (on) MP_MultiScreen.Instance.OnNetPlayRunMode();
+        else MP_MultiScreen.Instance.OnNetPlayReadyMode();
     }
 }

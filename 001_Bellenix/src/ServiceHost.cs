@@ -17,6 +17,13 @@ public class ServiceHost : MonoBehaviour
         {
             MappingDataManager.Instance.LoadData();
         }
+        // 저장된 실행 설정이 켜져 있으면 DelayStart 초 뒤 Run 모드로 들어간다.
+        if (MappingDataManager.Instance.isRunMode()) Invoke("OnStartRunMode", ButtonBase.Instance.DelayStart);
         bReady = true;
+    }
+
+    void OnStartRunMode()
+    {
+        ButtonBase.Instance.switchPreview.IsOn = true;
     }
 }

@@ -431,4 +431,20 @@ public class InputPassthroughTests
         Assert.Single(Cur(Drain(peer), "set"));
     }
 
+    [Fact]
+    public void PreviewSwitchStartsAndStopsSending()
+    {
+        using UdpClient peer = Listener();
+        BellenixScene s = Scene(Tuio(PortOf(peer)));
+        UnityHost.MousePosition = OnSource;
+        s.buttonBase.switchPreview.IsOn = true;
+        Click(true);
+        Assert.Single(Cur(Drain(peer), "set"));
+
+        s.buttonBase.switchPreview.IsOn = false;
+        Click(false);
+        Drain(peer);
+        Click(true);
+        Assert.Empty(Drain(peer));
+    }
 }

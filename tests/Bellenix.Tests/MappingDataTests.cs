@@ -304,6 +304,22 @@ public class MappingDataTests
     }
 
     [Fact]
+    public void Startup_SavedRunSettingEntersRunModeAfterItsDelay()
+    {
+        string dir = TestFolder.Make();
+        var s = Scene(dir);
+        s.buttonBase.OnSetRunMode(true);
+        s.buttonBase.OnSetDealyTime(1f);
+        s.mappingData.SaveData();
+
+        s = Scene(dir);
+        s.Run(58);
+        Assert.False(s.multiScreen.isRunMode);
+        s.Run(4);
+        Assert.True(s.multiScreen.isRunMode && s.buttonBase.switchPreview.IsOn);
+    }
+
+    [Fact]
     public void ST1_StatisticsDemoSavesLoadsAndDeletes()
     {
         var s = Scene();
