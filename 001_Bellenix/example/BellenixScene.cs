@@ -5,6 +5,7 @@ using AwesomeCharts;
 using Bellenix.ImageWarp;
 using RenderHeads.Media.AVProVideo;
 using UIWidgets;
+using UIWidgets.Examples;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -292,6 +293,7 @@ public class BellenixScene
         screenLayout.recCenter2Right = Add<RectTransform>("Right", screenLayout.objTrippleCenter.transform);
 
         screenList = Add<ScreenListPopulator>("ScreenList", ui);
+        screenList.GetComponent<KeyValueListView>().OnSelect.AddListener(multiScreen.OnSelectScreen);
         passthrough = Add<MP_InputPassthrough>("MP_InputPassthrough", r);
         startupHider = Add<StartupHider>("ProPanel", ui);
 

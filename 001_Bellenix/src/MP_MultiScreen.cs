@@ -95,7 +95,13 @@ public class MP_MultiScreen : MonoBehaviour
     void BuildScreens()
     {
         builtKey = BuildKey();
-        foreach (MP_ScreenGrid old in screens) Destroy(old.gameObject);
+        // 다시 서는 화면은 설정을 그대로 가진다 (저장/불러오기와 같은 수집과 적용)
+        List<ScreenGridData> kept = new List<ScreenGridData>();
+        foreach (MP_ScreenGrid old in screens)
+        {
+            kept.Add(MappingDataManager.Instance.OnGetGridData(old));
+            Destroy(old.gameObject);
+        }
         screens.Clear();
 
         int count = Mathf.Max(1, (int)layout);
@@ -114,6 +120,7 @@ public class MP_MultiScreen : MonoBehaviour
             screens.Add(grid);
         }
         foreach (MP_ScreenGrid grid in screens) grid.UpdateAll(true);
+        OnApplyGridDatas(kept.ToArray());
         activeScreenId = Mathf.Clamp(activeScreenId, 0, count - 1);
     }
 
@@ -179,6 +186,37 @@ public class MP_MultiScreen : MonoBehaviour
     public MP_ScreenGrid getActiveScreen()
     {
         return getScreenByID(activeScreenId);
+    }
+
+    // 화면 목록(S1..S4)에서 고른 화면을 편집 대상으로 하고 그 값을 패널에 보인다. 레이아웃에 없는 화면은 무시한다.
+    public void OnSelectScreen(int screenId)
+    {
+        if (getScreenByID(screenId) == null) return;
+        activeScreenId = screenId;
+        OnShowActiveScreen();
+    }
+
+    // 활성 화면의 블랜딩(방향, 폭, 감마, 곡선 종류)과 칼라 값을 패널에 보인다 (화면 선택, 불러오기 후).
+    public void OnShowActiveScreen()
+    {
+        MP_ScreenGrid g = getActiveScreen();
+        bool[] detail = { g.isDetailSetting, g.isDetailSetting2, g.isDetailSetting3, g.isDetailSetting4 };
+        BlendingPanel p = BlendingPanel.Instance;
+        p.OnSwitchStatus(g.edge_sides[0].isOpen, g.edge_sides[1].isOpen, g.edge_sides[2].isOpen, g.edge_sides[3].isOpen);
+        p.OnSetBlendPercent(g.edge_sides[0].edgePercent);
+        p.OnSetBlendPercent2(g.edge_sides[1].edgePercent);
+        p.OnSetBlendPercent3(g.edge_sides[2].edgePercent);
+        p.OnSetBlendPercent4(g.edge_sides[3].edgePercent);
+        // 감마를 넣으면 기본 곡선이 되므로 곡선 종류는 위에서 읽어 둔 값으로 되돌린다.
+        p.OnSetGamma(g.fScreenGamma);
+        p.OnSetGamma2(g.fScreenGamma2);
+        p.OnSetGamma3(g.fScreenGamma3);
+        p.OnSetGamma4(g.fScreenGamma4);
+        p.OnToolSetBlendType(detail[0]);
+        p.OnToolSetBlendType2(detail[1]);
+        p.OnToolSetBlendType3(detail[2]);
+        p.OnToolSetBlendType4(detail[3]);
+        ColorAdjustSettings.Instance.OnSetColorValue(g._base_shift_rgb.x, g._base_shift_rgb.y, g._base_shift_rgb.z);
     }
 
     public MP_ScreenGrid getScreenByID(int screenId)

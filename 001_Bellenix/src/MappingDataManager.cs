@@ -671,113 +671,7 @@ public class MappingDataManager : MonoBehaviour
         }
 
         foreach (MP_ScreenGrid grid in listGrids) { 
-            ScreenGridData rtdata = new ScreenGridData();
-            rtdata.cornerCurveData = OnGetCurveData(grid.meshWarp);
-            rtdata.colCount = grid.COL;
-            rtdata.rowCount = grid.ROW;
-            // Sized as (COL+1)*(ROW+1) vertices, for example COL 3 and ROW 2 give 4*3 = 12 points.
-            // The nested loop below fills it in pCol-major order, one pRow entry at a time.
-            rtdata.lsitGrids = new Vector2[(rtdata.colCount + 1) * (rtdata.rowCount + 1)]; ;
-
-            int count = 0;
-            for (int i = 0; i < grid.grid_array.pCol.Count; i++)
-            {
-                for (int ii = 0; ii < grid.grid_array.pCol[i].pRow.Count; ii++)
-                {
-                    rtdata.lsitGrids[count] = new Vector2(grid.grid_array.pCol[i].pRow[ii].pt.x, grid.grid_array.pCol[i].pRow[ii].pt.y);
-                    count++;
-                }
-            }
-
-            rtdata.edge_sides_open[0] = grid.edge_sides[0].isOpen;
-            rtdata.edge_sides_open[1] = grid.edge_sides[1].isOpen;
-            rtdata.edge_sides_open[2] = grid.edge_sides[2].isOpen;
-            rtdata.edge_sides_open[3] = grid.edge_sides[3].isOpen;
-            rtdata.edge_sides_percent[0] = grid.edge_sides[0].edgePercent;
-            rtdata.edge_sides_percent[1] = grid.edge_sides[1].edgePercent;
-            rtdata.edge_sides_percent[2] = grid.edge_sides[2].edgePercent;
-            rtdata.edge_sides_percent[3] = grid.edge_sides[3].edgePercent;
-            rtdata.fXUVMove = grid.fXUVMove;
-            rtdata.fYUVMOve = grid.fYUVMove;
-
-            rtdata.mask_sides_open[0] = grid.edge_masks[0].isOpen;
-            rtdata.mask_sides_open[1] = grid.edge_masks[1].isOpen;
-            rtdata.mask_sides_open[2] = grid.edge_masks[2].isOpen;
-            rtdata.mask_sides_open[3] = grid.edge_masks[3].isOpen;
-            rtdata.mask_sides_size[0] = grid.edge_masks[0].maskSize;
-            rtdata.mask_sides_size[1] = grid.edge_masks[1].maskSize;
-            rtdata.mask_sides_size[2] = grid.edge_masks[2].maskSize;
-            rtdata.mask_sides_size[3] = grid.edge_masks[3].maskSize;
-
-
-            rtdata._base_shift_rgb = grid._base_shift_rgb;
-            rtdata._base_compensation_rgb = grid._base_compensation_rgb;
-
-            rtdata.fColorBrightness = grid.fColorBrightness;
-            rtdata.fColorContrast = grid.fColorContrast;
-            rtdata.fColorGamma = grid.fColorGamma;
-            rtdata.fColorLevel = grid.fColorLevel;
-            rtdata.charValues = grid.charValues;
-            rtdata.charValues2 = grid.charValues2;
-            rtdata.charValues3 = grid.charValues3;
-            rtdata.charValues4 = grid.charValues4;
-            rtdata.fScreenGamma = grid.fScreenGamma;
-            rtdata.isDetailSetting = grid.isDetailSetting;
-
-            // The detail curve is copied only when the flag is set. Otherwise fScreenDetailGamma
-            // keeps whatever a fresh ScreenGridData holds. The same rule applies to curves 2, 3
-            // and 4.
-            if (rtdata.isDetailSetting)
-            {
-                // Only the first data set of each chart is stored; each entry becomes (Position,
-                // Value).
-                LineDataSet lineData = grid.DataSets[0];
-                rtdata.fScreenDetailGamma = new Vector2[lineData.Entries.Count];
-                for (int index = 0; index < lineData.Entries.Count; index++)
-                {
-                    rtdata.fScreenDetailGamma[index] = new Vector2(lineData.Entries[index].Position, lineData.Entries[index].Value);
-                }
-            }
-
-            rtdata.fScreenGamma2 = grid.fScreenGamma2;
-            rtdata.isDetailSetting2 = grid.isDetailSetting2;
-
-            if (rtdata.isDetailSetting2)
-            {
-                LineDataSet lineData = grid.DataSets2[0];
-                rtdata.fScreenDetailGamma2 = new Vector2[lineData.Entries.Count];
-                for (int index = 0; index < lineData.Entries.Count; index++)
-                {
-                    rtdata.fScreenDetailGamma2[index] = new Vector2(lineData.Entries[index].Position, lineData.Entries[index].Value);
-                }
-            }
-
-            rtdata.fScreenGamma3 = grid.fScreenGamma3;
-            rtdata.isDetailSetting3 = grid.isDetailSetting3;
-
-            if (rtdata.isDetailSetting3)
-            {
-                LineDataSet lineData = grid.DataSets3[0];
-                rtdata.fScreenDetailGamma3 = new Vector2[lineData.Entries.Count];
-                for (int index = 0; index < lineData.Entries.Count; index++)
-                {
-                    rtdata.fScreenDetailGamma3[index] = new Vector2(lineData.Entries[index].Position, lineData.Entries[index].Value);
-                }
-            }
-
-
-            rtdata.fScreenGamma4 = grid.fScreenGamma4;
-            rtdata.isDetailSetting4 = grid.isDetailSetting4;
-
-            if (rtdata.isDetailSetting4)
-            {
-                LineDataSet lineData = grid.DataSets4[0];
-                rtdata.fScreenDetailGamma4 = new Vector2[lineData.Entries.Count];
-                for (int index = 0; index < lineData.Entries.Count; index++)
-                {
-                    rtdata.fScreenDetailGamma4[index] = new Vector2(lineData.Entries[index].Position, lineData.Entries[index].Value);
-                }
-            }
+            ScreenGridData rtdata = OnGetGridData(grid);
 
 
             screenGridDatas[dataIndex] = rtdata;
@@ -893,6 +787,122 @@ public class MappingDataManager : MonoBehaviour
         }
 
 
+    }
+
+    /// <summary>
+    /// One screen's settings, as SaveData writes them under "screengrid" and as MP_MultiScreen keeps them
+    /// across a rebuild of the screens.
+    /// </summary>
+    public ScreenGridData OnGetGridData(MP_ScreenGrid grid)
+    {
+        ScreenGridData rtdata = new ScreenGridData();
+        rtdata.cornerCurveData = OnGetCurveData(grid.meshWarp);
+        rtdata.colCount = grid.COL;
+        rtdata.rowCount = grid.ROW;
+        // Sized as (COL+1)*(ROW+1) vertices, for example COL 3 and ROW 2 give 4*3 = 12 points.
+        // The nested loop below fills it in pCol-major order, one pRow entry at a time.
+        rtdata.lsitGrids = new Vector2[(rtdata.colCount + 1) * (rtdata.rowCount + 1)]; ;
+
+        int count = 0;
+        for (int i = 0; i < grid.grid_array.pCol.Count; i++)
+        {
+            for (int ii = 0; ii < grid.grid_array.pCol[i].pRow.Count; ii++)
+            {
+                rtdata.lsitGrids[count] = new Vector2(grid.grid_array.pCol[i].pRow[ii].pt.x, grid.grid_array.pCol[i].pRow[ii].pt.y);
+                count++;
+            }
+        }
+
+        rtdata.edge_sides_open[0] = grid.edge_sides[0].isOpen;
+        rtdata.edge_sides_open[1] = grid.edge_sides[1].isOpen;
+        rtdata.edge_sides_open[2] = grid.edge_sides[2].isOpen;
+        rtdata.edge_sides_open[3] = grid.edge_sides[3].isOpen;
+        rtdata.edge_sides_percent[0] = grid.edge_sides[0].edgePercent;
+        rtdata.edge_sides_percent[1] = grid.edge_sides[1].edgePercent;
+        rtdata.edge_sides_percent[2] = grid.edge_sides[2].edgePercent;
+        rtdata.edge_sides_percent[3] = grid.edge_sides[3].edgePercent;
+        rtdata.fXUVMove = grid.fXUVMove;
+        rtdata.fYUVMOve = grid.fYUVMove;
+
+        rtdata.mask_sides_open[0] = grid.edge_masks[0].isOpen;
+        rtdata.mask_sides_open[1] = grid.edge_masks[1].isOpen;
+        rtdata.mask_sides_open[2] = grid.edge_masks[2].isOpen;
+        rtdata.mask_sides_open[3] = grid.edge_masks[3].isOpen;
+        rtdata.mask_sides_size[0] = grid.edge_masks[0].maskSize;
+        rtdata.mask_sides_size[1] = grid.edge_masks[1].maskSize;
+        rtdata.mask_sides_size[2] = grid.edge_masks[2].maskSize;
+        rtdata.mask_sides_size[3] = grid.edge_masks[3].maskSize;
+
+
+        rtdata._base_shift_rgb = grid._base_shift_rgb;
+        rtdata._base_compensation_rgb = grid._base_compensation_rgb;
+
+        rtdata.fColorBrightness = grid.fColorBrightness;
+        rtdata.fColorContrast = grid.fColorContrast;
+        rtdata.fColorGamma = grid.fColorGamma;
+        rtdata.fColorLevel = grid.fColorLevel;
+        rtdata.charValues = grid.charValues;
+        rtdata.charValues2 = grid.charValues2;
+        rtdata.charValues3 = grid.charValues3;
+        rtdata.charValues4 = grid.charValues4;
+        rtdata.fScreenGamma = grid.fScreenGamma;
+        rtdata.isDetailSetting = grid.isDetailSetting;
+
+        // The detail curve is copied only when the flag is set. Otherwise fScreenDetailGamma
+        // keeps whatever a fresh ScreenGridData holds. The same rule applies to curves 2, 3
+        // and 4.
+        if (rtdata.isDetailSetting)
+        {
+            // Only the first data set of each chart is stored; each entry becomes (Position,
+            // Value).
+            LineDataSet lineData = grid.DataSets[0];
+            rtdata.fScreenDetailGamma = new Vector2[lineData.Entries.Count];
+            for (int index = 0; index < lineData.Entries.Count; index++)
+            {
+                rtdata.fScreenDetailGamma[index] = new Vector2(lineData.Entries[index].Position, lineData.Entries[index].Value);
+            }
+        }
+
+        rtdata.fScreenGamma2 = grid.fScreenGamma2;
+        rtdata.isDetailSetting2 = grid.isDetailSetting2;
+
+        if (rtdata.isDetailSetting2)
+        {
+            LineDataSet lineData = grid.DataSets2[0];
+            rtdata.fScreenDetailGamma2 = new Vector2[lineData.Entries.Count];
+            for (int index = 0; index < lineData.Entries.Count; index++)
+            {
+                rtdata.fScreenDetailGamma2[index] = new Vector2(lineData.Entries[index].Position, lineData.Entries[index].Value);
+            }
+        }
+
+        rtdata.fScreenGamma3 = grid.fScreenGamma3;
+        rtdata.isDetailSetting3 = grid.isDetailSetting3;
+
+        if (rtdata.isDetailSetting3)
+        {
+            LineDataSet lineData = grid.DataSets3[0];
+            rtdata.fScreenDetailGamma3 = new Vector2[lineData.Entries.Count];
+            for (int index = 0; index < lineData.Entries.Count; index++)
+            {
+                rtdata.fScreenDetailGamma3[index] = new Vector2(lineData.Entries[index].Position, lineData.Entries[index].Value);
+            }
+        }
+
+
+        rtdata.fScreenGamma4 = grid.fScreenGamma4;
+        rtdata.isDetailSetting4 = grid.isDetailSetting4;
+
+        if (rtdata.isDetailSetting4)
+        {
+            LineDataSet lineData = grid.DataSets4[0];
+            rtdata.fScreenDetailGamma4 = new Vector2[lineData.Entries.Count];
+            for (int index = 0; index < lineData.Entries.Count; index++)
+            {
+                rtdata.fScreenDetailGamma4[index] = new Vector2(lineData.Entries[index].Position, lineData.Entries[index].Value);
+            }
+        }
+        return rtdata;
     }
 
     public void OnUpdateCurveData(Bellenix.ImageWarp.NativeImageWarp mesh, ScreenQuickCornerData rtdata)
@@ -1404,6 +1414,10 @@ public class MappingDataManager : MonoBehaviour
                 fColorGamma = DataFile.Load<float>("ColorGamma", strPath, 0);
                 fColorLevel = DataFile.Load<float>("ColorLevel", strPath, 0);
             }
+            // 불러온 활성 화면의 값과 전체 톤을 패널에 보인다.
+            MP_MultiScreen.Instance.OnShowActiveScreen();
+            ColorAdjustSettings.Instance.OnSetColorProValue(fColorBrightness, fColorContrast, fColorGamma, fColorLevel);
+            ColorAdjustSettings.Instance.OnApllyColorPro();
             
 
             if (loadBackup)

@@ -160,7 +160,7 @@ namespace UIWidgets
 
 namespace UIWidgets.Examples
 {
-    public class KeyValueListView : MonoBehaviour
+    public class KeyValueListView : ListView
     {
         public ObservableList<KeyValuePair<string, string>> DataSource { get; } = new ObservableList<KeyValuePair<string, string>>();
     }

@@ -410,4 +410,47 @@ public class BlendingTests
         Assert.Equal(new[] { 0f, 0f, 0f, 0f }, new[] { g.fColorBrightness, g.fColorContrast, g.fColorGamma, g.fColorLevel });
         Assert.Equal(0, s.colorAdjust.sliderRC.ValueMin);
     }
+
+    [Fact]
+    public void ScreenList_ChoosingS2ShowsAndEditsScreen2()
+    {
+        var s = Scene();
+        s.screenManager.OnSetLayout(2);
+        s.Run(1);
+        MP_ScreenGrid b = s.multiScreen.getScreenByID(1);
+        b.edge_sides[0].isOpen = true;
+        b.edge_sides[0].edgePercent = 25;
+        b.fScreenGamma3 = 0.6f;
+        b._base_shift_rgb = new Vector3(0.2f, 0, 0);
+        s.multiScreen.activeScreenId = 1;
+        s.blending.OnBtnSelDetailBlend2();
+        s.multiScreen.activeScreenId = 0;
+        s.blending.OnBtnSelBasicBlend2();
+
+        var list = s.screenList.GetComponent<UIWidgets.Examples.KeyValueListView>();
+        list.Select(3);
+        Assert.Equal(0, s.multiScreen.activeScreenId);
+        list.Select(1);
+        Assert.Equal(1, s.multiScreen.activeScreenId);
+        Assert.True(s.blending.leftSwitch.IsOn);
+        Assert.Equal((25f, 0.6f, 0.2f), (s.blending.OnGetBlendPercent(), s.blending.OnGetGamma3(), s.colorAdjust.sliderRC.ValueMin));
+        Assert.True(b.isDetailSetting2 && s.blending.curBlendType2 == BlendingPanel.BlendType.Detail);
+        s.colorAdjust.sliderGC.ValueMin = 0.1f;
+        Assert.Equal((0.1f, 0f), (b._base_shift_rgb.y, s.multiScreen.getScreenByID(0)._base_shift_rgb.y));
+    }
+
+    [Fact]
+    public void Rebuild_ColumnChangeKeepsTheScreensBlendAndColour()
+    {
+        var s = Scene();
+        s.blending.leftSwitch.IsOn = true;
+        s.blending.OnSetBlendPercent(15);
+        s.blending.OnApplyBlendPercent();
+        s.colorAdjust.sliderRC.ValueMin = 0.4f;
+        s.layoutColumn.OnSetColumn(6);
+        s.Run(1);
+        MP_ScreenGrid g = s.multiScreen.getActiveScreen();
+        Assert.Equal(6, g.COL);
+        Assert.Equal((true, 15f, 0.4f), (g.edge_sides[0].isOpen, g.edge_sides[0].edgePercent, g._base_shift_rgb.x));
+    }
 }

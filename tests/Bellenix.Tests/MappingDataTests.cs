@@ -187,6 +187,29 @@ public class MappingDataTests
     }
 
     [Fact]
+    public void MD3_AfterARestartThePanelsShowTheLoadedScreenAndTone()
+    {
+        string dir = TestFolder.Make();
+        var s = Scene(dir);
+        s.blending.rightSwitch.IsOn = true;
+        s.blending.OnSetBlendPercent2(30);
+        s.blending.OnApplyBlendPercent2();
+        s.blending.OnSetGamma4(0.45f);
+        s.colorAdjust.sliderBC.ValueMin = -0.3f;
+        s.colorAdjust.OnSetColorProValue(10, 20, 30, 40);
+        s.colorAdjust.OnApllyColorPro();
+        s.mappingData.SaveData();
+
+        s = Scene(dir);
+        var p = s.blending;
+        var c = s.colorAdjust;
+        Assert.True(p.rightSwitch.IsOn && !p.leftSwitch.IsOn);
+        Assert.Equal((30f, 0.45f, -0.3f), (p.OnGetBlendPercent2(), p.OnGetGamma4(), c.sliderBC.ValueMin));
+        Assert.Equal(new[] { 10f, 20f, 30f, 40f }, new[] { c.sliderBrightC.ValueMin, c.sliderContrastC.ValueMin, c.sliderGammaC.ValueMin, c.sliderLevelC.ValueMin });
+        Assert.Equal(20f, s.colorProcessor.contrast);
+    }
+
+    [Fact]
     public void MD3_LoadWithBackupReadsBackupDat()
     {
         var s = Scene();
