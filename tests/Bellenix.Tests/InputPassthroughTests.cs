@@ -194,6 +194,35 @@ public class InputPassthroughTests
         Assert.False(c.imgTargetWint.enabled || c.imgTargetLeft.enabled || c.imgTargetRight.enabled);
     }
 
+    [Fact]
+    public void SavedWindowSourceIsCapturedAfterARestart()
+    {
+        string dir = TestFolder.Make();
+        BellenixScene s = BellenixScene.Build(dir);
+        s.Run(1);
+        s.screenManager.OnSetWindowScreen();
+        s.screenManager.windowName = "Player";
+        s.mappingData.SaveData();
+
+        s = BellenixScene.Build(dir);
+        s.windowList.AddWindow("Player", 640, 480);
+        s.Run(60 * 6);
+        Assert.True(s.capture.uwcTextureWin.isValid());
+    }
+
+    [Fact]
+    public void LoadedDesktopSourceStartsBothDesktopCaptures()
+    {
+        BellenixScene s = Scene();
+        s.screenManager.OnSeDesktopScreen();
+        s.screenManager.desktopIndex1 = 1;
+        s.screenManager.desktopIndex2 = 0;
+        s.mappingData.SaveData();
+        Assert.True(s.mappingData.LoadData());
+        Assert.True(s.capture.uwcTextureLeft.isValid() && s.capture.uwcTextureRight.isValid());
+        Assert.Equal((1, 0), (s.capture.uwcTextureLeft.id, s.capture.uwcTextureRight.id));
+    }
+
     // ---- MP_InputPassthrough ----
 
     [Theory]
@@ -400,5 +429,22 @@ public class InputPassthroughTests
         s.messages.bShowDialog = false;
         Click(true);
         Assert.Single(Cur(Drain(peer), "set"));
+    }
+
+    [Fact]
+    public void PreviewSwitchStartsAndStopsSending()
+    {
+        using UdpClient peer = Listener();
+        BellenixScene s = Scene(Tuio(PortOf(peer)));
+        UnityHost.MousePosition = OnSource;
+        s.buttonBase.switchPreview.IsOn = true;
+        Click(true);
+        Assert.Single(Cur(Drain(peer), "set"));
+
+        s.buttonBase.switchPreview.IsOn = false;
+        Click(false);
+        Drain(peer);
+        Click(true);
+        Assert.Empty(Drain(peer));
     }
 }

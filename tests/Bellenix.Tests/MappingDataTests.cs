@@ -187,6 +187,29 @@ public class MappingDataTests
     }
 
     [Fact]
+    public void MD3_AfterARestartThePanelsShowTheLoadedScreenAndTone()
+    {
+        string dir = TestFolder.Make();
+        var s = Scene(dir);
+        s.blending.rightSwitch.IsOn = true;
+        s.blending.OnSetBlendPercent2(30);
+        s.blending.OnApplyBlendPercent2();
+        s.blending.OnSetGamma4(0.45f);
+        s.colorAdjust.sliderBC.ValueMin = -0.3f;
+        s.colorAdjust.OnSetColorProValue(10, 20, 30, 40);
+        s.colorAdjust.OnApllyColorPro();
+        s.mappingData.SaveData();
+
+        s = Scene(dir);
+        var p = s.blending;
+        var c = s.colorAdjust;
+        Assert.True(p.rightSwitch.IsOn && !p.leftSwitch.IsOn);
+        Assert.Equal((30f, 0.45f, -0.3f), (p.OnGetBlendPercent2(), p.OnGetGamma4(), c.sliderBC.ValueMin));
+        Assert.Equal(new[] { 10f, 20f, 30f, 40f }, new[] { c.sliderBrightC.ValueMin, c.sliderContrastC.ValueMin, c.sliderGammaC.ValueMin, c.sliderLevelC.ValueMin });
+        Assert.Equal(20f, s.colorProcessor.contrast);
+    }
+
+    [Fact]
     public void MD3_LoadWithBackupReadsBackupDat()
     {
         var s = Scene();
@@ -302,6 +325,22 @@ public class MappingDataTests
         Assert.True(s.serviceHost.bReady);
         Assert.True(s.mappingData.bReady);
         Assert.Equal((77, 2), (s.arrange.posX, s.multiScreen.COLUMNS));
+    }
+
+    [Fact]
+    public void Startup_SavedRunSettingEntersRunModeAfterItsDelay()
+    {
+        string dir = TestFolder.Make();
+        var s = Scene(dir);
+        s.buttonBase.OnSetRunMode(true);
+        s.buttonBase.OnSetDealyTime(1f);
+        s.mappingData.SaveData();
+
+        s = Scene(dir);
+        s.Run(58);
+        Assert.False(s.multiScreen.isRunMode);
+        s.Run(4);
+        Assert.True(s.multiScreen.isRunMode && s.buttonBase.switchPreview.IsOn);
     }
 
     [Fact]
