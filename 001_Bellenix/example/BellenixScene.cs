@@ -150,21 +150,22 @@ public class BellenixScene
         RectTransform movieSrc = Source("Movie", out CanvasScaler movieScaler);
         video.videoGUI = Add<DisplayUGUI>("VideoGUI", movieSrc);
         video.videoGUI._mediaPlayer = video._mediaPlayer;
-        RawImageWarp warpMovie = Add<RawImageWarp>("MovieCopy", movieSrc);
+        RawImageWarp warpMovie = Stretch(Add<RawImageWarp>("MovieCopy", movieSrc));
         textureCopier = warpMovie.gameObject.AddComponent<VideoTextureCopier>();
         textureCopier.imgRaw = warpMovie;
         textureCopier.displayUGUI = video.videoGUI;
-        RawImage resource = Add<RawImage>("Resource", movieSrc);
+        RawImage resource = Stretch(Add<RawImage>("Resource", movieSrc));
         RectTransform winSrc = Source("Window", out CanvasScaler winScaler);
-        RawImageWarp warpWindow = Add<RawImageWarp>("WindowCapture", winSrc);
+        RawImageWarp warpWindow = Stretch(Add<RawImageWarp>("WindowCapture", winSrc));
         RectTransform deskSrc = Source("Desktop", out CanvasScaler deskScaler);
-        RawImageWarp warpLeft = Add<RawImageWarp>("DesktopLeft", deskSrc), warpRight = Add<RawImageWarp>("DesktopRight", deskSrc);
+        RawImageWarp warpLeft = Stretch(Add<RawImageWarp>("DesktopLeft", deskSrc), 0, 0.5f), warpRight = Stretch(Add<RawImageWarp>("DesktopRight", deskSrc), 0.5f, 1);
+        foreach (RawImage capturedImage in new RawImage[] { warpWindow, warpLeft, warpRight }) capturedImage.material = new Material(Shader.Find("UI/Default"));
         RectTransform spoutSrc = Source("Spout", out CanvasScaler spoutScaler);
-        Add<RawImage>("SpoutImage", spoutSrc);
+        Stretch(Add<RawImage>("SpoutImage", spoutSrc));
         var scalers = new Dictionary<string, CanvasScaler>();
         foreach (string name in new[] { "Youtube", "Player", "Web", "NDI" })
         {
-            Add<RawImage>(name + "Image", Source(name, out CanvasScaler sc));
+            Stretch(Add<RawImage>(name + "Image", Source(name, out CanvasScaler sc)));
             scalers[name] = sc;
         }
 
@@ -334,11 +335,18 @@ public class BellenixScene
         canvas.transform.position = new Vector3(10000, 0, 0);
         ((RectTransform)canvas.transform).sizeDelta = new Vector2(1920, 1080);
         scaler = canvas.gameObject.AddComponent<CanvasScaler>();
-        RectTransform rect = Add<RectTransform>(name + "Source", canvas.transform);
-        rect.anchorMin = Vector2.zero;
-        rect.anchorMax = Vector2.one;
+        return Stretch(Add<RectTransform>(name + "Source", canvas.transform));
+    }
+
+    // A UI element that fills its parent's rect from xMin to xMax of its width (anchors stretched, no margin).
+    static T Stretch<T>(T c, float xMin = 0, float xMax = 1) where T : Component
+    {
+        var rect = (RectTransform)c.transform;
+        rect.anchorMin = new Vector2(xMin, 0);
+        rect.anchorMax = new Vector2(xMax, 1);
         rect.sizeDelta = Vector2.zero;
-        return rect;
+        rect.anchoredPosition = Vector2.zero;
+        return c;
     }
 
     static Image[] Images(string name, int count, Transform parent)

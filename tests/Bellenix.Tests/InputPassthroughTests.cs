@@ -171,6 +171,18 @@ public class InputPassthroughTests
         Texture2D tex = c.uwcTextureWin.texture;
         Assert.Equal(640, tex.width);
         Assert.Same(tex, c.imgTargetWint.material.mainTexture);
+
+        c.OnSetDesktopIndex(0, 1);
+        c.OnStartCaptureType(ScreenType.Desktop);
+        s.Run(1);
+        Assert.Same(tex, c.imgTargetWint.material.mainTexture);
+        Assert.Same(c.uwcTextureLeft.texture, c.imgTargetLeft.material.mainTexture);
+        Assert.Same(c.uwcTextureRight.texture, c.imgTargetRight.material.mainTexture);
+        Assert.NotSame(c.imgTargetLeft.material.mainTexture, c.imgTargetRight.material.mainTexture);
+        // The window image fills its 1920x1080 source; the desktop images its left and right half.
+        Assert.Equal(new Vector2(1920, 1080), c.imgTargetWint.rectTransform.rect.size);
+        foreach (var (image, left) in new[] { (c.imgTargetLeft, -960f), (c.imgTargetRight, 0f) })
+            Assert.Equal(new Rect(left, -540, 960, 1080), new Rect((Vector2)image.transform.localPosition + image.rectTransform.rect.min, image.rectTransform.rect.size));
     }
 
     [Fact]
@@ -243,6 +255,22 @@ public class InputPassthroughTests
         Assert.Empty(Drain(peer));
         s.Run(20);
         Assert.Single(Drain(peer), m => (string)m[0] == "/mm/hover");
+    }
+
+    [Fact]
+    public void SpoutPressIsMappedOverTheWholeSpoutImage()
+    {
+        using UdpClient peer = Listener();
+        BellenixScene s = Scene(Tuio(PortOf(peer)));
+        s.screenManager.OnSetSpoutScreen();
+        s.multiScreen.OnNetPlayRunMode();
+        // 62 % across and 75 % up display 1.
+        UnityHost.MousePosition = new Vector3(1190.4f, 810, 0);
+        s.Run(1);
+        Click(true);
+        object[] set = Cur(Drain(peer), "set").Single();
+        Assert.Equal(0.62f, (float)set[3], 3);
+        Assert.Equal(0.25f, (float)set[4], 3);
     }
 
     [Fact]
