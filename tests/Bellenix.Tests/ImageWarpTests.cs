@@ -55,6 +55,18 @@ public class ImageWarpTests
     }
 
     [Fact]
+    public void IW1_UntouchedSceneWarpsAreEvenGrids_MovieCopyOverItsWholeSource()
+    {
+        var s = BellenixScene.Build(TestFolder.Make());
+        s.Run(1);
+        for (int y = 0; y <= N; y++)
+            for (int x = 0; x <= N; x++)
+                Near(new Vector3(-960 + 1920f * x / N, -540 + 1080f * y / N, 0), Vert(s.warp.rawWarpMovie, y * (N + 1) + x));
+        Vector3[] quickCorner = s.multiScreen.getScreenGrids()[0].meshWarp.GetComponent<MeshFilter>().mesh.vertices;
+        Near(new Vector3(-0.4f, -0.5f, 0), quickCorner[1]);
+    }
+
+    [Fact]
     public void IW1_BezierEdges_BendTheEdgeThroughItsHandlesOnlyWhenOn()
     {
         var s = BellenixScene.Build(TestFolder.Make());

@@ -8,7 +8,7 @@ namespace Bellenix.ImageWarp
     /// WarpManager. The quad is the x/y extent of that mesh when first warped (a unit quad if it
     /// is empty), with UVs 0..1. Every change of a value rebuilds the mesh at once.
     /// </summary>
-    public class NativeImageWarp : MonoBehaviour
+    public class NativeImageWarp : MonoBehaviour, IWarpable
     {
         [SerializeField] private WarpManager.WarpSettings m_settings = new WarpManager.WarpSettings { m_bezierEdges = true, m_numSubdivisions = 10 };
         [SerializeField] private WarpManager m_warpManager = new WarpManager();
@@ -28,6 +28,17 @@ namespace Bellenix.ImageWarp
         public Vector3 bottomBezierHandleB { get { return m_settings.m_bottomCurveHandleB; } set { m_settings.m_bottomCurveHandleB = value; Rebuild(); } }
         public Vector3 leftBezierHandleA { get { return m_settings.m_leftCurveHandleA; } set { m_settings.m_leftCurveHandleA = value; Rebuild(); } }
         public Vector3 leftBezierHandleB { get { return m_settings.m_leftCurveHandleB; } set { m_settings.m_leftCurveHandleB = value; Rebuild(); } }
+        public float cropLeft { get { return m_settings.m_cropLeft; } set { m_settings.m_cropLeft = value; Rebuild(); } }
+        public float cropRight { get { return m_settings.m_cropRight; } set { m_settings.m_cropRight = value; Rebuild(); } }
+        public float cropTop { get { return m_settings.m_cropTop; } set { m_settings.m_cropTop = value; Rebuild(); } }
+        public float cropBottom { get { return m_settings.m_cropBottom; } set { m_settings.m_cropBottom = value; Rebuild(); } }
+
+        // The handles start a third and two thirds along each edge, so an untouched warp is an even grid.
+        void Awake()
+        {
+            Rebuild();
+            m_warpManager.ResetBezierHandlesToDefault(this);
+        }
 
         void Rebuild()
         {

@@ -7,7 +7,7 @@ namespace Bellenix.ImageWarp
     /// <summary>
     /// A RawImage drawn as the same warped mesh as ImageWarp, over its own quad, through WarpManager.
     /// </summary>
-    public class RawImageWarp : RawImage
+    public class RawImageWarp : RawImage, IWarpable
     {
         [SerializeField] private WarpManager.WarpSettings m_settings = new WarpManager.WarpSettings { m_bezierEdges = true, m_numSubdivisions = 10 };
         [SerializeField] private WarpManager m_warpManager = new WarpManager();
@@ -28,6 +28,21 @@ namespace Bellenix.ImageWarp
         public Vector3 bottomBezierHandleB { get { return m_settings.m_bottomCurveHandleB; } set { m_settings.m_bottomCurveHandleB = value; SetVerticesDirty(); } }
         public Vector3 leftBezierHandleA { get { return m_settings.m_leftCurveHandleA; } set { m_settings.m_leftCurveHandleA = value; SetVerticesDirty(); } }
         public Vector3 leftBezierHandleB { get { return m_settings.m_leftCurveHandleB; } set { m_settings.m_leftCurveHandleB = value; SetVerticesDirty(); } }
+        public float cropLeft { get { return m_settings.m_cropLeft; } set { m_settings.m_cropLeft = value; SetVerticesDirty(); } }
+        public float cropRight { get { return m_settings.m_cropRight; } set { m_settings.m_cropRight = value; SetVerticesDirty(); } }
+        public float cropTop { get { return m_settings.m_cropTop; } set { m_settings.m_cropTop = value; SetVerticesDirty(); } }
+        public float cropBottom { get { return m_settings.m_cropBottom; } set { m_settings.m_cropBottom = value; SetVerticesDirty(); } }
+
+        /// <summary>
+        /// The handles start a third and two thirds along each edge of the quad, so an untouched
+        /// warp draws an even grid.
+        /// </summary>
+        protected override void Awake()
+        {
+            base.Awake();
+            UpdateGeometry();
+            m_warpManager.ResetBezierHandlesToDefault(this);
+        }
 
         public Vector3 GetHandleWorldPosition(WarpHandle a)
         {
