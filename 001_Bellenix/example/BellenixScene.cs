@@ -276,7 +276,7 @@ public class BellenixScene
         warp.rawWarpWindow = warpWindow;
         warp.rawWarpDesktopLeft = warpLeft;
         warp.rawWarpDesktopRight = warpRight;
-        warp._mediaPlayer = movie._mediaPlayer;
+        warp._mediaPlayer = video._mediaPlayer;
         warp.btnDirImages = Images("Direction", Enum.GetValues(typeof(WarpHandle)).Length, warp.transform);
         warp.objResourcePanels = new[] { Add<RectTransform>("MoviePanel", warp.transform).gameObject, Add<RectTransform>("NumberPanel", warp.transform).gameObject, Add<RectTransform>("ColorPanel", warp.transform).gameObject };
         warp.comboColorList = Add<Combobox>("ColorList", warp.transform);

@@ -369,13 +369,14 @@ public class VideoTests
     [Fact]
     public void SW4_WarpTestVideoButtons()
     {
-        var s = Scene(open: false);
+        var s = Scene();
         ScreenWarpController w = s.warp;
-        MediaPlayer p = w._mediaPlayer;
-        Assert.True(s.movie.OpenVideoFile(Clip));
+        MediaPlayer p = s.textureCopier.displayUGUI._mediaPlayer;
+        w.OnMovieStop();
         w.OnMoviePlay();
         s.Run(12);
         Assert.True(p.Control.IsPlaying());
+        Assert.NotNull(s.textureCopier.imgRaw.texture);
         w.OnMoviePause();
         Assert.True(p.Control.IsPaused());
         w.OnMovieRewind();
