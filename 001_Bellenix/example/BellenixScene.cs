@@ -230,6 +230,11 @@ public class BellenixScene
         commPanel.inputMovieCmd.onEndEdit.AddListener(t => commPanel.OnValueChangeMovieCmd());
         commPanel.inputServerIP.onEndEdit.AddListener(commPanel.OnSetServerIP);
         commPanel.inputPlayerName.onEndEdit.AddListener(commPanel.OnSetPlayerName);
+        commPanel.inputBaudRate.onEndEdit.AddListener(commPanel.OnSetBaudRate);
+        commPanel.inputServerPort.onEndEdit.AddListener(commPanel.OnSetServerPort);
+        commPanel.inputLatencyMin.onEndEdit.AddListener(commPanel.OnSetLatencyMin);
+        commPanel.inputLatencyMax.onEndEdit.AddListener(commPanel.OnSetLatencyMax);
+        commPanel.inputLatencyInterpo.onEndEdit.AddListener(commPanel.OnSetLatencyinterpo);
 
         arrange = Add<ArrangeController>("ArrangePanel", ui);
         arrange.rectMovieSource = movieSrc;

@@ -305,4 +305,11 @@ public class CommPanel : MonoBehaviour
         ActorVideoControl.Instance._toleranceIntepo = v;
         inputLatencyInterpo.text = v.ToString();
     }
+
+    // 입력창(onEndEdit) 글자 -> 위 핸들러. 숫자가 아니면 값을 그대로 둔다
+    public void OnSetBaudRate(string text) { int baud; if (int.TryParse(text, out baud)) OnSetBaudRate(baud); }
+    public void OnSetServerPort(string text) { int port; if (int.TryParse(text, out port)) OnSetServerPort(port); }
+    public void OnSetLatencyMin(string text) { int ms; if (int.TryParse(text, out ms)) OnSetLatencyMin(ms); }
+    public void OnSetLatencyMax(string text) { int ms; if (int.TryParse(text, out ms)) OnSetLatencyMax(ms); }
+    public void OnSetLatencyinterpo(string text) { float v; if (float.TryParse(text, out v)) OnSetLatencyinterpo(v); }
 }

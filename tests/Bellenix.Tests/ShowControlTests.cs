@@ -302,6 +302,29 @@ public class ShowControlTests
         }
     }
 
+    [Fact]
+    public void CommPanel_TypedPortBaudAndLatenciesReachRtSerialAndVideo_TextThatIsNoNumberIsIgnored()
+    {
+        var s = BellenixScene.Build(TestFolder.Make());
+        s.Run(1);
+        using var master = new TcpListener(IPAddress.Loopback, 0);
+        master.Start();
+        CommPanel c = s.commPanel;
+        var typed = new[] { (c.inputServerIP, "127.0.0.1"), (c.inputServerPort, ((IPEndPoint)master.LocalEndpoint).Port.ToString()),
+            (c.inputBaudRate, "115200"), (c.inputLatencyMin, "40"), (c.inputLatencyMax, "90"), (c.inputLatencyInterpo, "2"), (c.inputLatencyMax, "x") };
+        foreach (var (input, text) in typed)
+        {
+            input.text = text;
+            input.onEndEdit.Invoke(input.text);
+        }
+        c.switchRunMode.IsOn = true;
+        c.switchSerialMode.IsOn = true;
+        using (Accept(master)) { }
+        UnityHost.Quit();
+        Assert.Equal(115200, s.serial.baudRate);
+        Assert.Equal((40f, 90f, 2f), (s.video._toleranceMinMs, s.video._toleranceMaxMs, s.video._toleranceIntepo));
+    }
+
     static TcpClient Accept(TcpListener l)
     {
         var accept = l.AcceptTcpClientAsync();
