@@ -152,21 +152,22 @@ public class BellenixScene
         RectTransform movieSrc = Source("Movie", out CanvasScaler movieScaler);
         video.videoGUI = Add<DisplayUGUI>("VideoGUI", movieSrc);
         video.videoGUI._mediaPlayer = video._mediaPlayer;
-        RawImageWarp warpMovie = Add<RawImageWarp>("MovieCopy", movieSrc);
+        RawImageWarp warpMovie = Stretch(Add<RawImageWarp>("MovieCopy", movieSrc));
         textureCopier = warpMovie.gameObject.AddComponent<VideoTextureCopier>();
         textureCopier.imgRaw = warpMovie;
         textureCopier.displayUGUI = video.videoGUI;
-        RawImage resource = Add<RawImage>("Resource", movieSrc);
+        RawImage resource = Stretch(Add<RawImage>("Resource", movieSrc));
         RectTransform winSrc = Source("Window", out CanvasScaler winScaler);
-        RawImageWarp warpWindow = Add<RawImageWarp>("WindowCapture", winSrc);
+        RawImageWarp warpWindow = Stretch(Add<RawImageWarp>("WindowCapture", winSrc));
         RectTransform deskSrc = Source("Desktop", out CanvasScaler deskScaler);
-        RawImageWarp warpLeft = Add<RawImageWarp>("DesktopLeft", deskSrc), warpRight = Add<RawImageWarp>("DesktopRight", deskSrc);
+        RawImageWarp warpLeft = Stretch(Add<RawImageWarp>("DesktopLeft", deskSrc), 0, 0.5f), warpRight = Stretch(Add<RawImageWarp>("DesktopRight", deskSrc), 0.5f, 1);
+        foreach (RawImage capturedImage in new RawImage[] { warpWindow, warpLeft, warpRight }) capturedImage.material = new Material(Shader.Find("UI/Default"));
         RectTransform spoutSrc = Source("Spout", out CanvasScaler spoutScaler);
-        Add<RawImage>("SpoutImage", spoutSrc);
+        Stretch(Add<RawImage>("SpoutImage", spoutSrc));
         var scalers = new Dictionary<string, CanvasScaler>();
         foreach (string name in new[] { "Youtube", "Player", "Web", "NDI" })
         {
-            Add<RawImage>(name + "Image", Source(name, out CanvasScaler sc));
+            Stretch(Add<RawImage>(name + "Image", Source(name, out CanvasScaler sc)));
             scalers[name] = sc;
         }
 
@@ -231,6 +232,11 @@ public class BellenixScene
         commPanel.inputMovieCmd.onEndEdit.AddListener(t => commPanel.OnValueChangeMovieCmd());
         commPanel.inputServerIP.onEndEdit.AddListener(commPanel.OnSetServerIP);
         commPanel.inputPlayerName.onEndEdit.AddListener(commPanel.OnSetPlayerName);
+        commPanel.inputBaudRate.onEndEdit.AddListener(commPanel.OnSetBaudRate);
+        commPanel.inputServerPort.onEndEdit.AddListener(commPanel.OnSetServerPort);
+        commPanel.inputLatencyMin.onEndEdit.AddListener(commPanel.OnSetLatencyMin);
+        commPanel.inputLatencyMax.onEndEdit.AddListener(commPanel.OnSetLatencyMax);
+        commPanel.inputLatencyInterpo.onEndEdit.AddListener(commPanel.OnSetLatencyinterpo);
 
         arrange = Add<ArrangeController>("ArrangePanel", ui);
         arrange.rectMovieSource = movieSrc;
@@ -277,7 +283,7 @@ public class BellenixScene
         warp.rawWarpWindow = warpWindow;
         warp.rawWarpDesktopLeft = warpLeft;
         warp.rawWarpDesktopRight = warpRight;
-        warp._mediaPlayer = movie._mediaPlayer;
+        warp._mediaPlayer = video._mediaPlayer;
         warp.btnDirImages = Images("Direction", Enum.GetValues(typeof(WarpHandle)).Length, warp.transform);
         warp.objResourcePanels = new[] { Add<RectTransform>("MoviePanel", warp.transform).gameObject, Add<RectTransform>("NumberPanel", warp.transform).gameObject, Add<RectTransform>("ColorPanel", warp.transform).gameObject };
         warp.comboColorList = Add<Combobox>("ColorList", warp.transform);
@@ -337,11 +343,18 @@ public class BellenixScene
         canvas.transform.position = new Vector3(10000, 0, 0);
         ((RectTransform)canvas.transform).sizeDelta = new Vector2(1920, 1080);
         scaler = canvas.gameObject.AddComponent<CanvasScaler>();
-        RectTransform rect = Add<RectTransform>(name + "Source", canvas.transform);
-        rect.anchorMin = Vector2.zero;
-        rect.anchorMax = Vector2.one;
+        return Stretch(Add<RectTransform>(name + "Source", canvas.transform));
+    }
+
+    // A UI element that fills its parent's rect from xMin to xMax of its width (anchors stretched, no margin).
+    static T Stretch<T>(T c, float xMin = 0, float xMax = 1) where T : Component
+    {
+        var rect = (RectTransform)c.transform;
+        rect.anchorMin = new Vector2(xMin, 0);
+        rect.anchorMax = new Vector2(xMax, 1);
         rect.sizeDelta = Vector2.zero;
-        return rect;
+        rect.anchoredPosition = Vector2.zero;
+        return c;
     }
 
     static Image[] Images(string name, int count, Transform parent)
