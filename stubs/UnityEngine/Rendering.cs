@@ -7,13 +7,11 @@ namespace UnityEngine
 {
     public partial class Camera : Behaviour
     {
-        public float fieldOfView = 60f, nearClipPlane = 0.3f, farClipPlane = 1000f, orthographicSize = 5f, depth;
+        public float fieldOfView = 60f, nearClipPlane = 0.3f, orthographicSize = 5f;
         public bool orthographic;
         public int targetDisplay;
         public RenderTexture targetTexture;
         public Rect rect = new Rect(0, 0, 1, 1);
-        public Color backgroundColor = new Color(0.19f, 0.3f, 0.47f, 0);
-        public int cullingMask = -1;
 
         public static Camera main
         {
@@ -35,8 +33,6 @@ namespace UnityEngine
             }
         }
         public Rect pixelRect { get { Vector2 t = Target; return new Rect(rect.x * t.x, rect.y * t.y, rect.width * t.x, rect.height * t.y); } }
-        public int pixelWidth => (int)pixelRect.width;
-        public int pixelHeight => (int)pixelRect.height;
         public float aspect => pixelRect.height > 0 ? pixelRect.width / pixelRect.height : 1f;
 
         // Half extents of the view at view distance z.
@@ -70,7 +66,6 @@ namespace UnityEngine
     public partial class Collider : Component
     {
         public bool enabled = true;
-        public bool isTrigger;
         public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
         {
             hitInfo = default(RaycastHit);
@@ -114,12 +109,10 @@ namespace UnityEngine
 
     public partial class Renderer : Component
     {
-        public bool enabled = true;
-        Material m_Shared, m_Instance;
-        public Material sharedMaterial { get { return m_Instance ?? m_Shared; } set { m_Shared = value; m_Instance = null; } }
+        Material m_Instance;
         public Material material
         {
-            get { if (m_Instance == null) m_Instance = m_Shared != null ? new Material(m_Shared) : new Material((Shader)null); return m_Instance; }
+            get { if (m_Instance == null) m_Instance = new Material((Shader)null); return m_Instance; }
             set { m_Instance = value; }
         }
     }
@@ -133,11 +126,10 @@ namespace UnityEngine
 
     public partial class MeshFilter : Component
     {
-        Mesh m_Shared, m_Instance;
-        public Mesh sharedMesh { get { return m_Instance ?? m_Shared; } set { m_Shared = value; m_Instance = null; } }
+        Mesh m_Instance;
         public Mesh mesh
         {
-            get { if (m_Instance == null) m_Instance = m_Shared != null ? (Mesh)m_Shared.CloneAsset() : new Mesh(); return m_Instance; }
+            get { if (m_Instance == null) m_Instance = new Mesh(); return m_Instance; }
             set { m_Instance = value; }
         }
     }
@@ -149,39 +141,13 @@ namespace UnityEngine
         Color[] m_Colors = new Color[0];
         int[] m_Triangles = new int[0];
         public Mesh() { }
-        public Bounds bounds { get; set; }
         public int vertexCount => m_Vertices.Length;
         public Vector3[] vertices { get { return (Vector3[])m_Vertices.Clone(); } set { m_Vertices = (Vector3[])value.Clone(); } }
         public Vector3[] normals { get { return (Vector3[])m_Normals.Clone(); } set { m_Normals = (Vector3[])value.Clone(); } }
         public Vector2[] uv { get { return (Vector2[])m_Uv.Clone(); } set { m_Uv = (Vector2[])value.Clone(); } }
         public Color[] colors { get { return (Color[])m_Colors.Clone(); } set { m_Colors = (Color[])value.Clone(); } }
-        public Color32[] colors32 { get { return m_Colors.Select(c => (Color32)c).ToArray(); } set { m_Colors = value.Select(c => (Color)c).ToArray(); } }
         public int[] triangles { get { return (int[])m_Triangles.Clone(); } set { m_Triangles = (int[])value.Clone(); } }
-        public void SetVertices(List<Vector3> inVertices) => vertices = inVertices.ToArray();
-        public void SetTriangles(int[] tris, int submesh) => triangles = tris;
-        public void SetTriangles(List<int> tris, int submesh) => triangles = tris.ToArray();
-        public void SetUVs(int channel, List<Vector2> uvs) { if (channel == 0) uv = uvs.ToArray(); }
-        public void SetColors(List<Color> inColors) => colors = inColors.ToArray();
         public void Clear() { m_Vertices = new Vector3[0]; m_Normals = new Vector3[0]; m_Uv = new Vector2[0]; m_Colors = new Color[0]; m_Triangles = new int[0]; }
-        public void RecalculateBounds()
-        {
-            if (m_Vertices.Length == 0) { bounds = default(Bounds); return; }
-            var b = new Bounds(m_Vertices[0], Vector3.zero);
-            foreach (Vector3 v in m_Vertices) b.Encapsulate(v);
-            bounds = b;
-        }
-        public void RecalculateNormals()
-        {
-            var n = new Vector3[m_Vertices.Length];
-            for (int i = 0; i + 2 < m_Triangles.Length; i += 3)
-            {
-                int a = m_Triangles[i], b = m_Triangles[i + 1], c = m_Triangles[i + 2];
-                Vector3 f = Vector3.Cross(m_Vertices[b] - m_Vertices[a], m_Vertices[c] - m_Vertices[a]);
-                n[a] += f; n[b] += f; n[c] += f;
-            }
-            for (int i = 0; i < n.Length; i++) n[i] = n[i].normalized;
-            m_Normals = n;
-        }
         internal override Object CloneAsset()
         {
             var m = (Mesh)base.CloneAsset();
@@ -194,7 +160,6 @@ namespace UnityEngine
     public partial class TextMesh : Component
     {
         public string text = "";
-        public Color color = Color.white;
     }
 
     public partial class Shader : Object
@@ -210,16 +175,9 @@ namespace UnityEngine
         public Material(Material source) { shader = source.shader; m_Name = source.m_Name; m_Props = new Dictionary<string, object>(source.m_Props); }
         public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
         public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
-        public bool HasProperty(string name) => m_Props.ContainsKey(name);
         T Get<T>(string name, T def) => m_Props.TryGetValue(name, out object v) && v is T t ? t : def;
         public void SetColor(string name, Color value) => m_Props[name] = value;
         public Color GetColor(string name) => Get(name, Color.white);
-        public void SetFloat(string name, float value) => m_Props[name] = value;
-        public float GetFloat(string name) => Get(name, 0f);
-        public void SetInt(string name, int value) => m_Props[name] = value;
-        public int GetInt(string name) => Get(name, 0);
-        public void SetVector(string name, Vector4 value) => m_Props[name] = value;
-        public Vector4 GetVector(string name) => Get(name, Vector4.zero);
         public void SetTexture(string name, Texture value) => m_Props[name] = value;
         public Texture GetTexture(string name) => Get<Texture>(name, null);
         internal override Object CloneAsset() => new Material(this) { m_Name = m_Name + "(Clone)" };
@@ -234,25 +192,15 @@ namespace UnityEngine
 
     public partial class Texture2D : Texture
     {
-        Color[] m_Pixels;
         static Texture2D s_White;
-        public Texture2D(int width, int height) { m_Width = width; m_Height = height; m_Pixels = new Color[width * height]; }
-        public static Texture2D whiteTexture { get { if (s_White == null) { s_White = new Texture2D(4, 4); for (int i = 0; i < 16; i++) s_White.m_Pixels[i] = Color.white; } return s_White; } }
+        public Texture2D(int width, int height) { m_Width = width; m_Height = height; }
+        public static Texture2D whiteTexture => s_White ?? (s_White = new Texture2D(4, 4));
         internal static void ResetStatics() { s_White = null; }
-        public Color GetPixel(int x, int y) => m_Pixels[Mathf.Clamp(y, 0, m_Height - 1) * m_Width + Mathf.Clamp(x, 0, m_Width - 1)];
-        public void SetPixel(int x, int y, Color color) { if (x >= 0 && y >= 0 && x < m_Width && y < m_Height) m_Pixels[y * m_Width + x] = color; }
-        public Color[] GetPixels() => (Color[])m_Pixels.Clone();
-        public void SetPixels(Color[] colors) => m_Pixels = (Color[])colors.Clone();
     }
 
     public partial class RenderTexture : Texture
     {
-        public int depth;
-        public RenderTexture(int width, int height, int depth) { m_Width = width; m_Height = height; this.depth = depth; }
-        public bool IsCreated() => created;
-        public bool Create() { created = true; return true; }
-        public void Release() { created = false; }
-        bool created;
+        public RenderTexture(int width, int height, int depth) { m_Width = width; m_Height = height; }
     }
 
     public enum RenderMode { ScreenSpaceOverlay = 0, ScreenSpaceCamera = 1, WorldSpace = 2 }
@@ -266,7 +214,6 @@ namespace UnityEngine
         public int sortingOrder, targetDisplay;
         public RenderMode renderMode { get { return m_RenderMode; } set { m_RenderMode = value; FitScreen(); } }
         public bool isRootCanvas => transform.parent == null || transform.parent.GetComponentInParent<Canvas>() == null;
-        public Canvas rootCanvas { get { Canvas c = this; foreach (Canvas p in GetComponentsInParent<Canvas>()) c = p; return c; } }
         internal override void OnAddedInternal() => FitScreen();
 
         // A root overlay canvas covers its display: world units are screen pixels.
@@ -282,10 +229,5 @@ namespace UnityEngine
         }
     }
 
-    public partial class CanvasRenderer : Component
-    {
-        Color m_Color = Color.white;
-        public void SetColor(Color color) => m_Color = color;
-        public Color GetColor() => m_Color;
-    }
+    public partial class CanvasRenderer : Component { }
 }

@@ -5,8 +5,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum Space { World = 0, Self = 1 }
-
     public partial class Transform : Component, IEnumerable
     {
         internal Vector3 m_LocalPosition;
@@ -35,7 +33,6 @@ namespace UnityEngine
         public Vector3 localPosition { get { return m_LocalPosition; } set { m_LocalPosition = value; } }
         public Quaternion localRotation { get { return m_LocalRotation; } set { m_LocalRotation = value.normalized; } }
         public Vector3 localScale { get { return m_LocalScale; } set { m_LocalScale = value; } }
-        public Vector3 localEulerAngles { get { return m_LocalRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
 
         public Vector3 position
         {
@@ -47,12 +44,9 @@ namespace UnityEngine
             get { return m_Parent == null ? m_LocalRotation : m_Parent.rotation * m_LocalRotation; }
             set { localRotation = m_Parent == null ? value : Quaternion.Inverse(m_Parent.rotation) * value; }
         }
-        public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
         public Vector3 lossyScale => m_Parent == null ? m_LocalScale : Vector3.Scale(m_Parent.lossyScale, m_LocalScale);
 
-        public Vector3 forward { get { return rotation * Vector3.forward; } set { rotation = Quaternion.LookRotation(value); } }
-        public Vector3 right { get { return rotation * Vector3.right; } set { rotation = Quaternion.FromToRotation(Vector3.right, value); } }
-        public Vector3 up { get { return rotation * Vector3.up; } set { rotation = Quaternion.FromToRotation(Vector3.up, value); } }
+        public Vector3 forward => rotation * Vector3.forward;
 
         Vector3 ToParent(Vector3 p) => m_LocalPosition + m_LocalRotation * Vector3.Scale(m_LocalScale, p);
         Vector3 FromParent(Vector3 p)
@@ -63,46 +57,14 @@ namespace UnityEngine
         static float Div(float a, float b) => b == 0 ? 0 : a / b;
 
         public Vector3 TransformPoint(Vector3 p) { p = ToParent(p); return m_Parent == null ? p : m_Parent.TransformPoint(p); }
-        public Vector3 TransformPoint(float x, float y, float z) => TransformPoint(new Vector3(x, y, z));
         public Vector3 InverseTransformPoint(Vector3 p) => FromParent(m_Parent == null ? p : m_Parent.InverseTransformPoint(p));
-        public Vector3 InverseTransformPoint(float x, float y, float z) => InverseTransformPoint(new Vector3(x, y, z));
-        public Vector3 TransformVector(Vector3 v) => TransformPoint(v) - TransformPoint(Vector3.zero);
         public Vector3 InverseTransformVector(Vector3 v) => InverseTransformPoint(v) - InverseTransformPoint(Vector3.zero);
         public Vector3 TransformDirection(Vector3 d) => rotation * d;
-        public Vector3 TransformDirection(float x, float y, float z) => TransformDirection(new Vector3(x, y, z));
-        public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
 
-        public void Translate(Vector3 translation, Space relativeTo = Space.Self) => position += relativeTo == Space.Self ? TransformDirection(translation) : translation;
-        public void Translate(float x, float y, float z, Space relativeTo = Space.Self) => Translate(new Vector3(x, y, z), relativeTo);
-        public void Translate(Vector3 translation, Transform relativeTo) => position += relativeTo != null ? relativeTo.TransformDirection(translation) : translation;
-        public void Rotate(Vector3 eulers, Space relativeTo = Space.Self)
-        {
-            Quaternion q = Quaternion.Euler(eulers);
-            if (relativeTo == Space.Self) localRotation = m_LocalRotation * q;
-            else rotation = q * rotation;
-        }
-        public void Rotate(float x, float y, float z, Space relativeTo = Space.Self) => Rotate(new Vector3(x, y, z), relativeTo);
-        public void Rotate(Vector3 axis, float angle, Space relativeTo = Space.Self)
-        {
-            if (relativeTo == Space.Self) axis = TransformDirection(axis);
-            rotation = Quaternion.AngleAxis(angle, axis) * rotation;
-        }
-        public void RotateAround(Vector3 point, Vector3 axis, float angle)
-        {
-            Quaternion q = Quaternion.AngleAxis(angle, axis);
-            position = point + q * (position - point);
-            rotation = q * rotation;
-        }
         public void LookAt(Vector3 worldPosition, Vector3 worldUp) { Vector3 d = worldPosition - position; if (d != Vector3.zero) rotation = Quaternion.LookRotation(d, worldUp); }
         public void LookAt(Vector3 worldPosition) => LookAt(worldPosition, Vector3.up);
-        public void LookAt(Transform target) => LookAt(target.position, Vector3.up);
-        public void LookAt(Transform target, Vector3 worldUp) => LookAt(target.position, worldUp);
-        public void SetPositionAndRotation(Vector3 position, Quaternion rotation) { this.position = position; this.rotation = rotation; }
 
         public Transform parent { get { return m_Parent; } set { SetParent(value, true); } }
-        public Transform root => m_Parent == null ? this : m_Parent.root;
-        public int childCount => m_Children.Count;
-        public Transform GetChild(int index) => m_Children[index];
         public void SetParent(Transform parent) => SetParent(parent, true);
         public void SetParent(Transform p, bool worldPositionStays)
         {
@@ -124,7 +86,6 @@ namespace UnityEngine
             Engine.ActiveChanged(gameObject, was);
         }
         public bool IsChildOf(Transform p) { for (Transform t = this; t != null; t = t.m_Parent) if (t == p) return true; return false; }
-        public int GetSiblingIndex() => m_Parent == null ? 0 : m_Parent.m_Children.IndexOf(this);
         public void SetSiblingIndex(int index)
         {
             if (m_Parent == null) return;
@@ -132,8 +93,6 @@ namespace UnityEngine
             m_Parent.m_Children.Insert(Math.Max(0, Math.Min(index, m_Parent.m_Children.Count)), this);
         }
         public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
-        public void SetAsFirstSibling() => SetSiblingIndex(0);
-        public void DetachChildren() { foreach (Transform c in m_Children.ToArray()) c.SetParent(null, true); }
 
         public Transform Find(string n)
         {
@@ -226,7 +185,5 @@ namespace UnityEngine
 
         public static bool RectangleContainsScreenPoint(RectTransform rect, Vector2 screenPoint, Camera cam) =>
             ScreenPointToLocalPointInRectangle(rect, screenPoint, cam, out Vector2 p) && rect.rect.Contains(p);
-
-        public static Vector2 WorldToScreenPoint(Camera cam, Vector3 worldPoint) => cam != null ? (Vector2)cam.WorldToScreenPoint(worldPoint) : new Vector2(worldPoint.x, worldPoint.y);
     }
 }

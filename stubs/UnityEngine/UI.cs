@@ -6,45 +6,17 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-    public partial class VertexHelper : IDisposable
+    public partial class VertexHelper
     {
         readonly List<UIVertex> m_Verts = new List<UIVertex>();
         readonly List<int> m_Indices = new List<int>();
         public VertexHelper() { }
-        public int currentVertCount => m_Verts.Count;
-        public int currentIndexCount => m_Indices.Count;
         public void Clear() { m_Verts.Clear(); m_Indices.Clear(); }
         public void AddVert(Vector3 position, Color32 color, Vector4 uv0) =>
-            AddVert(new UIVertex { position = position, color = color, uv0 = uv0, normal = Vector3.back, tangent = new Vector4(1, 0, 0, -1) });
-        public void AddVert(Vector3 position, Color32 color, Vector4 uv0, Vector4 uv1, Vector3 normal, Vector4 tangent) =>
-            AddVert(new UIVertex { position = position, color = color, uv0 = uv0, uv1 = uv1, normal = normal, tangent = tangent });
+            AddVert(new UIVertex { position = position, color = color, uv0 = uv0 });
         public void AddVert(UIVertex v) => m_Verts.Add(v);
         public void AddTriangle(int idx0, int idx1, int idx2) { m_Indices.Add(idx0); m_Indices.Add(idx1); m_Indices.Add(idx2); }
-        public void AddUIVertexQuad(UIVertex[] verts)
-        {
-            int s = m_Verts.Count;
-            for (int i = 0; i < 4; i++) AddVert(verts[i]);
-            AddTriangle(s, s + 1, s + 2);
-            AddTriangle(s + 2, s + 3, s);
-        }
-        public void AddUIVertexTriangleStream(List<UIVertex> verts)
-        {
-            int s = m_Verts.Count;
-            for (int i = 0; i < verts.Count; i++) { m_Verts.Add(verts[i]); m_Indices.Add(s + i); }
-        }
-        public void PopulateUIVertex(ref UIVertex vertex, int i) => vertex = m_Verts[i];
-        public void SetUIVertex(UIVertex vertex, int i) => m_Verts[i] = vertex;
         public void GetUIVertexStream(List<UIVertex> stream) { stream.Clear(); foreach (int i in m_Indices) stream.Add(m_Verts[i]); }
-        public void FillMesh(Mesh mesh)
-        {
-            mesh.Clear();
-            mesh.vertices = m_Verts.ConvertAll(v => v.position).ToArray();
-            mesh.colors32 = m_Verts.ConvertAll(v => v.color).ToArray();
-            mesh.uv = m_Verts.ConvertAll(v => (Vector2)v.uv0).ToArray();
-            mesh.triangles = m_Indices.ToArray();
-            mesh.RecalculateBounds();
-        }
-        public void Dispose() => Clear();
         internal List<UIVertex> Verts => m_Verts;
         internal List<int> Indices => m_Indices;
     }
@@ -71,7 +43,6 @@ namespace UnityEngine.UI
         public virtual bool raycastTarget { get { return m_RaycastTarget; } set { m_RaycastTarget = value; } }
         public RectTransform rectTransform => transform as RectTransform;
         public Canvas canvas => GetComponentInParent<Canvas>();
-        public CanvasRenderer canvasRenderer => GetComponent<CanvasRenderer>();
 
         public virtual void SetAllDirty() { SetVerticesDirty(); SetMaterialDirty(); }
         public virtual void SetVerticesDirty() { if (!m_Destroyed) s_Dirty.Add(this); }
@@ -118,17 +89,13 @@ namespace UnityEngine.UI
         }
     }
 
-    public abstract partial class MaskableGraphic : Graphic
-    {
-        public bool maskable = true;
-    }
+    public abstract partial class MaskableGraphic : Graphic { }
 
     public partial class Image : MaskableGraphic
     {
         public enum Type { Simple = 0, Sliced = 1, Tiled = 2, Filled = 3 }
         [SerializeField] Type m_Type;
         public Type type { get { return m_Type; } set { m_Type = value; SetVerticesDirty(); } }
-        public override Texture mainTexture => m_Material != null && m_Material.mainTexture != null ? m_Material.mainTexture : base.mainTexture;
     }
 
     public partial class RawImage : MaskableGraphic
@@ -136,15 +103,12 @@ namespace UnityEngine.UI
         [SerializeField] Texture m_Texture;
         [SerializeField] Rect m_UVRect = new Rect(0, 0, 1, 1);
         public Texture texture { get { return m_Texture; } set { if (m_Texture == value) return; m_Texture = value; SetAllDirty(); } }
-        public Rect uvRect { get { return m_UVRect; } set { if (m_UVRect == value) return; m_UVRect = value; SetVerticesDirty(); } }
-        public override Texture mainTexture => m_Texture != null ? m_Texture : m_Material != null && m_Material.mainTexture != null ? m_Material.mainTexture : base.mainTexture;
         protected override void OnPopulateMesh(VertexHelper vh) => Quad(vh, m_UVRect);
     }
 
     public partial class Text : MaskableGraphic
     {
         [SerializeField] string m_Text = "";
-        public int fontSize = 14;
         public virtual string text { get { return m_Text; } set { if (m_Text == (value ?? "")) return; m_Text = value ?? ""; SetVerticesDirty(); } }
     }
 
@@ -152,7 +116,6 @@ namespace UnityEngine.UI
     {
         [SerializeField] bool m_Interactable = true;
         public bool interactable { get { return m_Interactable; } set { m_Interactable = value; } }
-        public virtual bool IsInteractable() => m_Interactable && IsActive();
     }
 
     public partial class Slider : Selectable
@@ -166,12 +129,6 @@ namespace UnityEngine.UI
         public float maxValue { get { return m_MaxValue; } set { m_MaxValue = value; Set(m_Value, true); } }
         public bool wholeNumbers { get { return m_WholeNumbers; } set { m_WholeNumbers = value; Set(m_Value, true); } }
         public virtual float value { get { return m_WholeNumbers ? Mathf.Round(m_Value) : m_Value; } set { Set(value, true); } }
-        public float normalizedValue
-        {
-            get { return Mathf.Approximately(m_MinValue, m_MaxValue) ? 0 : Mathf.InverseLerp(m_MinValue, m_MaxValue, value); }
-            set { this.value = Mathf.Lerp(m_MinValue, m_MaxValue, value); }
-        }
-        public virtual void SetValueWithoutNotify(float input) => Set(input, false);
         protected virtual void Set(float input, bool sendCallback)
         {
             float v = Mathf.Clamp(input, Math.Min(m_MinValue, m_MaxValue), Math.Max(m_MinValue, m_MaxValue));
@@ -192,7 +149,6 @@ namespace UnityEngine.UI
         public SubmitEvent onEndEdit { get { return m_OnEndEdit; } set { m_OnEndEdit = value; } }
         public OnChangeEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
         public string text { get { return m_Text; } set { SetText(value, true); } }
-        public void SetTextWithoutNotify(string input) => SetText(input, false);
         void SetText(string value, bool notify)
         {
             value = value ?? "";
