@@ -9,7 +9,7 @@ namespace UnityEngine
 {
     static class Engine
     {
-        internal class PendingInvoke { public MonoBehaviour target; public string method; public float due, repeat; }
+        internal class PendingInvoke { public MonoBehaviour target; public string method; public float due; }
 
         internal static readonly List<GameObject> objects = new List<GameObject>();
         internal static readonly List<(Object obj, float time)> pendingDestroy = new List<(Object, float)>();
@@ -145,8 +145,8 @@ namespace UnityEngine
             foreach (PendingInvoke inv in invokes.ToArray())
             {
                 if (inv.due > Time.time || !invokes.Contains(inv)) continue;
-                if (inv.repeat > 0) inv.due += inv.repeat; else invokes.Remove(inv);
-                if (inv.target.m_Destroyed) { invokes.Remove(inv); continue; }
+                invokes.Remove(inv);
+                if (inv.target.m_Destroyed) continue;
                 if (!Send(inv.target, inv.method)) Debug.LogError("Trying to Invoke method: " + inv.target.GetType().Name + "." + inv.method + " couldn't be called.");
             }
             RunCoroutines(false);

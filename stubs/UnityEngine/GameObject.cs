@@ -25,7 +25,6 @@ namespace UnityEngine
         }
 
         public Transform transform => m_Components.Count > 0 ? (Transform)m_Components[0] : null;
-        public GameObject gameObject => this;
         public string tag { get { return m_Tag; } set { m_Tag = value; } }
         public bool CompareTag(string tag) => m_Tag == tag;
         public bool activeSelf => m_ActiveSelf;
@@ -63,9 +62,7 @@ namespace UnityEngine
 
         public T GetComponent<T>() { foreach (Component c in m_Components) if (c is T t && !c.m_Destroyed) return t; return default(T); }
         public Component GetComponent(Type type) { foreach (Component c in m_Components) if (type.IsInstanceOfType(c) && !c.m_Destroyed) return c; return null; }
-        public bool TryGetComponent<T>(out T component) { component = GetComponent<T>(); return component != null; }
         public T[] GetComponents<T>() => m_Components.Where(c => !c.m_Destroyed).OfType<T>().ToArray();
-        public Component[] GetComponents(Type type) => m_Components.Where(c => !c.m_Destroyed && type.IsInstanceOfType(c)).ToArray();
 
         public T GetComponentInChildren<T>(bool includeInactive = false) { T[] a = GetComponentsInChildren<T>(includeInactive); return a.Length > 0 ? a[0] : default(T); }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
@@ -101,8 +98,5 @@ namespace UnityEngine
                 if (go.activeInHierarchy && (go.m_Name == name || name.Contains('/') && ("/" + go.transform.Path()).EndsWith("/" + name.TrimStart('/')))) return go;
             return null;
         }
-        public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
-        public static GameObject FindGameObjectWithTag(string tag) => Engine.objects.FirstOrDefault(g => g.activeInHierarchy && g.m_Tag == tag);
-        public static GameObject[] FindGameObjectsWithTag(string tag) => Engine.objects.Where(g => g.activeInHierarchy && g.m_Tag == tag).ToArray();
     }
 }

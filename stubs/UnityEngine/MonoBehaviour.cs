@@ -11,8 +11,6 @@ namespace UnityEngine
         [NonSerialized] internal bool m_Awoken, m_Started;
         [NonSerialized] internal readonly List<Coroutine> m_Coroutines = new List<Coroutine>();
 
-        public static void print(object message) => Debug.Log(message);
-
         public Coroutine StartCoroutine(IEnumerator routine) => StartCoroutine(routine, null);
         public Coroutine StartCoroutine(string methodName) => StartCoroutine(methodName, null);
         public Coroutine StartCoroutine(string methodName, object value)
@@ -42,12 +40,7 @@ namespace UnityEngine
         public void StopCoroutine(Coroutine routine) { if (routine != null && routine.m_Owner == this) routine.Stop(); }
         public void StopAllCoroutines() { foreach (Coroutine c in m_Coroutines.ToArray()) c.Stop(); }
 
-        public void Invoke(string methodName, float time) => Engine.invokes.Add(new Engine.PendingInvoke { target = this, method = methodName, due = Time.time + time, repeat = -1 });
-        public void InvokeRepeating(string methodName, float time, float repeatRate) => Engine.invokes.Add(new Engine.PendingInvoke { target = this, method = methodName, due = Time.time + time, repeat = repeatRate });
-        public void CancelInvoke() => Engine.invokes.RemoveAll(i => i.target == (object)this);
-        public void CancelInvoke(string methodName) => Engine.invokes.RemoveAll(i => i.target == (object)this && i.method == methodName);
-        public bool IsInvoking() => Engine.invokes.Exists(i => i.target == (object)this);
-        public bool IsInvoking(string methodName) => Engine.invokes.Exists(i => i.target == (object)this && i.method == methodName);
+        public void Invoke(string methodName, float time) => Engine.invokes.Add(new Engine.PendingInvoke { target = this, method = methodName, due = Time.time + time });
     }
 
     public partial class YieldInstruction { }
@@ -59,7 +52,6 @@ namespace UnityEngine
     }
 
     public sealed partial class WaitForEndOfFrame : YieldInstruction { }
-    public sealed partial class WaitForFixedUpdate : YieldInstruction { }
 
     public sealed partial class Coroutine : YieldInstruction
     {

@@ -18,7 +18,6 @@ namespace UnityEngine
             get { return this is Component c ? c.m_GameObject?.m_Name : m_Name; }
             set { if (this is Component c) c.gameObject.m_Name = value; else m_Name = value; }
         }
-        public int GetInstanceID() => m_InstanceID;
 
         static bool IsNull(Object o) => (object)o == null || o.m_Destroyed;
         public static implicit operator bool(Object exists) => !IsNull(exists);
@@ -30,9 +29,7 @@ namespace UnityEngine
 
         public static void Destroy(Object obj) => Destroy(obj, 0f);
         public static void Destroy(Object obj, float t) { if (!IsNull(obj)) Engine.pendingDestroy.Add((obj, Time.time + t)); }
-        public static void DestroyImmediate(Object obj) => Engine.DestroyNow(obj);
 
-        public static T FindObjectOfType<T>() where T : Object { T[] all = FindObjectsOfType<T>(); return all.Length > 0 ? all[0] : null; }
         public static T[] FindObjectsOfType<T>() where T : Object
         {
             var list = new List<T>();
@@ -47,12 +44,7 @@ namespace UnityEngine
 
         internal virtual Object CloneAsset() { var o = (Object)MemberwiseClone(); o.m_InstanceID = ++s_NextId; o.m_Name = m_Name + "(Clone)"; return o; }
 
-        public static Object Instantiate(Object original) => Instantiate<Object>(original);
-        public static T Instantiate<T>(T original) where T : Object => Cloner.Clone(original, null, false, null, null);
-        public static T Instantiate<T>(T original, Transform parent) where T : Object => Cloner.Clone(original, parent, false, null, null);
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object => Cloner.Clone(original, parent, worldPositionStays, null, null);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => Cloner.Clone(original, null, false, position, rotation);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => Cloner.Clone(original, parent, false, position, rotation);
     }
 
     public partial class Component : Object
@@ -63,14 +55,9 @@ namespace UnityEngine
         public string tag { get { return gameObject.tag; } set { gameObject.tag = value; } }
         public bool CompareTag(string tag) => gameObject.CompareTag(tag);
         public T GetComponent<T>() => gameObject.GetComponent<T>();
-        public Component GetComponent(Type type) => gameObject.GetComponent(type);
-        public bool TryGetComponent<T>(out T component) => gameObject.TryGetComponent(out component);
-        public T[] GetComponents<T>() => gameObject.GetComponents<T>();
         public T GetComponentInChildren<T>(bool includeInactive = false) => gameObject.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => gameObject.GetComponentsInChildren<T>(includeInactive);
         public T GetComponentInParent<T>() => gameObject.GetComponentInParent<T>();
-        public T[] GetComponentsInParent<T>(bool includeInactive = false) => gameObject.GetComponentsInParent<T>(includeInactive);
-        public void SendMessage(string methodName, object value = null) => gameObject.SendMessage(methodName, value);
         internal virtual void OnAddedInternal() { }
     }
 
