@@ -50,8 +50,7 @@ namespace UnityEngine
                 return rt;
             }
             foreach (RequireComponent rc in componentType.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (Type req in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
-                    if (req != null && GetComponent(req) == null) AddComponent(req);
+                if (rc.m_Type0 != null && GetComponent(rc.m_Type0) == null) AddComponent(rc.m_Type0);
             var c = (Component)Activator.CreateInstance(componentType, true);
             c.m_GameObject = this;
             m_Components.Add(c);

@@ -11,9 +11,6 @@ namespace UnityEngine
         public static float time { get; private set; }
         public static float deltaTime { get; private set; }
         public static float unscaledTime => time;
-        public static float unscaledDeltaTime => deltaTime;
-        public static float fixedDeltaTime => UnityHost.FrameTime;
-        public static float realtimeSinceStartup => time;
         public static int frameCount { get; private set; }
         internal static void BeginFrame(float dt) { deltaTime = dt; time += dt; frameCount++; }
         internal static void Reset() { time = 0; deltaTime = 0; frameCount = 0; }
@@ -22,15 +19,9 @@ namespace UnityEngine
     public static partial class Debug
     {
         public static void Log(object message) => Console.WriteLine(Text(message));
-        public static void Log(object message, Object context) => Log(message);
         public static void LogWarning(object message) => Console.WriteLine("Warning: " + Text(message));
-        public static void LogWarning(object message, Object context) => LogWarning(message);
         public static void LogError(object message) => Console.WriteLine("Error: " + Text(message));
-        public static void LogError(object message, Object context) => LogError(message);
         public static void LogException(Exception exception) => Console.WriteLine("Exception: " + exception);
-        public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
-        public static void LogWarningFormat(string format, params object[] args) => LogWarning(string.Format(format, args));
-        public static void LogErrorFormat(string format, params object[] args) => LogError(string.Format(format, args));
         static string Text(object m) => m == null ? "Null" : m.ToString();
     }
 
@@ -58,18 +49,6 @@ namespace UnityEngine
     public static partial class Application
     {
         public static string dataPath { get; internal set; } = Path.Combine(Directory.GetCurrentDirectory(), "Bellenix_Data");
-        public static string persistentDataPath => Path.GetFullPath(Path.Combine(dataPath, "..", "persistent"));
-        public static string streamingAssetsPath => Path.Combine(dataPath, "StreamingAssets");
-        public static bool isPlaying => true;
-        public static bool runInBackground { get; set; }
-        public static int targetFrameRate { get; set; } = -1;
-        public static void Quit() { UnityHost.QuitRequested = true; }
-    }
-
-    public static partial class Screen
-    {
-        public static int width => Display.displays[0].renderingWidth;
-        public static int height => Display.displays[0].renderingHeight;
     }
 
     public partial class Display
@@ -80,14 +59,9 @@ namespace UnityEngine
         public int systemHeight { get; internal set; }
         public int renderingWidth { get; internal set; }
         public int renderingHeight { get; internal set; }
-        public bool active { get; private set; }
 
-        internal Display(int w, int h, bool active) { systemWidth = renderingWidth = w; systemHeight = renderingHeight = h; this.active = active; }
-        internal static Display[] Defaults() => new[] { new Display(1920, 1080, true), new Display(1920, 1080, false) };
-
-        public void Activate() { active = true; }
-        public void Activate(int width, int height, int refreshRate) { renderingWidth = width; renderingHeight = height; active = true; }
-        public void SetRenderingResolution(int w, int h) { renderingWidth = w; renderingHeight = h; }
+        internal Display(int w, int h) { systemWidth = renderingWidth = w; systemHeight = renderingHeight = h; }
+        internal static Display[] Defaults() => new[] { new Display(1920, 1080), new Display(1920, 1080) };
 
         // x, y on the display the host says the mouse is on, z = that display's index.
         public static Vector3 RelativeMouseAt(Vector3 inputMouseCoordinates) => new Vector3(inputMouseCoordinates.x, inputMouseCoordinates.y, UnityHost.MouseDisplay);
@@ -96,8 +70,6 @@ namespace UnityEngine
     public static partial class Physics
     {
         public const int DefaultRaycastLayers = ~(1 << 2);
-        public const int AllLayers = -1;
-        public const int IgnoreRaycastLayer = 1 << 2;
 
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
         {
@@ -105,9 +77,6 @@ namespace UnityEngine
             hitInfo = all.Length > 0 ? all[0] : default(RaycastHit);
             return all.Length > 0;
         }
-        public static bool Raycast(Ray ray, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) => Raycast(ray, out RaycastHit _, maxDistance, layerMask);
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) =>
-            Raycast(new Ray(origin, direction), out hitInfo, maxDistance, layerMask);
 
         // Every hit, nearest first.
         public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
@@ -127,47 +96,26 @@ namespace UnityEngine
     public abstract partial class PropertyAttribute : Attribute { }
 
     [AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = true)]
-    public partial class HeaderAttribute : PropertyAttribute { public readonly string header; public HeaderAttribute(string header) { this.header = header; } }
+    public partial class HeaderAttribute : PropertyAttribute { public HeaderAttribute(string header) { } }
 
     [AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = false)]
-    public partial class TooltipAttribute : PropertyAttribute { public readonly string tooltip; public TooltipAttribute(string tooltip) { this.tooltip = tooltip; } }
+    public partial class TooltipAttribute : PropertyAttribute { public TooltipAttribute(string tooltip) { } }
 
-    public partial class RangeAttribute : PropertyAttribute { public readonly float min, max; public RangeAttribute(float min, float max) { this.min = min; this.max = max; } }
-
-    [AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = true)]
-    public partial class SpaceAttribute : PropertyAttribute { public readonly float height; public SpaceAttribute() : this(8f) { } public SpaceAttribute(float height) { this.height = height; } }
-
-    public partial class TextAreaAttribute : PropertyAttribute
-    {
-        public readonly int minLines, maxLines;
-        public TextAreaAttribute() : this(3, 3) { }
-        public TextAreaAttribute(int minLines, int maxLines) { this.minLines = minLines; this.maxLines = maxLines; }
-    }
+    public partial class RangeAttribute : PropertyAttribute { public RangeAttribute(float min, float max) { } }
 
     [AttributeUsage(AttributeTargets.Field)]
     public sealed partial class SerializeField : Attribute { }
 
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed partial class HideInInspector : Attribute { }
-
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed partial class RequireComponent : Attribute
     {
-        public Type m_Type0, m_Type1, m_Type2;
+        public Type m_Type0;
         public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
-        public RequireComponent(Type requiredComponent, Type requiredComponent2) : this(requiredComponent) { m_Type1 = requiredComponent2; }
-        public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3) : this(requiredComponent, requiredComponent2) { m_Type2 = requiredComponent3; }
     }
 
     [AttributeUsage(AttributeTargets.Class)]
     public sealed partial class AddComponentMenu : Attribute
     {
-        public readonly string componentMenu;
-        public readonly int componentOrder;
-        public AddComponentMenu(string menuName) { componentMenu = menuName; }
-        public AddComponentMenu(string menuName, int order) { componentMenu = menuName; componentOrder = order; }
+        public AddComponentMenu(string menuName) { }
     }
-
-    [AttributeUsage(AttributeTargets.Class)]
-    public sealed partial class DisallowMultipleComponent : Attribute { }
 }

@@ -93,5 +93,4 @@ namespace UnityEngine
         public Color32 color;
         public Vector4 uv0;
     }
-
 }

@@ -9,7 +9,6 @@ namespace UnityEngine
         public static float FrameTime { get; set; } = 1f / 60f;
         public static Vector3 MousePosition { get; set; }
         public static int MouseDisplay { get; set; }
-        public static bool QuitRequested { get; internal set; }
 
         // Drops every object (OnDisable/OnDestroy run), clears invokes, coroutines, time, input, displays and layers.
         public static void Reset(string workingFolder)
@@ -20,14 +19,11 @@ namespace UnityEngine
             MousePosition = Vector3.zero;
             MouseDisplay = 0;
             FrameTime = 1f / 60f;
-            QuitRequested = false;
             Display.displays = Display.Defaults();
             LayerMask.ResetNames();
             UI.Graphic.ResetStatics();
             Texture2D.ResetStatics();
             EventSystems.EventSystem.current = null;
-            Application.runInBackground = false;
-            Application.targetFrameRate = -1;
             Application.dataPath = Path.GetFullPath(Path.Combine(workingFolder, "Bellenix_Data"));
             Directory.CreateDirectory(Application.dataPath);
         }
@@ -45,7 +41,7 @@ namespace UnityEngine
         public static void SetDisplays(params Vector2[] sizes)
         {
             Display.displays = new Display[sizes.Length];
-            for (int i = 0; i < sizes.Length; i++) Display.displays[i] = new Display((int)sizes[i].x, (int)sizes[i].y, i == 0);
+            for (int i = 0; i < sizes.Length; i++) Display.displays[i] = new Display((int)sizes[i].x, (int)sizes[i].y);
         }
 
         public static void SetLayerName(int layer, string name) => LayerMask.names[layer] = name;
