@@ -38,7 +38,6 @@ public class MP_MultiScreen : MonoBehaviour
     public RawImageWarp rawWarpWindow;
     public RawImage imgResource;
     public Texture texResource;
-    public ResourceType curResource = ResourceType.Movie;
     public Text txtInfo;
 
     public CanvasScaler srcCanvasMovieScaler;
@@ -359,7 +358,6 @@ public class MP_MultiScreen : MonoBehaviour
 
     void SetResource(ResourceType type)
     {
-        curResource = type;
         if (rawWarpWindow != null) rawWarpWindow.gameObject.SetActive(type == ResourceType.Window);
         if (imgMovieCopy != null) imgMovieCopy.gameObject.SetActive(type == ResourceType.Movie);
         if (imgResource != null) imgResource.gameObject.SetActive(type == ResourceType.Number || type == ResourceType.Color);

@@ -13,7 +13,6 @@ namespace RenderHeads.Media.AVProVideo
     public enum MediaPathType
     {
         AbsolutePathOrURL,
-        RelativeToDataFolder,
     }
 
     public enum ErrorCode
@@ -26,7 +25,6 @@ namespace RenderHeads.Media.AVProVideo
     {
         public enum EventType
         {
-            MetaDataReady,
             ReadyToPlay,
             Started,
             FirstFrameReady,
@@ -87,13 +85,12 @@ namespace RenderHeads.Media.AVProVideo
             set { volume = Mathf.Clamp01(value); }
         }
 
-        // Times are in seconds. A path may use '\'; a relative one is taken from the current folder or the data folder.
+        // Times are in seconds. A path may use '\'; a relative one is taken from the current folder.
         public bool OpenMedia(MediaPathType pathType, string path, bool autoPlay)
         {
             CloseMedia();
             AutoStart = autoPlay;
             string file = path.Replace('\\', '/');
-            if (pathType == MediaPathType.RelativeToDataFolder) file = Path.Combine(Application.dataPath, file);
             if (!File.Exists(file) || !Mp4Header.Read(file, out duration, out width, out height, out frameRate))
             {
                 Debug.LogError("MediaPlayer: cannot open " + path);
@@ -102,7 +99,6 @@ namespace RenderHeads.Media.AVProVideo
             }
             open = true;
             texture = new Texture2D(width, height);
-            Events.Invoke(this, MediaPlayerEvent.EventType.MetaDataReady, ErrorCode.None);
             Events.Invoke(this, MediaPlayerEvent.EventType.ReadyToPlay, ErrorCode.None);
             Events.Invoke(this, MediaPlayerEvent.EventType.FirstFrameReady, ErrorCode.None);
             if (AutoStart) Play();

@@ -49,10 +49,7 @@ namespace AwesomeCharts
         public LineEntry entry;
     }
 
-    public class ChartValuePopup : MonoBehaviour
-    {
-        public string text = "";
-    }
+    public class ChartValuePopup : MonoBehaviour { }
 
     public class LineChart : MonoBehaviour
     {
@@ -60,7 +57,6 @@ namespace AwesomeCharts
         LineData data = new LineData { DataSets = { new LineDataSet() } };
         public LineEntryIdicator selLineEntryIndicator;
         public ChartValuePopup currentValuePopup;
-        // Cubic Bezier control points of each data set's curve (3 per segment + 1), rebuilt by SetDirty.
         public List<Vector2[]> bezierPoints = new List<Vector2[]>();
 
         public LineData GetChartData()
@@ -68,10 +64,8 @@ namespace AwesomeCharts
             return data;
         }
 
-        public void SetDirty()
-        {
-            bezierPoints = data.DataSets.Select(ControlPoints).ToList();
-        }
+        // Drawing is not done: nothing to redraw.
+        public void SetDirty() { }
 
         public void HideValuePopup()
         {
@@ -85,7 +79,6 @@ namespace AwesomeCharts
                 currentValuePopup = new GameObject("ValuePopup").AddComponent<ChartValuePopup>();
                 currentValuePopup.transform.SetParent(transform);
             }
-            currentValuePopup.text = indicator.entry.Value.ToString("0");
             currentValuePopup.gameObject.SetActive(true);
         }
 

@@ -260,23 +260,21 @@ public class ImageWarpTests
         MP_MultiScreen ms = s.multiScreen;
 
         s.warp.OnSetWindowResource();
-        Assert.Equal(ResourceType.Window, ms.curResource);
         Assert.True(ms.rawWarpWindow.gameObject.activeSelf);
         Assert.False(s.warp.objResourcePanels[0].activeSelf);
 
         s.warp.OnSetMovieResource();
-        Assert.Equal(ResourceType.Movie, ms.curResource);
+        Assert.False(ms.rawWarpWindow.gameObject.activeSelf);
         Assert.Equal(ResourceType.Movie, s.warp.curRscType);
         Assert.True(s.warp.objResourcePanels[0].activeSelf);
 
         s.warp.switchImage.IsOn = true;
-        Assert.Equal(ResourceType.Number, ms.curResource);
+        Assert.True(ms.imgResource.gameObject.activeSelf);
         Assert.Same(ms.texResource, ms.imgResource.texture);
         Assert.True(s.warp.objResourcePanels[1].activeSelf);
 
         s.warp.comboColorList.ListView.Select((int)ToolColorType.Blue);
         s.warp.switchColor.IsOn = true;
-        Assert.Equal(ResourceType.Color, ms.curResource);
         Assert.Equal(Color.blue, ms.imgResource.color);
         Assert.True(s.warp.objResourcePanels[2].activeSelf);
         Assert.False(s.warp.switchImage.IsOn);
