@@ -80,9 +80,6 @@ public class BellenixScene
 
     void Create()
     {
-        UnityHost.SetLayerName(PlacementLayer, "Placement");
-        UnityHost.SetLayerName(GroundLayer, "Ground");
-        UnityHost.SetLayerName(DeformPointLayer, "DeformPoint");
         root = new GameObject("Scene");
         root.SetActive(false);
         prefabs = new GameObject("Prefabs");

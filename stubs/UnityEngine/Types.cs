@@ -76,13 +76,6 @@ namespace UnityEngine
     public partial struct LayerMask
     {
         int m_Mask;
-        internal static readonly string[] names = new string[32];
-        internal static void ResetNames()
-        {
-            Array.Clear(names);
-            names[0] = "Default"; names[1] = "TransparentFX"; names[2] = "Ignore Raycast"; names[4] = "Water"; names[5] = "UI";
-        }
-        static LayerMask() { ResetNames(); }
         public int value { get { return m_Mask; } set { m_Mask = value; } }
         public static implicit operator int(LayerMask mask) => mask.m_Mask;
         public static implicit operator LayerMask(int i) => new LayerMask { m_Mask = i };

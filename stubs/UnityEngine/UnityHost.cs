@@ -10,7 +10,7 @@ namespace UnityEngine
         public static Vector3 MousePosition { get; set; }
         public static int MouseDisplay { get; set; }
 
-        // Drops every object (OnDisable/OnDestroy run), clears invokes, coroutines, time, input, displays and layers.
+        // Drops every object (OnDisable/OnDestroy run), clears invokes, coroutines, time, input and displays.
         public static void Reset(string workingFolder)
         {
             Engine.Clear();
@@ -20,7 +20,6 @@ namespace UnityEngine
             MouseDisplay = 0;
             FrameTime = 1f / 60f;
             Display.displays = Display.Defaults();
-            LayerMask.ResetNames();
             UI.Graphic.ResetStatics();
             Texture2D.ResetStatics();
             EventSystems.EventSystem.current = null;
@@ -43,7 +42,5 @@ namespace UnityEngine
             Display.displays = new Display[sizes.Length];
             for (int i = 0; i < sizes.Length; i++) Display.displays[i] = new Display((int)sizes[i].x, (int)sizes[i].y);
         }
-
-        public static void SetLayerName(int layer, string name) => LayerMask.names[layer] = name;
     }
 }
