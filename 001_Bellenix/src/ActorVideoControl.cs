@@ -631,6 +631,7 @@ public class ActorVideoControl : MonoBehaviour
             if (_mediaPlayerDshow && _videoSeekSlider && _videoSeekSlider.ValueMin != _setVideoSeekSliderValue)
             {
                 _mediaPlayerDshow.Control.Seek(_videoSeekSlider.ValueMin * _mediaPlayerDshow.Info.GetDuration());
+                _setVideoSeekSliderValue = _videoSeekSlider.ValueMin;
             }
 
         }
@@ -639,6 +640,7 @@ public class ActorVideoControl : MonoBehaviour
             if (_mediaPlayer && _videoSeekSlider && _videoSeekSlider.ValueMin != _setVideoSeekSliderValue)
             {
                 _mediaPlayer.Control.Seek(_videoSeekSlider.ValueMin * _mediaPlayer.Info.GetDuration());
+                _setVideoSeekSliderValue = _videoSeekSlider.ValueMin;
             }
         }
 

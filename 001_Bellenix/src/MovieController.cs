@@ -108,6 +108,7 @@ public class MovieController : MonoBehaviour
         if (_mediaPlayer && _videoSeekSlider && _videoSeekSlider.value != _setVideoSeekSliderValue)
         {
             _mediaPlayer.Control.Seek(_videoSeekSlider.value * _mediaPlayer.Info.GetDuration());
+            _setVideoSeekSliderValue = _videoSeekSlider.value;
         }
     }
     public void OnVideoSliderDown()

@@ -259,6 +259,8 @@ public class VideoTests
         s.video._videoSeekSlider.ValueMin = 0.5f;
         s.Run(5);
         Assert.Equal(500, Ms(p), 3);
+        s.video._videoSeekSlider.ValueMin = 0;
+        Assert.Equal(0, Ms(p));
         Raise(s.video._videoSeekSlider, EventTriggerType.PointerUp);
         Assert.True(p.Control.IsPlaying());
     }
@@ -351,6 +353,8 @@ public class VideoTests
         Assert.False(p.Control.IsPlaying());
         mc._videoSeekSlider.value = 0.25f;
         Assert.Equal(250, Ms(p), 3);
+        mc._videoSeekSlider.value = 0;
+        Assert.Equal(0, Ms(p));
         Raise(mc._videoSeekSlider, EventTriggerType.PointerUp);
         Assert.True(p.Control.IsPlaying());
 
