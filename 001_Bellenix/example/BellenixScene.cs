@@ -117,6 +117,11 @@ public class BellenixScene
         screenManager.waitMediaPlayer = Add<MediaPlayer>("WaitMediaPlayer", r);
         Group(Widgets(screenManager).switch4KMore, screenManager.switch4KLess);
         screenManager.switchFolderAlbum.OnValueChanged.AddListener(screenManager.OnSetMovieFolderStatus);
+        screenManager.switch4KMore.OnValueChanged.AddListener(screenManager.OnSet4KMore);
+        screenManager.switch4KLess.OnValueChanged.AddListener(screenManager.OnSet4KLess);
+        screenManager.switchMovieLoop.IsOn = true;
+        screenManager.switchMovieLoop.OnValueChanged.AddListener(screenManager.OnSetMovieLoop);
+        screenManager.switchWaitMovie.OnValueChanged.AddListener(screenManager.OnSetWaitMovie);
 
         // Video: the two players of ActorVideoControl, shown by videoGUI on the movie source and videoGUISmall in the UI.
         video = Add<ActorVideoControl>("VideoPanel", ui);

@@ -148,6 +148,37 @@ public class ScreenManager2 : MonoBehaviour
         MappingDataManager.Instance.strNDIName = ndiName;
     }
 
+    // 4K 스위치 쌍: 다음 영상을 여는 플레이어 (켜짐 = DirectShow)
+    public void OnSet4KMore(bool on)
+    {
+        using4KApi = on;
+        if (on)
+        {
+            ActorVideoControl.Instance.OnSetVideoApiForDirectShow();
+        }
+        else
+        {
+            ActorVideoControl.Instance.OnSetVideoApiForWindow();
+        }
+    }
+
+    public void OnSet4KLess(bool on)
+    {
+        OnSet4KMore(!on);
+    }
+
+    // 반복 재생: 저장값과 재생 중인 영상 (폴더 재생은 영상마다 반복 없음)
+    public void OnSetMovieLoop(bool on)
+    {
+        MappingDataManager.Instance.isLoopMovie = on;
+        ActorVideoControl.Instance.OnSetNetPLayLoop(on && !bLoadFolderMovie);
+    }
+
+    public void OnSetWaitMovie(bool on)
+    {
+        MappingDataManager.Instance.isWaitMovie = on;
+    }
+
     /// <summary>
     /// 단일 영상: bLoadMovie 이면 mediapath 를 열고 재생
     /// </summary>

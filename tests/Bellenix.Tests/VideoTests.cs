@@ -85,6 +85,24 @@ public class VideoTests
     }
 
     [Fact]
+    public void AV1_4KSwitchPlaysTheNextMovieOnThe4KPlayer()
+    {
+        var s = Scene(open: false);
+        s.screenManager.switch4KMore.IsOn = true;
+        s.screenManager.bLoadMovie = true;
+        s.screenManager.mediapath = Clip;
+        s.screenManager.OnSetVideFile();
+        Assert.True(s.video._mediaPlayerDshow.Control.IsPlaying());
+        Assert.Same(s.video._mediaPlayerDshow, s.video.videoGUI._mediaPlayer);
+        Assert.Null(s.video._mediaPlayer.TextureProducer);
+
+        s.screenManager.switch4KLess.IsOn = true;
+        Assert.False(s.screenManager.using4KApi);
+        Assert.False(s.video._mediaPlayerDshow.Control.IsPlaying());
+        Assert.Same(s.video._mediaPlayer, s.video.videoGUI._mediaPlayer);
+    }
+
+    [Fact]
     public void AV1_OpenMissingFile_Fails()
     {
         var s = Scene(open: false);
@@ -302,6 +320,34 @@ public class VideoTests
         s.screenManager.OnWaitMovieStop();
         Assert.False(waitPlayer.Control.IsPlaying());
         Assert.Same(p, s.video.videoGUI._mediaPlayer);
+    }
+
+    [Fact]
+    public void AV8_LoopOffAndWaitMovieSwitchesAreSaved_AfterARestartTheMovieEndsReportsAndShowsTheWaitMovie()
+    {
+        string dir = TestFolder.Make();
+        var s = BellenixScene.Build(dir);
+        s.Run(1);
+        TcpListener master = Master(s);
+        s.commPanel.switchRunMode.IsOn = true;
+        var first = master.AcceptTcpClientAsync();
+        Assert.True(first.Wait(5000));
+        first.Result.Dispose();
+        s.screenManager.switchMovieLoop.IsOn = false;
+        s.screenManager.switchWaitMovie.IsOn = true;
+        s.screenManager.OnOpenWaitVideoFile(Clip);
+        s.screenManager.bLoadMovie = true;
+        s.screenManager.mediapath = Clip;
+        s.mappingData.SaveData();
+        Assert.False(DataFile.Load("loopmovie", "..\\data\\mapping.dat", true));
+
+        s = BellenixScene.Build(dir);
+        s.Run(1);
+        Assert.True(s.video._mediaPlayer.Control.IsPlaying());
+        s.Run(65);
+        Assert.Equal("PLAYEND p1", ReadLine(master));
+        Assert.Same(s.screenManager.waitMediaPlayer, s.video.videoGUI._mediaPlayer);
+        Assert.True(s.screenManager.waitMediaPlayer.Control.IsPlaying());
     }
 
     [Theory]
