@@ -225,6 +225,7 @@ public class BellenixScene
         commPanel.switchAckStart.OnValueChanged.AddListener(commPanel.OnSetAckStartData);
         commPanel.switchRunMode.OnValueChanged.AddListener(commPanel.OnSetRunMode);
         commPanel.keyinputModeSwitch.OnValueChanged.AddListener(commPanel.OnSetKeyInputMode);
+        commPanel.switchMovieSynched.OnValueChanged.AddListener(commPanel.OnSetMovieSynched);
         commPanel.inputComPort.onEndEdit.AddListener(commPanel.OnSetComPort);
         commPanel.inputStartData.onEndEdit.AddListener(commPanel.OnSetStartData);
         commPanel.inputEndData.onEndEdit.AddListener(commPanel.OnSetEndData);

@@ -1,3 +1,4 @@
+using System.IO;
 using UIWidgets;
 using UnityEngine;
 using UnityEngine.UI;
@@ -56,6 +57,7 @@ public class CommPanel : MonoBehaviour
     public string movieFullpath1 = "";
     public string movieName2 = "";
     public string movieFullpath2 = "";
+    public Switch switchMovieSynched;
     public Text txtPathNetFileName1;
     public Text txtPathNetFileName2;
 
@@ -133,6 +135,7 @@ public class CommPanel : MonoBehaviour
     public void OnSetAcktData(bool on)
     {
         useAckBool = on;
+        MappingDataManager.Instance.serialCommData.useAckBool = on;
         switchAck.IsOn = on;
     }
 
@@ -196,6 +199,7 @@ public class CommPanel : MonoBehaviour
         // 스위치 이벤트로 다시 들어와도 한 번만 열고 닫음
         bool changed = bStartSerialMode != on;
         bStartSerialMode = on;
+        MappingDataManager.Instance.serialCommData.bStartCommMode = on;
         switchSerialMode.IsOn = on;
         if (!changed)
         {
@@ -263,6 +267,7 @@ public class CommPanel : MonoBehaviour
     {
         bool changed = bStartCommMode != on;
         bStartCommMode = on;
+        MappingDataManager.Instance.commSettingData.bStartCommMode = on;
         switchRunMode.IsOn = on;
         if (!changed)
         {
@@ -279,8 +284,31 @@ public class CommPanel : MonoBehaviour
         }
     }
 
+    // 네트워크 싱크 영상: 켜면 시작할 때 movieFullpath1 재생 (통신 모드일 때)
+    public void OnSetMovieSynched(bool on)
+    {
+        isMovieSynched = on;
+        switchMovieSynched.IsOn = on;
+    }
+
+    // 파일 브라우저가 고른 싱크 영상 경로
+    public void OnOpenNetVideoFile1(string path)
+    {
+        movieFullpath1 = path;
+        movieName1 = Path.GetFileName(path);
+        txtPathNetFileName1.text = path;
+    }
+
+    public void OnOpenNetVideoFile2(string path)
+    {
+        movieFullpath2 = path;
+        movieName2 = Path.GetFileName(path);
+        txtPathNetFileName2.text = path;
+    }
+
     public void OnSetKeyInputMode(bool on)
     {
+        MappingDataManager.Instance.commSettingData.bStartKeyCommMode = on;
         keyinputModeSwitch.IsOn = on;
     }
 

@@ -1017,7 +1017,7 @@ public class MappingDataManager : MonoBehaviour
             CommPanel.Instance.OnSetServerPort(commSettingData.serverPort);
             CommPanel.Instance.OnSetPlayerName(commSettingData.playerName);
             CommPanel.Instance.OnSetRunMode(commSettingData.bStartCommMode);
-            CommPanel.Instance.isMovieSynched = commSettingData.isMovieSynched;
+            CommPanel.Instance.OnSetMovieSynched(commSettingData.isMovieSynched);
             CommPanel.Instance.netMovieCount = commSettingData.netMovieCount;
             CommPanel.Instance.movieName1 = commSettingData.movieName1;
             CommPanel.Instance.movieFullpath1 = commSettingData.movieFullpath1;

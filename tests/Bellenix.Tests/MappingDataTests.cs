@@ -187,6 +187,24 @@ public class MappingDataTests
     }
 
     [Fact]
+    public void MD3_SyncOnAndAChosenNetworkMovie_AfterARestartThatMoviePlays()
+    {
+        string dir = TestFolder.Make();
+        var s = Scene(dir);
+        string clip = Path.Combine(System.AppContext.BaseDirectory, "media", "clip.mp4");
+        s.commPanel.switchRunMode.IsOn = true;
+        s.commPanel.switchMovieSynched.IsOn = true;
+        s.commPanel.OnOpenNetVideoFile1(clip);
+        Assert.Equal(("clip.mp4", clip), (s.commPanel.movieName1, s.commPanel.txtPathNetFileName1.text));
+        s.mappingData.SaveData();
+
+        s = Scene(dir);
+        Assert.True(s.commPanel.switchMovieSynched.IsOn);
+        Assert.Equal("clip.mp4", s.video.OnGetVideoName());
+        Assert.True(s.video.IsMoviePlay());
+    }
+
+    [Fact]
     public void MD3_LoadWithBackupReadsBackupDat()
     {
         var s = Scene();

@@ -93,12 +93,7 @@ public class ShowControlTests
         {
             S.commPanel.txtReadData.text = "";
             Pty.Send(S.serial.startDataBool ? new[] { Hex(S.serial.startData), b, Hex(S.serial.endData) } : new[] { b });
-            var sw = Stopwatch.StartNew();
-            while (S.commPanel.txtReadData.text == "" && sw.ElapsedMilliseconds < 3000)
-            {
-                S.Run(1);
-                Thread.Sleep(2);
-            }
+            RunUntil(S, () => S.commPanel.txtReadData.text != "");
             Assert.Equal("Data:" + b, S.commPanel.txtReadData.text);
             S.Run(1);
         }
@@ -114,6 +109,17 @@ public class ShowControlTests
     }
 
     static double Ms(MediaPlayer p) => p.Control.GetCurrentTime() * 1000;
+
+    // Frames run, with a little time between for the reading threads, until done or 3 s have passed.
+    static void RunUntil(BellenixScene s, Func<bool> done)
+    {
+        var sw = Stopwatch.StartNew();
+        while (!done() && sw.ElapsedMilliseconds < 3000)
+        {
+            s.Run(1);
+            Thread.Sleep(2);
+        }
+    }
 
     [Theory]
     [InlineData(false)]
@@ -218,6 +224,21 @@ public class ShowControlTests
         Assert.Equal(new byte[] { 2, 9, 4 }, r.Pty.Read(3));
         Assert.True(s.video._mediaPlayer.Control.IsPaused());
         Assert.False(s.multiScreen.isRunMode);
+    }
+
+    [Fact]
+    public void SS4_SerialModeAndAckSwitchedOnWithoutASave_PlayIsAckedAndTheEndSendsTheEndFrame()
+    {
+        using var r = new Rig();
+        MediaPlayer p = r.S.video._mediaPlayer;
+        r.S.commPanel.switchAck.IsOn = true;
+        r.Start();
+        Assert.Equal(new byte[] { 1, 9, 3 }, r.Pty.Read(3));
+        r.Cmd(5);
+        RunUntil(r.S, () => p.Control.IsPlaying());
+        Assert.Equal(new byte[] { 1, 5, 3 }, r.Pty.Read(3));
+        r.S.Run(65);
+        Assert.Equal(new byte[] { 1, 9, 3 }, r.Pty.Read(3));
     }
 
     [Fact]
