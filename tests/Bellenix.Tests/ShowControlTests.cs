@@ -323,6 +323,58 @@ public class ShowControlTests
         }
     }
 
+    [Fact]
+    public void Rt_MasterLinesRunOnThePlayer_ANewMasterAddressReconnects()
+    {
+        var s = BellenixScene.Build(TestFolder.Make());
+        s.Run(1);
+        Assert.True(s.video.OpenVideoFile(Path.Combine(AppContext.BaseDirectory, "media", "clip.mp4")));
+        MediaPlayer p = s.video._mediaPlayer;
+        TcpListener master = Listen(), next = Listen();
+        s.commPanel.OnSetServerIP("127.0.0.1");
+        s.commPanel.serverPort = Port(master);
+        s.commPanel.OnSetPlayerName("p1");
+        s.commPanel.switchRunMode.IsOn = true;
+        try
+        {
+            using (TcpClient peer = Accept(master))
+            {
+                var writer = new StreamWriter(peer.GetStream()) { AutoFlush = true };
+                writer.Write("HELLO\nPLAYREADY\n");
+                RunUntil(s, () => p.Control.IsPlaying());
+                Assert.True(p.AudioMuted);
+                s.Run(25);
+                Assert.False(p.Control.IsPlaying());
+                Assert.Equal("PLAYREADY p1", new StreamReader(peer.GetStream()).ReadLine());
+                writer.Write("SYNC 70\n");
+                RunUntil(s, () => Ms(p) > 0);
+                Assert.Equal(95, Ms(p), 3);
+            }
+            s.commPanel.serverPort = Port(next);
+            s.Run(1);
+            using (TcpClient peer = Accept(next))
+            {
+                s.client.SendClientPlayEnd();
+                Assert.Equal("PLAYEND p1", new StreamReader(peer.GetStream()).ReadLine());
+            }
+        }
+        finally
+        {
+            UnityHost.Quit();
+            master.Stop();
+            next.Stop();
+        }
+    }
+
+    static TcpListener Listen()
+    {
+        var l = new TcpListener(IPAddress.Loopback, 0);
+        l.Start();
+        return l;
+    }
+
+    static int Port(TcpListener l) => ((IPEndPoint)l.LocalEndpoint).Port;
+
     static TcpClient Accept(TcpListener l)
     {
         var accept = l.AcceptTcpClientAsync();
