@@ -187,6 +187,20 @@ public class MappingDataTests
     }
 
     [Fact]
+    public void MD3_LoadWithBackupReadsBackupDat()
+    {
+        var s = Scene();
+        s.arrange.OnSetArrangeData(50, 0, 1, 1);
+        s.mappingData.SaveDataBackUp();
+        s.arrange.OnSetArrangeData(60, 0, 1, 1);
+        s.mappingData.SaveData();
+        Assert.True(s.mappingData.LoadData(true));
+        Assert.Equal(50, s.arrange.posX);
+        Assert.True(s.mappingData.LoadData());
+        Assert.Equal(60, s.arrange.posX);
+    }
+
+    [Fact]
     public void MD3_SyncOnAndAChosenNetworkMovie_AfterARestartThatMoviePlays()
     {
         string dir = TestFolder.Make();
@@ -202,20 +216,6 @@ public class MappingDataTests
         Assert.True(s.commPanel.switchMovieSynched.IsOn);
         Assert.Equal("clip.mp4", s.video.OnGetVideoName());
         Assert.True(s.video.IsMoviePlay());
-    }
-
-    [Fact]
-    public void MD3_LoadWithBackupReadsBackupDat()
-    {
-        var s = Scene();
-        s.arrange.OnSetArrangeData(50, 0, 1, 1);
-        s.mappingData.SaveDataBackUp();
-        s.arrange.OnSetArrangeData(60, 0, 1, 1);
-        s.mappingData.SaveData();
-        Assert.True(s.mappingData.LoadData(true));
-        Assert.Equal(50, s.arrange.posX);
-        Assert.True(s.mappingData.LoadData());
-        Assert.Equal(60, s.arrange.posX);
     }
 
     [Fact]

@@ -291,39 +291,6 @@ public class ShowControlTests
     }
 
     [Fact]
-    public void Rt_RunModeConnects_ReadyAndEndLines_ReconnectsAfterMasterDrops()
-    {
-        var s = BellenixScene.Build(TestFolder.Make());
-        s.Run(1);
-        var master = new TcpListener(IPAddress.Loopback, 0);
-        master.Start();
-        s.commPanel.OnSetServerIP("127.0.0.1");
-        s.commPanel.OnSetServerPort(((IPEndPoint)master.LocalEndpoint).Port);
-        s.commPanel.OnSetPlayerName("p1");
-        s.commPanel.switchRunMode.IsOn = true;
-        try
-        {
-            using (TcpClient peer = Accept(master))
-            {
-                s.client.SendClientPlayReady();
-                s.client.SendClientPlayEnd();
-                var reader = new StreamReader(peer.GetStream());
-                Assert.Equal("PLAYREADY p1", reader.ReadLine());
-                Assert.Equal("PLAYEND p1", reader.ReadLine());
-            }
-            Thread.Sleep(100);
-            s.client.SendClientPlayEnd();
-            using (TcpClient peer = Accept(master))
-                Assert.Equal("PLAYEND p1", new StreamReader(peer.GetStream()).ReadLine());
-        }
-        finally
-        {
-            UnityHost.Quit();
-            master.Stop();
-        }
-    }
-
-    [Fact]
     public void Rt_MasterLinesRunOnThePlayer_ANewMasterAddressReconnects()
     {
         var s = BellenixScene.Build(TestFolder.Make());
@@ -374,6 +341,39 @@ public class ShowControlTests
     }
 
     static int Port(TcpListener l) => ((IPEndPoint)l.LocalEndpoint).Port;
+
+    [Fact]
+    public void Rt_RunModeConnects_ReadyAndEndLines_ReconnectsAfterMasterDrops()
+    {
+        var s = BellenixScene.Build(TestFolder.Make());
+        s.Run(1);
+        var master = new TcpListener(IPAddress.Loopback, 0);
+        master.Start();
+        s.commPanel.OnSetServerIP("127.0.0.1");
+        s.commPanel.OnSetServerPort(((IPEndPoint)master.LocalEndpoint).Port);
+        s.commPanel.OnSetPlayerName("p1");
+        s.commPanel.switchRunMode.IsOn = true;
+        try
+        {
+            using (TcpClient peer = Accept(master))
+            {
+                s.client.SendClientPlayReady();
+                s.client.SendClientPlayEnd();
+                var reader = new StreamReader(peer.GetStream());
+                Assert.Equal("PLAYREADY p1", reader.ReadLine());
+                Assert.Equal("PLAYEND p1", reader.ReadLine());
+            }
+            Thread.Sleep(100);
+            s.client.SendClientPlayEnd();
+            using (TcpClient peer = Accept(master))
+                Assert.Equal("PLAYEND p1", new StreamReader(peer.GetStream()).ReadLine());
+        }
+        finally
+        {
+            UnityHost.Quit();
+            master.Stop();
+        }
+    }
 
     static TcpClient Accept(TcpListener l)
     {
