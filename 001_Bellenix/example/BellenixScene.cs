@@ -116,6 +116,11 @@ public class BellenixScene
         screenManager.waitMediaPlayer = Add<MediaPlayer>("WaitMediaPlayer", r);
         Group(Widgets(screenManager).switch4KMore, screenManager.switch4KLess);
         screenManager.switchFolderAlbum.OnValueChanged.AddListener(screenManager.OnSetMovieFolderStatus);
+        screenManager.switch4KMore.OnValueChanged.AddListener(screenManager.OnSet4KMore);
+        screenManager.switch4KLess.OnValueChanged.AddListener(screenManager.OnSet4KLess);
+        screenManager.switchMovieLoop.IsOn = true;
+        screenManager.switchMovieLoop.OnValueChanged.AddListener(screenManager.OnSetMovieLoop);
+        screenManager.switchWaitMovie.OnValueChanged.AddListener(screenManager.OnSetWaitMovie);
 
         // Video: the two players of ActorVideoControl, shown by videoGUI on the movie source and videoGUISmall in the UI.
         video = Add<ActorVideoControl>("VideoPanel", ui);
@@ -220,6 +225,7 @@ public class BellenixScene
         commPanel.switchAckStart.OnValueChanged.AddListener(commPanel.OnSetAckStartData);
         commPanel.switchRunMode.OnValueChanged.AddListener(commPanel.OnSetRunMode);
         commPanel.keyinputModeSwitch.OnValueChanged.AddListener(commPanel.OnSetKeyInputMode);
+        commPanel.switchMovieSynched.OnValueChanged.AddListener(commPanel.OnSetMovieSynched);
         commPanel.inputComPort.onEndEdit.AddListener(commPanel.OnSetComPort);
         commPanel.inputStartData.onEndEdit.AddListener(commPanel.OnSetStartData);
         commPanel.inputEndData.onEndEdit.AddListener(commPanel.OnSetEndData);

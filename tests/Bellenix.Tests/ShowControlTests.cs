@@ -93,12 +93,7 @@ public class ShowControlTests
         {
             S.commPanel.txtReadData.text = "";
             Pty.Send(S.serial.startDataBool ? new[] { Hex(S.serial.startData), b, Hex(S.serial.endData) } : new[] { b });
-            var sw = Stopwatch.StartNew();
-            while (S.commPanel.txtReadData.text == "" && sw.ElapsedMilliseconds < 3000)
-            {
-                S.Run(1);
-                Thread.Sleep(2);
-            }
+            RunUntil(S, () => S.commPanel.txtReadData.text != "");
             Assert.Equal("Data:" + b, S.commPanel.txtReadData.text);
             Thread.Sleep(100); // the reader queues the byte's command just after its log line
             S.Run(1);
@@ -115,6 +110,17 @@ public class ShowControlTests
     }
 
     static double Ms(MediaPlayer p) => p.Control.GetCurrentTime() * 1000;
+
+    // Frames run, with a little time between for the reading threads, until done or 3 s have passed.
+    static void RunUntil(BellenixScene s, Func<bool> done)
+    {
+        var sw = Stopwatch.StartNew();
+        while (!done() && sw.ElapsedMilliseconds < 3000)
+        {
+            s.Run(1);
+            Thread.Sleep(2);
+        }
+    }
 
     [Theory]
     [InlineData(false)]
@@ -222,6 +228,21 @@ public class ShowControlTests
     }
 
     [Fact]
+    public void SS4_SerialModeAndAckSwitchedOnWithoutASave_PlayIsAckedAndTheEndSendsTheEndFrame()
+    {
+        using var r = new Rig();
+        MediaPlayer p = r.S.video._mediaPlayer;
+        r.S.commPanel.switchAck.IsOn = true;
+        r.Start();
+        Assert.Equal(new byte[] { 1, 9, 3 }, r.Pty.Read(3));
+        r.Cmd(5);
+        RunUntil(r.S, () => p.Control.IsPlaying());
+        Assert.Equal(new byte[] { 1, 5, 3 }, r.Pty.Read(3));
+        r.S.Run(65);
+        Assert.Equal(new byte[] { 1, 9, 3 }, r.Pty.Read(3));
+    }
+
+    [Fact]
     public void ByteNoTableHolds_IsLoggedOnly()
     {
         using var r = new Rig();
@@ -269,6 +290,58 @@ public class ShowControlTests
         r.Cmd(5);
         Assert.NotNull(r.S.video._mediaPlayer.TextureProducer);
     }
+
+    [Fact]
+    public void Rt_MasterLinesRunOnThePlayer_ANewMasterAddressReconnects()
+    {
+        var s = BellenixScene.Build(TestFolder.Make());
+        s.Run(1);
+        Assert.True(s.video.OpenVideoFile(Path.Combine(AppContext.BaseDirectory, "media", "clip.mp4")));
+        MediaPlayer p = s.video._mediaPlayer;
+        TcpListener master = Listen(), next = Listen();
+        s.commPanel.OnSetServerIP("127.0.0.1");
+        s.commPanel.serverPort = Port(master);
+        s.commPanel.OnSetPlayerName("p1");
+        s.commPanel.switchRunMode.IsOn = true;
+        try
+        {
+            using (TcpClient peer = Accept(master))
+            {
+                var writer = new StreamWriter(peer.GetStream()) { AutoFlush = true };
+                writer.Write("HELLO\nPLAYREADY\n");
+                RunUntil(s, () => p.Control.IsPlaying());
+                Assert.True(p.AudioMuted);
+                s.Run(25);
+                Assert.False(p.Control.IsPlaying());
+                Assert.Equal("PLAYREADY p1", new StreamReader(peer.GetStream()).ReadLine());
+                writer.Write("SYNC 70\n");
+                RunUntil(s, () => Ms(p) > 0);
+                Assert.Equal(95, Ms(p), 3);
+            }
+            s.commPanel.serverPort = Port(next);
+            s.Run(1);
+            using (TcpClient peer = Accept(next))
+            {
+                s.client.SendClientPlayEnd();
+                Assert.Equal("PLAYEND p1", new StreamReader(peer.GetStream()).ReadLine());
+            }
+        }
+        finally
+        {
+            UnityHost.Quit();
+            master.Stop();
+            next.Stop();
+        }
+    }
+
+    static TcpListener Listen()
+    {
+        var l = new TcpListener(IPAddress.Loopback, 0);
+        l.Start();
+        return l;
+    }
+
+    static int Port(TcpListener l) => ((IPEndPoint)l.LocalEndpoint).Port;
 
     [Fact]
     public void Rt_RunModeConnects_ReadyAndEndLines_ReconnectsAfterMasterDrops()
