@@ -210,24 +210,6 @@ public class ShowControlTests
     }
 
     [Fact]
-    public void SS4_MovieEndSendsEndFrameWithTheSetStartAndEndBytes()
-    {
-        using var r = new Rig(true, "02", "04");
-        BellenixScene s = r.S;
-        s.mappingData.serialCommData.bStartCommMode = true;
-        r.Start();
-        Assert.Equal(new byte[] { 2, 9, 4 }, r.Pty.Read(3));
-        r.Cmd(5);
-        s.Run(31);
-        Assert.True(s.video._mediaPlayer.Control.IsPlaying());
-
-        s.Run(65);
-        Assert.Equal(new byte[] { 2, 9, 4 }, r.Pty.Read(3));
-        Assert.True(s.video._mediaPlayer.Control.IsPaused());
-        Assert.False(s.multiScreen.isRunMode);
-    }
-
-    [Fact]
     public void SS4_SerialModeAndAckSwitchedOnWithoutASave_PlayIsAckedAndTheEndSendsTheEndFrame()
     {
         using var r = new Rig();
@@ -240,6 +222,8 @@ public class ShowControlTests
         Assert.Equal(new byte[] { 1, 5, 3 }, r.Pty.Read(3));
         r.S.Run(65);
         Assert.Equal(new byte[] { 1, 9, 3 }, r.Pty.Read(3));
+        Assert.True(p.Control.IsPaused());
+        Assert.False(r.S.multiScreen.isRunMode);
     }
 
     [Fact]
