@@ -93,12 +93,20 @@ public class MP_MultiScreen : MonoBehaviour
 
     void BuildScreens()
     {
+        string oldKey = builtKey;
         builtKey = BuildKey();
-        // 다시 서는 화면은 설정을 그대로 가진다 (저장/불러오기와 같은 수집과 적용)
+        // 다시 서는 화면은 설정을 그대로 가진다 (저장/불러오기와 같은 수집과 적용). 해상도가 바뀌면 격자점과 코너는 새로 만든다
+        bool sameSize = oldKey != null && oldKey.EndsWith("/" + screen_width + "/" + screen_height);
         List<ScreenGridData> kept = new List<ScreenGridData>();
         foreach (MP_ScreenGrid old in screens)
         {
-            kept.Add(MappingDataManager.Instance.OnGetGridData(old));
+            ScreenGridData d = MappingDataManager.Instance.OnGetGridData(old);
+            if (!sameSize)
+            {
+                d.lsitGrids = null;
+                d.cornerCurveData = null;
+            }
+            kept.Add(d);
             Destroy(old.gameObject);
         }
         screens.Clear();

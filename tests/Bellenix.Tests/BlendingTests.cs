@@ -462,5 +462,11 @@ public class BlendingTests
         MP_ScreenGrid g = s.multiScreen.getActiveScreen();
         Assert.Equal(6, g.COL);
         Assert.Equal((true, 15f, 0.4f), (g.edge_sides[0].isOpen, g.edge_sides[0].edgePercent, g._base_shift_rgb.x));
+
+        // A new resolution keeps the settings but lays fresh grid points over the new size.
+        s.screenManager.OnSetResolution(3);
+        s.Run(1);
+        g = s.multiScreen.getActiveScreen();
+        Assert.Equal((15f, new Vector2(-1920, 1080)), (g.edge_sides[0].edgePercent, g.grid_array.pCol[0].pRow[0].pt));
     }
 }
