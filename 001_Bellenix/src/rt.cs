@@ -105,13 +105,12 @@ public class rt : MonoBehaviour
 
     void SendLine(string line)
     {
-        bool moved = Retarget();
-        string ip = masterIp;
-        int port = masterPort;
+        string ip = CommPanel.Instance.serverIP;
+        int port = CommPanel.Instance.serverPort;
         Run(() =>
         {
-            // 주소가 바뀌었거나 끊긴 연결이면 다시 연결 후 전송
-            if (moved || client == null || !client.Connected)
+            // 끊긴 연결이면 다시 연결 후 전송 (주소가 바뀌면 Update 가 이미 다시 연결함)
+            if (client == null || !client.Connected)
             {
                 Connect(ip, port);
             }
