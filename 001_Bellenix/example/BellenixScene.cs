@@ -96,7 +96,6 @@ public class BellenixScene
 
         // Managers.
         mappingData = Add<MappingDataManager>("MappingDataManager", r);
-        serviceHost = Add<ServiceHost>("ServiceHost", r);
         messages = Add<UIMessageManager>("UIMessageManager", r);
         buttonBase = Widgets(Add<ButtonBase>("ButtonBase", r));
         buttonBase.switchPreview.OnValueChanged.AddListener(buttonBase.OnSetPreview);
@@ -305,6 +304,8 @@ public class BellenixScene
         screenList.GetComponent<KeyValueListView>().OnSelect.AddListener(multiScreen.OnSelectScreen);
         passthrough = Add<MP_InputPassthrough>("MP_InputPassthrough", r);
         startupHider = Add<StartupHider>("ProPanel", ui);
+        // The start's load runs after every panel's own Start, as the scene's script order has it.
+        serviceHost = Add<ServiceHost>("ServiceHost", r);
 
         // Click-to-move demo: a unit on the placement layer, a ground plane behind everything.
         select = Add<Select>("Select", r);

@@ -214,11 +214,11 @@ public class MP_MultiScreen : MonoBehaviour
         p.OnSetBlendPercent2(g.edge_sides[1].edgePercent);
         p.OnSetBlendPercent3(g.edge_sides[2].edgePercent);
         p.OnSetBlendPercent4(g.edge_sides[3].edgePercent);
-        // 감마를 넣으면 기본 곡선이 되므로 곡선 종류는 위에서 읽어 둔 값으로 되돌린다.
-        p.OnSetGamma(g.fScreenGamma);
-        p.OnSetGamma2(g.fScreenGamma2);
-        p.OnSetGamma3(g.fScreenGamma3);
-        p.OnSetGamma4(g.fScreenGamma4);
+        // 감마를 넣으면 기본 곡선 테이블이 되므로 상세 곡선 가장자리는 감마를 넣지 않고 테이블을 그대로 둔다.
+        if (!detail[0]) p.OnSetGamma(g.fScreenGamma);
+        if (!detail[1]) p.OnSetGamma2(g.fScreenGamma2);
+        if (!detail[2]) p.OnSetGamma3(g.fScreenGamma3);
+        if (!detail[3]) p.OnSetGamma4(g.fScreenGamma4);
         p.OnToolSetBlendType(detail[0]);
         p.OnToolSetBlendType2(detail[1]);
         p.OnToolSetBlendType3(detail[2]);

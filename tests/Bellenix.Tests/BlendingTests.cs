@@ -336,6 +336,25 @@ public class BlendingTests
     }
 
     [Fact]
+    public void BP5_ChoosingScreensKeepsADetailEdgesHandPoint()
+    {
+        var s = Scene();
+        s.screenManager.OnSetLayout(2);
+        s.Run(1);
+        var list = s.screenList.GetComponent<UIWidgets.Examples.KeyValueListView>();
+        list.Select(1);
+        s.blending.OnBtnSelDetailBlend2();
+        s.curveEditor.xInputField.text = "70";
+        s.curveEditor.yInputField.text = "25";
+        s.curveEditor.OnAddEntryClick(1);
+        list.Select(0);
+        list.Select(1);
+        Assert.Equal(25, s.multiScreen.getScreenByID(1).charValues2[70].y);
+        Assert.Contains(s.curveEditor.chart2.GetChartData().DataSets[0].Entries, e => e.Position == 70 && e.Value == 25);
+        Assert.Equal(BlendingPanel.BlendType.Detail, s.blending.curBlendType2);
+    }
+
+    [Fact]
     public void BP6_GammaSliderAndButtons_SetBasicCurve()
     {
         var s = Scene();

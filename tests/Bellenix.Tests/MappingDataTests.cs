@@ -210,6 +210,23 @@ public class MappingDataTests
     }
 
     [Fact]
+    public void MD3_AfterARestartADetailEdgeKeepsItsTableAndChart()
+    {
+        string dir = TestFolder.Make();
+        var s = Scene(dir);
+        s.blending.OnBtnSelDetailBlend2();
+        s.curveEditor.xInputField.text = "110";
+        s.curveEditor.yInputField.text = "40";
+        s.curveEditor.OnAddEntryClick(1);
+        s.mappingData.SaveData();
+
+        s = Scene(dir);
+        Assert.Equal(40, s.multiScreen.getActiveScreen().charValues2[110].y);
+        Assert.Contains(s.curveEditor.chart2.GetChartData().DataSets[0].Entries, e => e.Position == 110 && e.Value == 40);
+        Assert.Equal(BlendingPanel.BlendType.Detail, s.blending.curBlendType2);
+    }
+
+    [Fact]
     public void MD3_LoadWithBackupReadsBackupDat()
     {
         var s = Scene();
