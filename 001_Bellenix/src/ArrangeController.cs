@@ -158,9 +158,11 @@ public class ArrangeController : MonoBehaviour
         spinnerWSY.Max = 10;
 
         // Both sources start at offset (0, 0) and scale 1. The window values go first, onto the
-        // rect still selected; the movie rect must be selected before OnSetArrangeData, because its
-        // control updates can reach OnMovePos/OnMoveScale, which write through curSelRect.
+        // window rect through the window panel, whichever panel is current; the movie rect must be
+        // selected before OnSetArrangeData, because its control updates can reach
+        // OnMovePos/OnMoveScale, which write through curSelRect.
         OnSetArrangeDataWin(0, 0, 1, 1);
+        OnSetWindowResource();
         curSelRect = rectMovieSource;
         OnSetArrangeData(0, 0, 1, 1);
 

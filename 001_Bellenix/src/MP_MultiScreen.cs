@@ -129,6 +129,8 @@ public class MP_MultiScreen : MonoBehaviour
         foreach (MP_ScreenGrid grid in screens) grid.UpdateAll(true);
         OnApplyGridDatas(kept.ToArray());
         activeScreenId = Mathf.Clamp(activeScreenId, 0, count - 1);
+        // 가운데/이음 패널은 화면을 세운 레이아웃과 폭을 따른다 (Awake 에서 먼저 세울 때는 아직 없을 수 있다).
+        if (ScreenLayoutController.instance != null) ScreenLayoutController.instance.SetScreenCount(count);
     }
 
     void ApplyGridData(MP_ScreenGrid g, ScreenGridData d)

@@ -75,8 +75,6 @@ public class ScreenManager2 : MonoBehaviour
     public void OnSetLayout(int layoutIndex)
     {
         MP_MultiScreen.Instance.layout = (MP_MultiScreen.ScreenLayout)layoutIndex;
-        // 2~4 화면 레이아웃은 가운데/이음 패널도 그 수에 맞춘다.
-        if (layoutIndex >= 2) ScreenLayoutController.instance.SetScreenCount(layoutIndex);
     }
 
     public void OnSetResolution(int resolutionIndex)

@@ -87,11 +87,24 @@ public class StartTests
     }
 
     [Fact]
-    public void ChoosingLayout3ShowsTheDualCentrePanels()
+    public void SL1_CentrePanelsFollowTheBuiltLayoutAndWidth()
     {
-        var s = Scene();
+        string dir = TestFolder.Make();
+        var s = Scene(dir);
         s.screenManager.OnSetLayout(3);
-        Assert.Equal((false, true), (s.screenLayout.objCenter.activeSelf, s.screenLayout.objDualCenter.activeSelf));
+        s.screenManager.OnSetResolution(0);
+        s.Run(1);
+        s.mappingData.SaveData();
+
+        s = Scene(dir);
+        ScreenLayoutController c = s.screenLayout;
+        Assert.Equal((false, true, 640f, -640f), (c.objCenter.activeSelf, c.objDualCenter.activeSelf, c.recCenterLeft.anchoredPosition.x, c.recCenterRight.anchoredPosition.x));
+        s.screenManager.OnSetResolution(1);
+        s.Run(1);
+        Assert.Equal((960f, -960f), (c.recCenterLeft.anchoredPosition.x, c.recCenterRight.anchoredPosition.x));
+        s.screenManager.OnSetLayout(1);
+        s.Run(1);
+        Assert.False(c.objDualCenter.activeSelf);
     }
 
     [Fact]
@@ -210,6 +223,21 @@ public class StartTests
         Assert.Equal((-70, 15, 1f, 2f), (a.posWinX, a.posWinY, a.scaleWinX, a.scaleWinY));
         Assert.Equal(new Vector2(-70, 15), a.rectWinSource.anchoredPosition);
         Assert.Equal(new Vector3(1, -2, 1), a.rectWinSource.localScale);
+        s.mappingData.OnDeleteSaveFile();
+        Assert.Equal((Vector2.zero, new Vector3(1, -1, 1)), (a.rectWinSource.anchoredPosition, a.rectWinSource.localScale));
+    }
+
+    [Fact]
+    public void AR3_ResetWithTheMoviePanelCurrentPutsTheWindowRectBack()
+    {
+        var s = Scene();
+        ArrangeController a = s.arrange;
+        s.screenManager.OnSetWindowScreen();
+        a.OnSetWindowResource();
+        a.spinnerWX.Value = 260;
+        a.spinnerWSX.Value = 2.5f;
+        Assert.Equal(new Vector2(260, 0), a.rectWinSource.anchoredPosition);
+        a.switchMovie.IsOn = true;
         s.mappingData.OnDeleteSaveFile();
         Assert.Equal((Vector2.zero, new Vector3(1, -1, 1)), (a.rectWinSource.anchoredPosition, a.rectWinSource.localScale));
     }
