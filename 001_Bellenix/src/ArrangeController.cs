@@ -286,9 +286,9 @@ public class ArrangeController : MonoBehaviour
             objArrangeUIs[1].GetComponent<RectTransform>().anchoredPosition = Vector3.zero;
 
 
-            // In any screen type other than Window or Spout, curSelRect keeps whatever it pointed
-            // at before, which may still be the movie rect.
-            if (ScreenManager2.Instance.curScreenType == ScreenType.Window)
+            // Every screen type other than Spout puts the window controls on the window rect, so
+            // they never move the movie rect.
+            if (ScreenManager2.Instance.curScreenType != ScreenType.Spout)
             {
                 curSelRect = rectWinSource;
             }

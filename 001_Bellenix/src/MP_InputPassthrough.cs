@@ -725,6 +725,7 @@ public class MP_InputPassthrough : MonoBehaviour
     {
         if (_sensorMarkers.Count == 0) return;
         float now = Time.unscaledTime;
+        _sensorGone.Clear();
         foreach (KeyValuePair<int, RectTransform> kv in _sensorMarkers)
         {
             if (kv.Value == null) continue;
@@ -735,7 +736,11 @@ public class MP_InputPassthrough : MonoBehaviour
             // hides all of them.
             bool show = eSensor || (seen != null && _sensorMarkerLastSeen.TryGetValue(kv.Key, out last) && (now - last) < markerHoldSeconds);
             if (kv.Value.gameObject.activeSelf != show) kv.Value.gameObject.SetActive(show);
+            // A session gone past the hold does not come back (a new touch has a new id), so its
+            // marker is destroyed rather than kept hidden.
+            if (!show && seen != null) _sensorGone.Add(kv.Key);
         }
+        foreach (int id in _sensorGone) { UnityEngine.Object.Destroy(_sensorMarkers[id].gameObject); _sensorMarkers.Remove(id); _sensorMarkerLastSeen.Remove(id); }
     }
 
     // ------------------------------------------------------------------

@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO.Ports;
 using System.Net.Sockets;
@@ -49,14 +50,14 @@ public class SerialSocket : MonoBehaviour
 
 	/// <summary>
 	/// Filled by ReadThread and drained by ProcessQueue; both queues are shared across the two
-	/// threads with no lock.
+	/// threads, so they are concurrent queues.
 	/// </summary>
-	Queue<string> queue = new Queue<string>();
+	ConcurrentQueue<string> queue = new ConcurrentQueue<string>();
 	/// <summary>
 	/// Holds one entry per queued "play" whose index is below socketCmd.Length; ProcessQueue takes
 	/// one entry for each "play" it handles.
 	/// </summary>
-	Queue<int> queueIdx = new Queue<int>();
+	ConcurrentQueue<int> queueIdx = new ConcurrentQueue<int>();
 	public string strLogData = "";
 	string moviePath = "";
 
@@ -88,8 +89,8 @@ public class SerialSocket : MonoBehaviour
 	public  void StartSerialSocket()
 	{
      
-        // Opens every configured port; if any port fails to open, the method returns and the read
-        // thread is never started.
+        // Opens every configured port; if any port fails to open, the ports already open are closed,
+        // the method returns and the read thread is never started.
         stream = new SerialPort[strComPort.Length];
         int nIdx = 0;
         m_bRunThread = true;
@@ -108,6 +109,7 @@ public class SerialSocket : MonoBehaviour
                 Debug.Log("Error opening port " + e);
                 MP_MultiScreen.Instance.showInfor( "Error opening port " + e,true);
                 CommPanel.Instance.OnDisConnectedSerial();
+                StopSerialSocket();
                 return;
             }
 
@@ -130,7 +132,7 @@ public class SerialSocket : MonoBehaviour
         {
             for (nIdx = 0; nIdx < stream.Length; nIdx++)
             {
-                if (stream[nIdx].IsOpen)
+                if (stream[nIdx] != null && stream[nIdx].IsOpen)
                 {
                     stream[nIdx].Close();
                 }
@@ -196,9 +198,8 @@ public class SerialSocket : MonoBehaviour
         }
 
 
-		if (queue.Count > 0)
+		if (queue.TryDequeue(out string item))
 		{
-			string item = queue.Dequeue();
 			if (item == "stop")
 			{
 				ActorVideoControl.Instance.OnMovieStop();
@@ -210,7 +211,7 @@ public class SerialSocket : MonoBehaviour
 				int movieIdx = -1;
 				if (queueIdx.Count > 0)
 				{
-					movieIdx = queueIdx.Dequeue();
+					queueIdx.TryDequeue(out movieIdx);
 				}
 
 				// The ack sends back the socketData value at the movieCmd index, so socketData,
@@ -276,7 +277,7 @@ public class SerialSocket : MonoBehaviour
         {
             for (nIdx = 0; nIdx < stream.Length; nIdx++)
             {
-                if (stream[nIdx].IsOpen)
+                if (stream[nIdx] != null && stream[nIdx].IsOpen)
                 {
                     stream[nIdx].Close();
                 }
@@ -435,11 +436,12 @@ public class SerialSocket : MonoBehaviour
 			moviePath = movieDir + movieData[findIdx];
 			Debug.Log("<color=green> OnProcessCmd findIdx" + findIdx + " moviePath :" + moviePath + " cmd:" + cmd + "</color>");
 			string _queue = "play";
-			queue.Enqueue(_queue);
+			// The index goes in before its "play", so ProcessQueue never takes the "play" without it.
 			if (findIdx < socketCmd.Length)
 			{
 				queueIdx.Enqueue(findIdx);
 			}
+			queue.Enqueue(_queue);
 		}
 
 	}

@@ -248,6 +248,11 @@ public class ShowControlTests
         Assert.Equal("Disconnected", r.S.commPanel.txtSerialState.text);
         Assert.StartsWith("Error opening port", r.S.multiScreen.txtInfo.text);
         Assert.True(r.S.multiScreen.txtInfo.gameObject.activeSelf);
+
+        // Of several ports, one that fails leaves those after it unmade; stopping still closes the rest.
+        r.S.serial.strComPort = new[] { "COM9", "COM7" };
+        r.S.serial.StartSerialSocket();
+        r.S.serial.StopSerialSocket();
     }
 
     [Fact]

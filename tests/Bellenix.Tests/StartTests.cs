@@ -172,6 +172,13 @@ public class StartTests
         Assert.Equal((100, -40, 3f, 2f), (a.spinnerX.Value, a.sliderY.ValueMin, a.spinnerSX.Value, a.slideScaleY.ValueMin));
         Assert.Equal((100, -40, 3f, 2f), (a.posX, a.posY, a.scaleX, a.scaleY));
 
+        // Desktop capture: the window controls move the window rect, never the movie rect.
+        s.screenManager.OnSeDesktopScreen();
+        a.OnSetWindowResource();
+        a.sliderWY.ValueMin = 60;
+        Assert.Equal(60, a.rectWinSource.anchoredPosition.y);
+        Assert.Equal(new Vector2(100, -40), a.rectMovieSource.anchoredPosition);
+
         s.screenManager.OnSetSpoutScreen();
         a.OnSetWindowResource();
         a.spinnerWSY.Value = 2;

@@ -129,8 +129,8 @@ namespace MouseTracer.Etc_1.AtCursor_Coordi{
                 this.txtBackground_Height.Focus();
                 return;
             }
-            // Only whole numbers pass; "12.5" is rejected and the box cleared, while "-5" passes
-            // because int.TryParse accepts a sign.
+            // Only whole numbers of 0 or more pass; "12.5" and "-5" are rejected and the box cleared,
+            // since a window size cannot be negative.
             if(!this.Is_Number(this.txtBackground_Width.Text)){
                 MessageBox.Show("입력값은 숫자이어야 하며 소숫점이 없는 정수여야 합니다.");
                 this.txtBackground_Width.Text="";
@@ -236,6 +236,9 @@ namespace MouseTracer.Etc_1.AtCursor_Coordi{
 
                 this._Main_Window._Wnd_AtCursor.tbTextX_Location_1.FontWeight=this._Main_Window._Wnd_AtCursor.tbTextX_Location_2.FontWeight=__dlg.Font.Bold?FontWeights.Bold:FontWeights.Regular;
                 this._Main_Window._Wnd_AtCursor.tbTextY_Location_1.FontWeight=this._Main_Window._Wnd_AtCursor.tbTextY_Location_2.FontWeight=__dlg.Font.Bold?FontWeights.Bold:FontWeights.Regular;
+
+                this._Main_Window._Wnd_AtCursor.tbTextX_Location_1.FontStyle=this._Main_Window._Wnd_AtCursor.tbTextX_Location_2.FontStyle=this._Text_FontItalic;
+                this._Main_Window._Wnd_AtCursor.tbTextY_Location_1.FontStyle=this._Main_Window._Wnd_AtCursor.tbTextY_Location_2.FontStyle=this._Text_FontItalic;
 
                 this.txtText_FontName.Text=__dlg.Font.Name.ToString();
             }
@@ -501,14 +504,13 @@ namespace MouseTracer.Etc_1.AtCursor_Coordi{
 
         }
         /// <summary>
-        /// True only when the whole string parses as an Int32; the parsed value itself is
-        /// discarded.
+        /// True only when the whole string parses as an Int32 that is not negative.
         /// </summary>
         private bool Is_Number(string num_string){
 
             int __output=0;
 
-            return int.TryParse(num_string,out __output);
+            return int.TryParse(num_string,out __output) && __output>=0;
         }
 
         /// <summary>
