@@ -228,7 +228,7 @@ public class ArrangeController : MonoBehaviour
         spinnerWSY.Value = d;
 
         // The window values belong on the window/Spout rect, never on the movie rect.
-        if (curArrangeType == eArrangeType.Window && curSelRect != rectMovieSource) OnMoveRect(posWinX, posWinY, scaleWinX, scaleWinY);
+        if (curArrangeType == eArrangeType.Window) OnMoveRect(posWinX, posWinY, scaleWinX, scaleWinY);
     }
 
     // The slider events move the rect only on a change and by the active panel, so applied values are put on it here.
