@@ -86,7 +86,7 @@ public class BlendingTests
     }
 
     [Fact]
-    public void BC1_BasicGraph_DrawsThreePointsAndRewritesTable()
+    public void BasicGraph_DrawsThreePointsAndRewritesTable()
     {
         var s = Scene();
         var g = s.multiScreen.getActiveScreen();
@@ -100,7 +100,7 @@ public class BlendingTests
     }
 
     [Fact]
-    public void BC2_DetailGraph_FromTableThenFromStoredPoints()
+    public void DetailGraph_FromTableThenFromStoredPoints()
     {
         var s = Scene();
         var g = s.multiScreen.getActiveScreen();
@@ -118,7 +118,7 @@ public class BlendingTests
     }
 
     [Fact]
-    public void BC3_PlusMinusAndAdd_EditTheActiveScreensCurve()
+    public void PlusMinusAndAdd_EditTheActiveScreensCurve()
     {
         var s = Scene();
         var g = s.multiScreen.getActiveScreen();
@@ -141,7 +141,7 @@ public class BlendingTests
     }
 
     [Fact]
-    public void BC3_RemoveSelectedPoint_RemovesThatPoint()
+    public void RemoveSelectedPoint_RemovesThatPoint()
     {
         var s = Scene();
         var g = s.multiScreen.getActiveScreen();
@@ -159,7 +159,7 @@ public class BlendingTests
     [Theory]
     [InlineData(0)]
     [InlineData(255)]
-    public void BC3_RemoveFirstOrLastPoint_IsRefused(float x)
+    public void RemoveFirstOrLastPoint_IsRefused(float x)
     {
         var s = Scene();
         var ed = s.curveEditor;
@@ -171,7 +171,7 @@ public class BlendingTests
     }
 
     [Fact]
-    public void BC3_RemoveWithoutSelection_AsksForAPoint()
+    public void RemoveWithoutSelection_AsksForAPoint()
     {
         var s = Scene();
         s.curveEditor.OnSetDetailGraph(true, 0, 3, true);
@@ -181,7 +181,7 @@ public class BlendingTests
     }
 
     [Fact]
-    public void BC4_Refresh_SamplesClampedTableAndSavesPointsOnlyForDetail()
+    public void Refresh_SamplesClampedTableAndSavesPointsOnlyForDetail()
     {
         var s = Scene();
         var g = s.multiScreen.getActiveScreen();
@@ -199,7 +199,7 @@ public class BlendingTests
     }
 
     [Fact]
-    public void BC5_LegacyRefresh_CopiesChartIntoActiveScreenEdge0()
+    public void LegacyRefresh_CopiesChartIntoActiveScreenEdge0()
     {
         var s = Scene();
         s.screenManager.OnSetLayout(2);
@@ -215,7 +215,7 @@ public class BlendingTests
     }
 
     [Fact]
-    public void BC6_StartResetsChartsAndPopupsHide()
+    public void StartResetsChartsAndPopupsHide()
     {
         var s = Scene();
         var charts = new[] { s.curveEditor.chart, s.curveEditor.chart2, s.curveEditor.chart3, s.curveEditor.chart4 };
@@ -230,7 +230,7 @@ public class BlendingTests
     }
 
     [Fact]
-    public void BP1_EdgeSwitches_TurnEdgesAndMasks()
+    public void EdgeSwitches_TurnEdgesAndMasks()
     {
         var s = Scene();
         var g = s.multiScreen.getActiveScreen();
@@ -243,7 +243,7 @@ public class BlendingTests
     }
 
     [Fact]
-    public void BP2_ShowBlending_SwitchShowsAndHidesOverlay()
+    public void ShowBlending_SwitchShowsAndHidesOverlay()
     {
         var s = Scene();
         var blend = s.multiScreen.getActiveScreen().transform.Find("MP_Blend").gameObject;
@@ -256,7 +256,7 @@ public class BlendingTests
     }
 
     [Fact]
-    public void BP3_GridCount_SetsBlendSteps()
+    public void GridCount_SetsBlendSteps()
     {
         var s = Scene();
         var g = s.multiScreen.getActiveScreen();
@@ -271,7 +271,7 @@ public class BlendingTests
     }
 
     [Fact]
-    public void BP4_BlendWidth_AddMinusApply()
+    public void BlendWidth_AddMinusApply()
     {
         var s = Scene();
         var g = s.multiScreen.getActiveScreen();
@@ -301,7 +301,7 @@ public class BlendingTests
     [Theory]
     [InlineData("Korean", "블랜딩 방향을 설정하세요!")]
     [InlineData("English", "Pleae, choose the blending direction !")]
-    public void BP4_ApplyWithEdgeOff_ShowsDirectionMessage(string language, string message)
+    public void ApplyWithEdgeOff_ShowsDirectionMessage(string language, string message)
     {
         var s = Scene();
         string old = LanguageManager.CurrentLanguage;
@@ -314,7 +314,7 @@ public class BlendingTests
     }
 
     [Fact]
-    public void BP5_DetailThenBasic_SwitchesCurveAndTable()
+    public void DetailThenBasic_SwitchesCurveAndTable()
     {
         var s = Scene();
         var g = s.multiScreen.getActiveScreen();
@@ -336,7 +336,7 @@ public class BlendingTests
     }
 
     [Fact]
-    public void BP5_ChoosingScreensKeepsADetailEdgesHandPoint()
+    public void ChoosingScreensKeepsADetailEdgesHandPoint()
     {
         var s = Scene();
         s.screenManager.OnSetLayout(2);
@@ -355,7 +355,7 @@ public class BlendingTests
     }
 
     [Fact]
-    public void BP6_GammaSliderAndButtons_SetBasicCurve()
+    public void GammaSliderAndButtons_SetBasicCurve()
     {
         var s = Scene();
         var g = s.multiScreen.getActiveScreen();
@@ -372,7 +372,7 @@ public class BlendingTests
     }
 
     [Fact]
-    public void BP7_SelectedTab_GivesEdgeAndType()
+    public void SelectedTab_GivesEdgeAndType()
     {
         var s = Scene();
         s.blending.blendTabs.SelectTab("DOWN");
@@ -383,7 +383,7 @@ public class BlendingTests
     }
 
     [Fact]
-    public void CA1_RgbSlidersAndButtons_ReachActiveScreen()
+    public void RgbSlidersAndButtons_ReachActiveScreen()
     {
         var s = Scene();
         var g = s.multiScreen.getActiveScreen();
@@ -397,7 +397,7 @@ public class BlendingTests
     }
 
     [Fact]
-    public void CA2_ToneSlidersAndButtons_ReachActiveScreen()
+    public void ToneSlidersAndButtons_ReachActiveScreen()
     {
         var s = Scene();
         var g = s.multiScreen.getActiveScreen();
@@ -413,7 +413,7 @@ public class BlendingTests
     }
 
     [Fact]
-    public void CA3_ApplyTone_SetsProcessorAndMappingData()
+    public void ApplyTone_SetsProcessorAndMappingData()
     {
         var s = Scene();
         s.colorAdjust.OnSetColorProValue(10, -20, 5, 3);
@@ -425,7 +425,7 @@ public class BlendingTests
     }
 
     [Fact]
-    public void CA4_SetFromDataAndReset()
+    public void SetFromDataAndReset()
     {
         var s = Scene();
         var g = s.multiScreen.getActiveScreen();

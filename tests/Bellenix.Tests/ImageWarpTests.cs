@@ -30,7 +30,7 @@ public class ImageWarpTests
     static Vector2 Uv(Graphic g, int i) => g.BuiltVertices[i].uv0;
 
     [Fact]
-    public void IW1_ImageWarp_DrawsSubdividedGridMovedByCornerOffsets()
+    public void ImageWarp_DrawsSubdividedGridMovedByCornerOffsets()
     {
         var s = BellenixScene.Build(TestFolder.Make());
         ImageWarp w = NewImageWarp(s);
@@ -55,7 +55,7 @@ public class ImageWarpTests
     }
 
     [Fact]
-    public void IW1_UntouchedSceneWarpsAreEvenGrids_MovieCopyOverItsWholeSource()
+    public void UntouchedSceneWarpsAreEvenGrids_MovieCopyOverItsWholeSource()
     {
         var s = BellenixScene.Build(TestFolder.Make());
         s.Run(1);
@@ -67,7 +67,7 @@ public class ImageWarpTests
     }
 
     [Fact]
-    public void IW1_BezierEdges_BendTheEdgeThroughItsHandlesOnlyWhenOn()
+    public void BezierEdges_BendTheEdgeThroughItsHandlesOnlyWhenOn()
     {
         var s = BellenixScene.Build(TestFolder.Make());
         ImageWarp w = NewImageWarp(s);
@@ -88,7 +88,7 @@ public class ImageWarpTests
     }
 
     [Fact]
-    public void IW1_Crop_PullsTheQuadInAndCutsTheUvRange()
+    public void Crop_PullsTheQuadInAndCutsTheUvRange()
     {
         var s = BellenixScene.Build(TestFolder.Make());
         ImageWarp w = NewImageWarp(s);
@@ -105,7 +105,7 @@ public class ImageWarpTests
     [Theory]
     [InlineData(true, false)]
     [InlineData(false, true)]
-    public void IW1_Flip_MirrorsTheUvs(bool flipX, bool flipY)
+    public void Flip_MirrorsTheUvs(bool flipX, bool flipY)
     {
         var s = BellenixScene.Build(TestFolder.Make());
         ImageWarp w = NewImageWarp(s);
@@ -121,7 +121,7 @@ public class ImageWarpTests
     [Theory]
     [InlineData(0f)]
     [InlineData(0.2f)]
-    public void IW2_EveryHandleSetLocallyReadsBackAndMovesTheMesh(float crop)
+    public void EveryHandleSetLocallyReadsBackAndMovesTheMesh(float crop)
     {
         var s = BellenixScene.Build(TestFolder.Make());
         ImageWarp w = NewImageWarp(s);
@@ -143,7 +143,7 @@ public class ImageWarpTests
     }
 
     [Fact]
-    public void IW2_WorldPositionGoesThroughAMovedAndScaledTransform()
+    public void WorldPositionGoesThroughAMovedAndScaledTransform()
     {
         var s = BellenixScene.Build(TestFolder.Make());
         ImageWarp w = NewImageWarp(s);
@@ -161,7 +161,7 @@ public class ImageWarpTests
     }
 
     [Fact]
-    public void IW3_ResetsPutTheValuesBackAndRebuildAtOnce()
+    public void ResetsPutTheValuesBackAndRebuildAtOnce()
     {
         var s = BellenixScene.Build(TestFolder.Make());
         ImageWarp w = NewImageWarp(s);
@@ -192,7 +192,7 @@ public class ImageWarpTests
     }
 
     [Fact]
-    public void MD7_QuickCornerWarpIsSavedAndLoadedWithItsTwelveHandles()
+    public void QuickCornerWarpIsSavedAndLoadedWithItsTwelveHandles()
     {
         string dir = TestFolder.Make();
         var s = BellenixScene.Build(dir);
@@ -216,7 +216,7 @@ public class ImageWarpTests
     }
 
     [Fact]
-    public void SW1_CurveDataSnapshotsAndRestoresTheFourSourceWarps()
+    public void CurveDataSnapshotsAndRestoresTheFourSourceWarps()
     {
         var s = BellenixScene.Build(TestFolder.Make());
         s.Run(2);
@@ -245,7 +245,7 @@ public class ImageWarpTests
     [Theory]
     [InlineData(ScreenType.Movie)]
     [InlineData(ScreenType.Window)]
-    public void SW2_MoveButtonsNudgeTheChosenHandleOfTheCurrentSource(ScreenType type)
+    public void MoveButtonsNudgeTheChosenHandleOfTheCurrentSource(ScreenType type)
     {
         var s = BellenixScene.Build(TestFolder.Make());
         s.Run(2);
@@ -265,7 +265,7 @@ public class ImageWarpTests
     }
 
     [Fact]
-    public void SW3_ResourceSwitchesAndColourReachTheMultiScreen()
+    public void ResourceSwitchesAndColourReachTheMultiScreen()
     {
         var s = BellenixScene.Build(TestFolder.Make());
         s.Run(2);

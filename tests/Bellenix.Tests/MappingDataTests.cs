@@ -54,7 +54,7 @@ public class MappingDataTests
     }
 
     [Fact]
-    public void MD1_MouseSettingIsCreatedWhenMissingAndReadAtAwake()
+    public void MouseSettingIsCreatedWhenMissingAndReadAtAwake()
     {
         string dir = TestFolder.Make();
         var s = Scene(dir);
@@ -82,7 +82,7 @@ public class MappingDataTests
     }
 
     [Fact]
-    public void MD2_SaveWritesEveryKeyWithTheLiveValues()
+    public void SaveWritesEveryKeyWithTheLiveValues()
     {
         var s = Scene();
         SetUp(s);
@@ -126,7 +126,7 @@ public class MappingDataTests
     }
 
     [Fact]
-    public void MD3_LoadAppliesTheSavedSetupToControllersWidgetsAndGrids()
+    public void LoadAppliesTheSavedSetupToControllersWidgetsAndGrids()
     {
         var s = Scene();
         SetUp(s);
@@ -174,7 +174,7 @@ public class MappingDataTests
     [Theory]
     [InlineData(false)]
     [InlineData(true)]
-    public void MD3_SavedAlwaysOnTopIsRestoredWithAndWithoutCustomResolution(bool custom)
+    public void SavedAlwaysOnTopIsRestoredWithAndWithoutCustomResolution(bool custom)
     {
         var s = Scene();
         s.screenManager.OnSetCustomResolution(custom);
@@ -187,7 +187,7 @@ public class MappingDataTests
     }
 
     [Fact]
-    public void MD3_AfterARestartThePanelsShowTheLoadedScreenAndTone()
+    public void AfterARestartThePanelsShowTheLoadedScreenAndTone()
     {
         string dir = TestFolder.Make();
         var s = Scene(dir);
@@ -210,7 +210,7 @@ public class MappingDataTests
     }
 
     [Fact]
-    public void MD3_AfterARestartADetailEdgeKeepsItsTableAndChart()
+    public void AfterARestartADetailEdgeKeepsItsTableAndChart()
     {
         string dir = TestFolder.Make();
         var s = Scene(dir);
@@ -227,7 +227,7 @@ public class MappingDataTests
     }
 
     [Fact]
-    public void MD3_LoadWithBackupReadsBackupDat()
+    public void LoadWithBackupReadsBackupDat()
     {
         var s = Scene();
         s.arrange.OnSetArrangeData(50, 0, 1, 1);
@@ -241,7 +241,7 @@ public class MappingDataTests
     }
 
     [Fact]
-    public void MD3_SyncOnAndAChosenNetworkMovie_AfterARestartThatMoviePlays()
+    public void SyncOnAndAChosenNetworkMovie_AfterARestartThatMoviePlays()
     {
         string dir = TestFolder.Make();
         var s = Scene(dir);
@@ -259,7 +259,7 @@ public class MappingDataTests
     }
 
     [Fact]
-    public void MD4_LoadDataBackUpRewritesMappingDatThreeSecondsLater()
+    public void LoadDataBackUpRewritesMappingDatThreeSecondsLater()
     {
         var s = Scene();
         s.arrange.OnSetArrangeData(50, 0, 1, 1);
@@ -278,7 +278,7 @@ public class MappingDataTests
     }
 
     [Fact]
-    public void MD5_DeleteSaveFileRemovesMappingDatAndResetsControllers()
+    public void DeleteSaveFileRemovesMappingDatAndResetsControllers()
     {
         var s = Scene();
         SetUp(s);
@@ -299,7 +299,7 @@ public class MappingDataTests
     }
 
     [Fact]
-    public void MD6_QueriesAnswerFromTheFiles()
+    public void QueriesAnswerFromTheFiles()
     {
         var s = Scene();
         var m = s.mappingData;
@@ -313,7 +313,7 @@ public class MappingDataTests
     }
 
     [Fact]
-    public void MD7_CurveDataPacksAndUnpacksTheTwelveHandlesInOrder()
+    public void CurveDataPacksAndUnpacksTheTwelveHandlesInOrder()
     {
         var s = Scene();
         NativeImageWarp w = s.multiScreen.getScreenGrids()[0].meshWarp;
@@ -334,7 +334,7 @@ public class MappingDataTests
     }
 
     [Fact]
-    public void MD8_VersionLabelIsWrittenIntoEveryFile()
+    public void VersionLabelIsWrittenIntoEveryFile()
     {
         var s = Scene();
         Assert.NotEqual("", s.versionNumber.Label.text);
@@ -379,7 +379,7 @@ public class MappingDataTests
     }
 
     [Fact]
-    public void ST1_StatisticsDemoSavesLoadsAndDeletes()
+    public void StatisticsDemoSavesLoadsAndDeletes()
     {
         var s = Scene();
         JObject def = File("SaveFile.es3");

@@ -125,7 +125,7 @@ public class ShowControlTests
     [Theory]
     [InlineData(false)]
     [InlineData(true)]
-    public void SS1_SerialModeOpensPortSendsEndFrame_SwitchOffOrQuitCloses(bool quit)
+    public void SerialModeOpensPortSendsEndFrame_SwitchOffOrQuitCloses(bool quit)
     {
         using var r = new Rig();
         r.Start();
@@ -142,7 +142,7 @@ public class ShowControlTests
     [Theory]
     [InlineData(true)]
     [InlineData(false)]
-    public void SS2_SS3_PlayByte_FramedOrNot_OpensMovieAcksAndPlaysHalfSecondLater(bool framed)
+    public void PlayByte_FramedOrNot_OpensMovieAcksAndPlaysHalfSecondLater(bool framed)
     {
         using var r = new Rig(framed);
         BellenixScene s = r.S;
@@ -168,7 +168,7 @@ public class ShowControlTests
     [Theory]
     [InlineData(false)]
     [InlineData(true)]
-    public void SS3_PauseResumesOnPlay_PlayWhilePlayingIgnored_StopShowsWaitMovieOrBlack(bool wait)
+    public void PauseResumesOnPlay_PlayWhilePlayingIgnored_StopShowsWaitMovieOrBlack(bool wait)
     {
         using var r = new Rig();
         BellenixScene s = r.S;
@@ -210,7 +210,7 @@ public class ShowControlTests
     }
 
     [Fact]
-    public void SS4_SerialModeAndAckSwitchedOnWithoutASave_PlayIsAckedAndTheEndSendsTheEndFrame()
+    public void SerialModeAndAckSwitchedOnWithoutASave_PlayIsAckedAndTheEndSendsTheEndFrame()
     {
         using var r = new Rig();
         MediaPlayer p = r.S.video._mediaPlayer;

@@ -22,7 +22,7 @@ public class StartTests
     static bool Flag(MonoBehaviour mb, string name) => (bool)typeof(MonoBehaviour).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(mb);
 
     [Fact]
-    public void B0_ExampleRuns300FramesWritesMouseSettingAndLogsNoException()
+    public void ExampleRuns300FramesWritesMouseSettingAndLogsNoException()
     {
         string dir = TestFolder.Make(), cwd = Environment.CurrentDirectory;
         TextWriter console = Console.Out;
@@ -87,7 +87,7 @@ public class StartTests
     }
 
     [Fact]
-    public void SL1_CentrePanelsFollowTheBuiltLayoutAndWidth()
+    public void CentrePanelsFollowTheBuiltLayoutAndWidth()
     {
         string dir = TestFolder.Make();
         var s = Scene(dir);
@@ -158,7 +158,7 @@ public class StartTests
     }
 
     [Fact]
-    public void AR1_SlidersAndSpinnersMoveTheSelectedRectAndMirror_YFlippedOutsideSpout()
+    public void SlidersAndSpinnersMoveTheSelectedRectAndMirror_YFlippedOutsideSpout()
     {
         var s = Scene();
         ArrangeController a = s.arrange;
@@ -190,7 +190,7 @@ public class StartTests
     }
 
     [Fact]
-    public void AR2_ChoosingASourceShowsItsValuesAndPutsThemOnItsRect()
+    public void ChoosingASourceShowsItsValuesAndPutsThemOnItsRect()
     {
         var s = Scene();
         ArrangeController a = s.arrange;
@@ -217,7 +217,7 @@ public class StartTests
     }
 
     [Fact]
-    public void AR3_LoadedWindowArrangementReachesTheWindowRect()
+    public void LoadedWindowArrangementReachesTheWindowRect()
     {
         string dir = TestFolder.Make();
         var s = Scene(dir);
@@ -235,7 +235,7 @@ public class StartTests
     }
 
     [Fact]
-    public void AR3_ResetWithTheMoviePanelCurrentPutsTheWindowRectBack()
+    public void ResetWithTheMoviePanelCurrentPutsTheWindowRectBack()
     {
         var s = Scene();
         ArrangeController a = s.arrange;

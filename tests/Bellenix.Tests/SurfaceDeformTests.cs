@@ -36,7 +36,7 @@ public class SurfaceDeformTests
     static int Handles(SurfaceDeform d) => d.transRoot.Cast<Transform>().Count();
 
     [Fact]
-    public void SF1_StartBuildsHandlesInTheChosenLayout_StopRemovesThem()
+    public void StartBuildsHandlesInTheChosenLayout_StopRemovesThem()
     {
         var (s, g, f) = Start(DeformType.Step3);
         SurfaceDeform d = s.surfaceDeform;
@@ -61,7 +61,7 @@ public class SurfaceDeformTests
     }
 
     [Fact]
-    public void SF2_SelectByCornerAndByStep_TintsSelectedBlueAndPreviousRed()
+    public void SelectByCornerAndByStep_TintsSelectedBlueAndPreviousRed()
     {
         var (s, g, f) = Start(DeformType.All_Point);
         SurfaceDeform d = s.surfaceDeform;
@@ -81,7 +81,7 @@ public class SurfaceDeformTests
     }
 
     [Fact]
-    public void DP1_SF3_MouseDragOfAHandleDeformsTheScreenGrid()
+    public void MouseDragOfAHandleDeformsTheScreenGrid()
     {
         var (s, g, f) = Start(DeformType.Step3);
         SurfaceDeform d = s.surfaceDeform;
@@ -102,7 +102,7 @@ public class SurfaceDeformTests
     }
 
     [Fact]
-    public void SF3_CornerOnlyLayoutMovesTheWholeGrid_FullGridMovesOnlyTheDraggedVertex()
+    public void CornerOnlyLayoutMovesTheWholeGrid_FullGridMovesOnlyTheDraggedVertex()
     {
         var (s, g, f) = Start(DeformType.Step2);
         DeformPointDragger br = s.surfaceDeform.listDrags[3];
@@ -127,7 +127,7 @@ public class SurfaceDeformTests
     }
 
     [Fact]
-    public void SF4_SetWeightReshapesTheInnerPointsOnTheNextFrame()
+    public void SetWeightReshapesTheInnerPointsOnTheNextFrame()
     {
         var (s, g, f) = Start(DeformType.Step3);
         SurfaceDeform d = s.surfaceDeform;
@@ -143,7 +143,7 @@ public class SurfaceDeformTests
     }
 
     [Fact]
-    public void SF5_RefreshPutsTheHandlesOnTheDeformedShapeWithoutMovingIt()
+    public void RefreshPutsTheHandlesOnTheDeformedShapeWithoutMovingIt()
     {
         var (s, g, f) = Start(DeformType.All_Point);
         SurfaceDeform d = s.surfaceDeform;
@@ -163,7 +163,7 @@ public class SurfaceDeformTests
     }
 
     [Fact]
-    public void SE1_HoverTurnsGreen_LeftClickPicksTheParent_RightClickOnGroundMovesItThere()
+    public void HoverTurnsGreen_LeftClickPicksTheParent_RightClickOnGroundMovesItThere()
     {
         var s = BellenixScene.Build(TestFolder.Make());
         s.Run(2);
@@ -194,7 +194,7 @@ public class SurfaceDeformTests
     }
 
     [Fact]
-    public void SE1_MovingStraightFromOneObjectToAnotherTurnsTheFirstWhiteAgain()
+    public void MovingStraightFromOneObjectToAnotherTurnsTheFirstWhiteAgain()
     {
         var s = BellenixScene.Build(TestFolder.Make());
         s.Run(2);

@@ -51,7 +51,7 @@ public class VideoTests
     [Theory]
     [InlineData(false)]
     [InlineData(true)]
-    public void AV1_OpenVideoFile_OpensOnChosenBackEndAndShowsFormat(bool use4K)
+    public void OpenVideoFile_OpensOnChosenBackEndAndShowsFormat(bool use4K)
     {
         var s = Scene(use4K);
         MediaPlayer chosen = use4K ? s.video._mediaPlayerDshow : s.video._mediaPlayer;
@@ -74,7 +74,7 @@ public class VideoTests
     [InlineData(false, false, true)]
     [InlineData(true, false, false)]
     [InlineData(false, true, false)]
-    public void AV1_Looping_OffForFolderPlaylistOrReplay(bool folder, bool replay, bool loops)
+    public void Looping_OffForFolderPlaylistOrReplay(bool folder, bool replay, bool loops)
     {
         var s = Scene(open: false);
         s.screenManager.bLoadFolderMovie = folder;
@@ -85,7 +85,7 @@ public class VideoTests
     }
 
     [Fact]
-    public void AV1_4KSwitchPlaysTheNextMovieOnThe4KPlayer()
+    public void The4KSwitchPlaysTheNextMovieOnThe4KPlayer()
     {
         var s = Scene(open: false);
         s.screenManager.switch4KMore.IsOn = true;
@@ -103,7 +103,7 @@ public class VideoTests
     }
 
     [Fact]
-    public void AV1_OpenMissingFile_Fails()
+    public void OpenMissingFile_Fails()
     {
         var s = Scene(open: false);
         Assert.False(s.video.OpenVideoFile(Path.Combine(AppContext.BaseDirectory, "media", "none.mp4")));
@@ -113,7 +113,7 @@ public class VideoTests
     }
 
     [Fact]
-    public void AV2_Transport_StateAndPositionFollow()
+    public void Transport_StateAndPositionFollow()
     {
         var s = Scene();
         MediaPlayer p = s.video._mediaPlayer;
@@ -166,7 +166,7 @@ public class VideoTests
     }
 
     [Fact]
-    public void AV2_Rewind4K_LeavesHiddenWindowPlayerStopped()
+    public void Rewind4K_LeavesHiddenWindowPlayerStopped()
     {
         var s = Scene(use4K: true);
         s.video._mediaPlayer.OpenMedia(MediaPathType.AbsolutePathOrURL, Clip, false);
@@ -179,7 +179,7 @@ public class VideoTests
     }
 
     [Fact]
-    public void AV3_StatusNameLengthAndTime()
+    public void StatusNameLengthAndTime()
     {
         var s = Scene(open: false);
         Assert.Equal("None", s.video.OnGetVideoName());
@@ -199,7 +199,7 @@ public class VideoTests
     }
 
     [Fact]
-    public void AV4_PlayReady_MutedPreRollThenStoppedAndReported()
+    public void PlayReady_MutedPreRollThenStoppedAndReported()
     {
         var s = Scene();
         TcpListener master = Master(s);
@@ -219,7 +219,7 @@ public class VideoTests
     [InlineData(-70, -95)]
     [InlineData(30, 0)]
     [InlineData(150, 0)]
-    public void AV5_SyncPlayerTime_CorrectsOnlyDriftBetween50And100Ms(double drift, double moved)
+    public void SyncPlayerTime_CorrectsOnlyDriftBetween50And100Ms(double drift, double moved)
     {
         var s = Scene();
         MediaPlayer p = s.video._mediaPlayer;
@@ -233,7 +233,7 @@ public class VideoTests
     }
 
     [Fact]
-    public void AV5_SyncPlayerPauseTime_PausesThenResumes()
+    public void SyncPlayerPauseTime_PausesThenResumes()
     {
         var s = Scene();
         MediaPlayer p = s.video._mediaPlayer;
@@ -247,7 +247,7 @@ public class VideoTests
     }
 
     [Fact]
-    public void AV6_Volume_FromSliderAndFromData()
+    public void Volume_FromSliderAndFromData()
     {
         var s = Scene();
         Slider slider = s.video.GetComponentInChildren<Slider>();
@@ -266,7 +266,7 @@ public class VideoTests
     }
 
     [Fact]
-    public void AV7_SeekScrub_PausesSeeksAndResumes()
+    public void SeekScrub_PausesSeeksAndResumes()
     {
         var s = Scene();
         MediaPlayer p = s.video._mediaPlayer;
@@ -288,7 +288,7 @@ public class VideoTests
     [InlineData("serial", true)]
     [InlineData("key", true)]
     [InlineData("key", false)]
-    public void AV8_EndOfMovie_DispatchesByModeAndPlaysWaitMovie(string mode, bool wait)
+    public void EndOfMovie_DispatchesByModeAndPlaysWaitMovie(string mode, bool wait)
     {
         var s = Scene();
         TcpListener master = Master(s);
@@ -323,7 +323,7 @@ public class VideoTests
     }
 
     [Fact]
-    public void AV8_LoopOffAndWaitMovieSwitchesAreSaved_AfterARestartTheMovieEndsReportsAndShowsTheWaitMovie()
+    public void LoopOffAndWaitMovieSwitchesAreSaved_AfterARestartTheMovieEndsReportsAndShowsTheWaitMovie()
     {
         string dir = TestFolder.Make();
         var s = BellenixScene.Build(dir);
@@ -386,7 +386,7 @@ public class VideoTests
     }
 
     [Fact]
-    public void MC_MovieController_TransportAndScrub()
+    public void MovieController_TransportAndScrub()
     {
         var s = Scene(open: false);
         MovieController mc = s.movie;
@@ -417,7 +417,7 @@ public class VideoTests
     }
 
     [Fact]
-    public void SW4_WarpTestVideoButtons()
+    public void WarpTestVideoButtons()
     {
         var s = Scene();
         ScreenWarpController w = s.warp;
