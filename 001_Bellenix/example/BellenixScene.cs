@@ -33,7 +33,7 @@ public class BellenixScene
     public ScreenManager2 screenManager;
     public MP_MultiScreen multiScreen;
     public CommPanel commPanel;
-    public rt client;
+    public NetworkSyncClient client;
     public SerialSocket serial;
     public ActorVideoControl video;
     public MovieController movie;
@@ -101,7 +101,7 @@ public class BellenixScene
         buttonBase.switchPreview.OnValueChanged.AddListener(buttonBase.OnSetPreview);
         frameBase = Add<FrameBase>("FrameBase", r);
         layoutColumn = Add<LayoutColumnControl>("LayoutColumnControl", r);
-        client = Add<rt>("rt", r);
+        client = Add<NetworkSyncClient>("NetworkSyncClient", r);
         serial = Add<SerialSocket>("SerialSocket", r);
         windowList = Add<MeshElement>("WindowList", r);
         idle = Add<IdleBehaviour>("IdleBehaviour", r);

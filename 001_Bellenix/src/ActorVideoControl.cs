@@ -299,7 +299,7 @@ public class ActorVideoControl : MonoBehaviour
     void OnMoviePlayReadyComplete()
     {
         OnMovieStop();
-        rt.Instance.SendClientPlayReady();
+        NetworkSyncClient.Instance.SendClientPlayReady();
     }
 
 
@@ -985,7 +985,7 @@ public class ActorVideoControl : MonoBehaviour
                 {
                     //- 뒤로 감기
                     OnMovieRewindPause();
-                    rt.Instance.SendClientPlayEnd();
+                    NetworkSyncClient.Instance.SendClientPlayEnd();
 
                     if (MappingDataManager.Instance.isWaitMovie)
                     {

@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using System.Collections;
 using System.Collections.Generic;
-using sy = ScreenType;
 [System.Serializable]
 public class MP_ROW_PTS
 {
@@ -34,7 +33,7 @@ public class CaptureController : MonoBehaviour
     public RawImage imgTargetLeft;
     public RawImage imgTargetRight;
 
-    public sy curCaptrueType = sy.Window;
+    public ScreenType curCaptrueType = ScreenType.Window;
     public string FindwindowName = "";
 
     bool isValidLeft => uwcTextureLeft.isValid();
@@ -48,7 +47,7 @@ public class CaptureController : MonoBehaviour
 
     public void RefreshTextures()
     {
-        if (curCaptrueType == sy.Desktop)
+        if (curCaptrueType == ScreenType.Desktop)
         {
             // Both desktop sources must be valid before either side is refreshed.
             if (!isValidLeft) return;
@@ -74,7 +73,7 @@ public class CaptureController : MonoBehaviour
                 imgTargetRight.enabled = true;
             }
         }
-        else if (curCaptrueType == sy.Window)
+        else if (curCaptrueType == ScreenType.Window)
         {
             if (!isValidWin) return;
 
@@ -101,34 +100,34 @@ public class CaptureController : MonoBehaviour
         uwcTextureWin.OnStopCapture();
         imgTargetWint.enabled = false;
     }
-    public void OnStopCapture(sy a)
+    public void OnStopCapture(ScreenType a)
     {
-        if (a == sy.Desktop)
+        if (a == ScreenType.Desktop)
         {
             uwcTextureLeft.OnStopCapture();
             uwcTextureRight.OnStopCapture();
             imgTargetLeft.enabled = false;
             imgTargetRight.enabled = false;
         }
-        else if (a == sy.Window)
+        else if (a == ScreenType.Window)
         {
             uwcTextureWin.OnStopCapture();
             imgTargetWint.enabled = false;
         }
     }
-    public void OnReadyCapture(sy a)
+    public void OnReadyCapture(ScreenType a)
     {
-        if (a == sy.Desktop)
+        if (a == ScreenType.Desktop)
         {
             imgTargetLeft.enabled = true;
             imgTargetRight.enabled = true;
         }
-        else if (a == sy.Window)
+        else if (a == ScreenType.Window)
         {
             imgTargetWint.enabled = true;
         }
     }
-    public void OnStartCaptureType(sy a)
+    public void OnStartCaptureType(ScreenType a)
     {
         curCaptrueType = a;
     }
@@ -172,7 +171,7 @@ public class CaptureController : MonoBehaviour
     {
         // Returns an empty string outside window mode or when the stored id no longer matches a
         // window.
-        if (curCaptrueType == sy.Window)
+        if (curCaptrueType == ScreenType.Window)
         {
             var obj = MeshElement.instance.FindWindowByID(findWindowID);
             if (obj != null)
@@ -238,7 +237,7 @@ public class CaptureController : MonoBehaviour
             }
             else
             {
-                OnStopCapture(sy.Window);
+                OnStopCapture(ScreenType.Window);
                 yield return new WaitForSeconds(2);
                 // Restarting through OnStatCaptureLogic stops this coroutine by name, so a closed
                 // window sends the app back to searching with the same title.

@@ -3,7 +3,7 @@ using UIWidgets;
 using UnityEngine;
 using UnityEngine.UI;
 
-// 통신 설정 패널: 시리얼(SerialSocket), 네트워크(rt), 키 입력, 싱크 보정값
+// 통신 설정 패널: 시리얼(SerialSocket), 네트워크(NetworkSyncClient), 키 입력, 싱크 보정값
 public class CommPanel : MonoBehaviour
 {
     [Header(">시리얼 통신")]
@@ -261,7 +261,7 @@ public class CommPanel : MonoBehaviour
     }
 
     /// <summary>
-    /// 네트워크 모드: 마스터 클라이언트(rt) 시작/정지
+    /// 네트워크 모드: 마스터 클라이언트(NetworkSyncClient) 시작/정지
     /// </summary>
     public void OnSetRunMode(bool on)
     {
@@ -276,11 +276,11 @@ public class CommPanel : MonoBehaviour
 
         if (on)
         {
-            rt.Instance.StartClient();
+            NetworkSyncClient.Instance.StartClient();
         }
         else
         {
-            rt.Instance.StopClient();
+            NetworkSyncClient.Instance.StopClient();
         }
     }
 

@@ -7,7 +7,6 @@ using System.Text;
 using UIWidgets.Examples;
 using UnityEngine;
 using UnityEngine.UI;
-using sy = ScreenType;
 
 public class MappingDataManager : MonoBehaviour
 {
@@ -1124,7 +1123,7 @@ public class MappingDataManager : MonoBehaviour
             ScreenManager2.Instance.bLoadFolderMovie = sceenData.bLoadFolder;
             // curScreenType must be set before the source branch below and before the
             // arrange-resource choice, since both test it.
-            ScreenManager2.Instance.curScreenType = (sy)sceenData.screentype;
+            ScreenManager2.Instance.curScreenType = (ScreenType)sceenData.screentype;
 
             if(loadBackup)
             {
@@ -1170,7 +1169,7 @@ public class MappingDataManager : MonoBehaviour
             {
                 // The 4K switch and video API are set only for the Video type, or in the sync
                 // branch above. Other types leave using4KApi unchanged.
-                if (ScreenManager2.Instance.curScreenType == sy.Movie)
+                if (ScreenManager2.Instance.curScreenType == ScreenType.Movie)
                 {
                     ScreenManager2.Instance.OnSetMovieScreen();
 
@@ -1206,55 +1205,55 @@ public class MappingDataManager : MonoBehaviour
                     MP_MultiScreen.Instance.OnStopAllCapture();
 
                 }
-                else if (ScreenManager2.Instance.curScreenType == sy.Desktop)
+                else if (ScreenManager2.Instance.curScreenType == ScreenType.Desktop)
                 {
                     ScreenManager2.Instance.OnSeDesktopScreen();
                     MP_MultiScreen.Instance.OnStartCaptureType(ScreenManager2.Instance.curScreenType);
 
                     ScreenManager2.Instance.OnSetDesktopIndex(sceenData.desktopIndex1, sceenData.desktopIndex2);
-                    MP_MultiScreen.Instance.OnStopCapture(sy.Window);
+                    MP_MultiScreen.Instance.OnStopCapture(ScreenType.Window);
 
                 }
-                else if (ScreenManager2.Instance.curScreenType == sy.Web)
+                else if (ScreenManager2.Instance.curScreenType == ScreenType.Web)
                 {
                     ScreenManager2.Instance.OnSetWebScreen();
-                    MP_MultiScreen.Instance.OnStopCapture(sy.Window);
-                    MP_MultiScreen.Instance.OnStopCapture(sy.Desktop);
+                    MP_MultiScreen.Instance.OnStopCapture(ScreenType.Window);
+                    MP_MultiScreen.Instance.OnStopCapture(ScreenType.Desktop);
                 }
-                else if (ScreenManager2.Instance.curScreenType == sy.Youtube)
+                else if (ScreenManager2.Instance.curScreenType == ScreenType.Youtube)
                 {
                     ScreenManager2.Instance.OnSetYoutubeScreen();
-                    MP_MultiScreen.Instance.OnStopCapture(sy.Window);
-                    MP_MultiScreen.Instance.OnStopCapture(sy.Desktop);
+                    MP_MultiScreen.Instance.OnStopCapture(ScreenType.Window);
+                    MP_MultiScreen.Instance.OnStopCapture(ScreenType.Desktop);
                 }
-                else if (ScreenManager2.Instance.curScreenType == sy.Player)
+                else if (ScreenManager2.Instance.curScreenType == ScreenType.Player)
                 {
                     ScreenManager2.Instance.OnSetPlayerScreen();
-                    MP_MultiScreen.Instance.OnStopCapture(sy.Window);
-                    MP_MultiScreen.Instance.OnStopCapture(sy.Desktop);
+                    MP_MultiScreen.Instance.OnStopCapture(ScreenType.Window);
+                    MP_MultiScreen.Instance.OnStopCapture(ScreenType.Desktop);
                 }
-                else if (ScreenManager2.Instance.curScreenType == sy.Window)
+                else if (ScreenManager2.Instance.curScreenType == ScreenType.Window)
                 {
                     ScreenManager2.Instance.OnSetWindowScreen();
                     MP_MultiScreen.Instance.OnStartCaptureType(ScreenManager2.Instance.curScreenType);
 
                     ScreenManager2.Instance.OnSetWindowName(sceenData.windowName);
-                    MP_MultiScreen.Instance.OnStopCapture(sy.Desktop);
+                    MP_MultiScreen.Instance.OnStopCapture(ScreenType.Desktop);
 
                 }
-                else if (ScreenManager2.Instance.curScreenType == sy.Spout)
+                else if (ScreenManager2.Instance.curScreenType == ScreenType.Spout)
                 {
                     ScreenManager2.Instance.OnSetSpoutScreen();
-                    MP_MultiScreen.Instance.OnStopCapture(sy.Window);
-                    MP_MultiScreen.Instance.OnStopCapture(sy.Desktop);
+                    MP_MultiScreen.Instance.OnStopCapture(ScreenType.Window);
+                    MP_MultiScreen.Instance.OnStopCapture(ScreenType.Desktop);
                 }
-                else if (ScreenManager2.Instance.curScreenType == sy.NDI)
+                else if (ScreenManager2.Instance.curScreenType == ScreenType.NDI)
                 {
                     ScreenManager2.Instance.OnSetNDIScreen();
                     // strNDIName was loaded above, so the NDI name applied here is the saved one.
                     ScreenManager2.Instance.OnSetNDIName( Instance.strNDIName);
-                    MP_MultiScreen.Instance.OnStopCapture(sy.Window);
-                    MP_MultiScreen.Instance.OnStopCapture(sy.Desktop);
+                    MP_MultiScreen.Instance.OnStopCapture(ScreenType.Window);
+                    MP_MultiScreen.Instance.OnStopCapture(ScreenType.Desktop);
                 }
             }
             
@@ -1318,7 +1317,7 @@ public class MappingDataManager : MonoBehaviour
             ArrangeController.Instance.OnSetArrangeData(arrangeData.posX, arrangeData.posY, arrangeData.scaleX, arrangeData.scaleY);
 
             // 창모드 코너, 화면갯수 제한 문제 해결 
-            if (ScreenManager2.Instance.curScreenType == sy.Window)
+            if (ScreenManager2.Instance.curScreenType == ScreenType.Window)
             {
                 // The window source takes its own resource path. Every other source type uses the
                 // movie resource.

@@ -281,7 +281,7 @@ public class ShowControlTests
     }
 
     [Fact]
-    public void Rt_MasterLinesRunOnThePlayer_ANewMasterAddressReconnects()
+    public void NetworkSyncClient_MasterLinesRunOnThePlayer_ANewMasterAddressReconnects()
     {
         var s = BellenixScene.Build(TestFolder.Make());
         s.Run(1);
@@ -333,7 +333,7 @@ public class ShowControlTests
     static int Port(TcpListener l) => ((IPEndPoint)l.LocalEndpoint).Port;
 
     [Fact]
-    public void Rt_RunModeConnects_ReadyAndEndLines_ReconnectsAfterMasterDrops()
+    public void NetworkSyncClient_RunModeConnects_ReadyAndEndLines_ReconnectsAfterMasterDrops()
     {
         var s = BellenixScene.Build(TestFolder.Make());
         s.Run(1);
@@ -366,7 +366,7 @@ public class ShowControlTests
     }
 
     [Fact]
-    public void CommPanel_TypedPortBaudAndLatenciesReachRtSerialAndVideo_TextThatIsNoNumberIsIgnored()
+    public void CommPanel_TypedPortBaudAndLatenciesReachNetworkSyncClientSerialAndVideo_TextThatIsNoNumberIsIgnored()
     {
         var s = BellenixScene.Build(TestFolder.Make());
         s.Run(1);

@@ -26,7 +26,7 @@ public class VideoTests
 
     static void Raise(Component c, EventTriggerType type) => c.GetComponent<EventTrigger>().Raise(type, null);
 
-    // The show-control master: accepts rt's connection and reads one line.
+    // The show-control master: accepts NetworkSyncClient's connection and reads one line.
     static TcpListener Master(BellenixScene s)
     {
         var l = new TcpListener(IPAddress.Loopback, 0);

@@ -12,9 +12,9 @@ using UnityEngine;
 // 보냄: "PLAYREADY <플레이어이름>" (프리롤 끝), "PLAYEND <플레이어이름>" (영상 끝)
 // 받음 (Update 에서 실행): "PLAYREADY" (프리롤 후 PLAYREADY 응답), "SYNC <마스터 시간 ms>",
 //       "PAUSE <ms>" (멈춘 뒤 ms 후 다시 재생), "LOOP ON" / "LOOP OFF"; 그 밖의 줄은 로그만 남김
-public class rt : MonoBehaviour
+public class NetworkSyncClient : MonoBehaviour
 {
-    public static rt Instance;
+    public static NetworkSyncClient Instance;
 
     TcpClient client;
     Task jobs = Task.CompletedTask;
@@ -67,7 +67,7 @@ public class rt : MonoBehaviour
         }
         else
         {
-            Debug.Log("[rt] unknown line : " + line);
+            Debug.Log("[NetworkSyncClient] unknown line : " + line);
         }
     }
 
@@ -116,7 +116,7 @@ public class rt : MonoBehaviour
             }
             byte[] data = Encoding.UTF8.GetBytes(line + "\n");
             client.GetStream().Write(data, 0, data.Length);
-            Debug.Log("[rt] send : " + line);
+            Debug.Log("[NetworkSyncClient] send : " + line);
         });
     }
 
@@ -133,7 +133,7 @@ public class rt : MonoBehaviour
                 }
                 catch (Exception e)
                 {
-                    Debug.Log("[rt] " + e.Message);
+                    Debug.Log("[NetworkSyncClient] " + e.Message);
                     Close();
                 }
             });
