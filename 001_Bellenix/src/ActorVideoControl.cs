@@ -828,7 +828,6 @@ public class ActorVideoControl : MonoBehaviour
                     if (_mediaPlayerDshow.Info.GetDuration() > 0)
                     {
                         dTime = _mediaPlayerDshow.Control.GetCurrentTime() * 1000;
-                        double dTimeLeft = _mediaPlayerDshow.Info.GetDuration();
                         return dTime;
                     }
 
@@ -845,7 +844,6 @@ public class ActorVideoControl : MonoBehaviour
                     if (_mediaPlayer.Info.GetDuration() > 0)
                     {
                         dTime = _mediaPlayer.Control.GetCurrentTime() * 1000;
-                        double dTimeLeft = _mediaPlayer.Info.GetDuration();
                         return dTime;
                     }
 

@@ -37,8 +37,8 @@ public static class DataFile
 
     static string FullPath(string filePath)
     {
-        string p = filePath.Replace('\\', Path.DirectorySeparatorChar).Replace('/', Path.DirectorySeparatorChar);
-        return Path.GetFullPath(Path.Combine(Application.dataPath, p));
+        string relativePath = filePath.Replace('\\', Path.DirectorySeparatorChar).Replace('/', Path.DirectorySeparatorChar);
+        return Path.GetFullPath(Path.Combine(Application.dataPath, relativePath));
     }
 
     static JObject Read(string fullPath)

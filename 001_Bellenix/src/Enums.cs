@@ -21,17 +21,6 @@ public enum eArrangeType
 }
 
 [AttributeUsage(AttributeTargets.Field)]
-public class MaskHintAttribute : Attribute
-{
-    public readonly string hint;
-
-    public MaskHintAttribute(string hint)
-    {
-        this.hint = hint;
-    }
-}
-
-[AttributeUsage(AttributeTargets.Field)]
 public class InputBindingAttribute : Attribute
 {
 }

@@ -57,7 +57,7 @@ public class MappingDataManager : MonoBehaviour
     [TooltipAttribute("마스크 이미지 설정")]
     public bool[] usingLoadMask;
     public string[] loadMaskNames;
-    [MaskHint("마스크 이미지 설정")]
+    [TooltipAttribute("마스크 이미지 설정")]
     public bool[] usingDrawMask;
     public string[] loadDrawMaskNames;
 
@@ -800,7 +800,7 @@ public class MappingDataManager : MonoBehaviour
         rtdata.rowCount = grid.ROW;
         // Sized as (COL+1)*(ROW+1) vertices, for example COL 3 and ROW 2 give 4*3 = 12 points.
         // The nested loop below fills it in pCol-major order, one pRow entry at a time.
-        rtdata.lsitGrids = new Vector2[(rtdata.colCount + 1) * (rtdata.rowCount + 1)]; ;
+        rtdata.lsitGrids = new Vector2[(rtdata.colCount + 1) * (rtdata.rowCount + 1)];
 
         int count = 0;
         for (int i = 0; i < grid.grid_array.pCol.Count; i++)
@@ -1037,7 +1037,7 @@ public class MappingDataManager : MonoBehaviour
             }
             if (CommPanel.Instance.txtPathNetFileName2)
             {
-                CommPanel.Instance.txtPathNetFileName2.text = commSettingData.movieFullpath2; ;
+                CommPanel.Instance.txtPathNetFileName2.text = commSettingData.movieFullpath2;
             }
             CommPanel.Instance.OnSetKeyInputMode(commSettingData.bStartKeyCommMode);
             CommPanel.Instance.inputKey1.text = commSettingData.keyPlay;
@@ -1167,7 +1167,7 @@ public class MappingDataManager : MonoBehaviour
             }
             else
             {
-                // The 4K switch and video API are set only for the Video type, or in the sync
+                // The 4K switch and video API are set only for the Movie type, or in the sync
                 // branch above. Other types leave using4KApi unchanged.
                 if (ScreenManager2.Instance.curScreenType == ScreenType.Movie)
                 {
@@ -1365,8 +1365,6 @@ public class MappingDataManager : MonoBehaviour
 
             for (int i = 0; i < screenCount; i++)
             {
-                // This instance is discarded; each slot is filled from the file.
-                ScreenGridData rtdata = new ScreenGridData();
                 if (loadBackup)
                 {
                     screenGridDatas[i] = DataFile.Load<ScreenGridData>("screengrid" + i, "..\\data\\backup.dat");
