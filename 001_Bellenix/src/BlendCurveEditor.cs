@@ -64,49 +64,49 @@ public class BlendCurveEditor : MonoBehaviour
     public void InitDefaultCurves()
     {
         //graph 1
-        LineDataSet d1 = chart.GetChartData().DataSets[0];
+        LineDataSet chartSet = chart.GetChartData().DataSets[0];
         // Bezier is switched on before the entries are added, so the chart draws a smooth curve
         // through the three points.
-        d1.UseBezier = true;
-        d1.Entries.Clear();
+        chartSet.UseBezier = true;
+        chartSet.Entries.Clear();
 
         chart.GetChartData().DataSets[0].AddEntry(new LineEntry(0f, 0f));
         // 178 is the middle value the gamma formula in OnSetBasicGraph gives for a gamma of 0.3:
         // 255 * (1 - 0.3) = 178.5, and the int cast cuts it to 178.
-        chart.GetChartData().DataSets[0].AddEntry(new LineEntry(128f, (float) 178));
+        chart.GetChartData().DataSets[0].AddEntry(new LineEntry(128f, 178f));
         chart.GetChartData().DataSets[0].AddEntry(new LineEntry(255, 255f));
 
         chart.SetDirty();
 
         //graph 2
-        LineDataSet d2 = chart2.GetChartData().DataSets[0];
-        d2.UseBezier = true;
-        d2.Entries.Clear();
+        LineDataSet chart2Set = chart2.GetChartData().DataSets[0];
+        chart2Set.UseBezier = true;
+        chart2Set.Entries.Clear();
 
         chart2.GetChartData().DataSets[0].AddEntry(new LineEntry(0f, 0f));
-        chart2.GetChartData().DataSets[0].AddEntry(new LineEntry(128f, (float) 178));
+        chart2.GetChartData().DataSets[0].AddEntry(new LineEntry(128f, 178f));
         chart2.GetChartData().DataSets[0].AddEntry(new LineEntry(255, 255f));
 
         chart2.SetDirty();
 
         //graph 3
-        LineDataSet d3 = chart3.GetChartData().DataSets[0];
-        d3.UseBezier = true;
-        d3.Entries.Clear();
+        LineDataSet chart3Set = chart3.GetChartData().DataSets[0];
+        chart3Set.UseBezier = true;
+        chart3Set.Entries.Clear();
 
         chart3.GetChartData().DataSets[0].AddEntry(new LineEntry(0f, 0f));
-        chart3.GetChartData().DataSets[0].AddEntry(new LineEntry(128f, (float) 178));
+        chart3.GetChartData().DataSets[0].AddEntry(new LineEntry(128f, 178f));
         chart3.GetChartData().DataSets[0].AddEntry(new LineEntry(255, 255f));
 
         chart3.SetDirty();
 
         //graph 4
-        LineDataSet d4 = chart4.GetChartData().DataSets[0];
-        d4.UseBezier = true;
-        d4.Entries.Clear();
+        LineDataSet chart4Set = chart4.GetChartData().DataSets[0];
+        chart4Set.UseBezier = true;
+        chart4Set.Entries.Clear();
 
         chart4.GetChartData().DataSets[0].AddEntry(new LineEntry(0f, 0f));
-        chart4.GetChartData().DataSets[0].AddEntry(new LineEntry(128f, (float) 178));
+        chart4.GetChartData().DataSets[0].AddEntry(new LineEntry(128f, 178f));
         chart4.GetChartData().DataSets[0].AddEntry(new LineEntry(255, 255f));
 
         chart4.SetDirty();
@@ -254,9 +254,9 @@ public class BlendCurveEditor : MonoBehaviour
         {
             if (bFirst)
             {
-                LineDataSet d1 = chart.GetChartData().DataSets[0];
-                d1.UseBezier = true;
-                d1.Entries.Clear();
+                LineDataSet chartSet = chart.GetChartData().DataSets[0];
+                chartSet.UseBezier = true;
+                chartSet.Entries.Clear();
 
                 chart.SetDirty();
 
@@ -294,18 +294,18 @@ public class BlendCurveEditor : MonoBehaviour
             }
             else
             {
-                LineDataSet d1 = chart.GetChartData().DataSets[0];
-                d1.UseBezier = true;
-                d1.Entries.Clear();
+                LineDataSet chartSet = chart.GetChartData().DataSets[0];
+                chartSet.UseBezier = true;
+                chartSet.Entries.Clear();
 
                 chart.SetDirty();
 
-                LineDataSet d2 = MP_MultiScreen.Instance.getScreenByID(screenID).DataSets[0];
+                LineDataSet screenSet = MP_MultiScreen.Instance.getScreenByID(screenID).DataSets[0];
 
-                d2.UseBezier = true;
+                screenSet.UseBezier = true;
                 // Entries are taken in sorted order, so the chart gets its points in ascending x
                 // order. The entry objects themselves are added, not new ones.
-                var arrayEntry = d2.GetSortedEntries();
+                var arrayEntry = screenSet.GetSortedEntries();
                 for (int j = 0; j < arrayEntry.Count; j++)
                 {
                     chart.GetChartData().DataSets[0].AddEntry(arrayEntry[j]);
@@ -319,9 +319,9 @@ public class BlendCurveEditor : MonoBehaviour
             //g2
             if (bFirst)
             {
-                LineDataSet d1 = chart2.GetChartData().DataSets[0];
-                d1.UseBezier = true;
-                d1.Entries.Clear();
+                LineDataSet chartSet = chart2.GetChartData().DataSets[0];
+                chartSet.UseBezier = true;
+                chartSet.Entries.Clear();
 
                 chart2.SetDirty();
 
@@ -354,15 +354,15 @@ public class BlendCurveEditor : MonoBehaviour
             }
             else
             {
-                LineDataSet d2 = chart2.GetChartData().DataSets[0];
-                d2.UseBezier = true;
-                d2.Entries.Clear();
+                LineDataSet chartSet = chart2.GetChartData().DataSets[0];
+                chartSet.UseBezier = true;
+                chartSet.Entries.Clear();
 
                 chart2.SetDirty();
 
-                LineDataSet d3 = MP_MultiScreen.Instance.getScreenByID(screenID).DataSets2[0];
-                d3.UseBezier = true;
-                var arrayEntry = d3.GetSortedEntries();
+                LineDataSet screenSet = MP_MultiScreen.Instance.getScreenByID(screenID).DataSets2[0];
+                screenSet.UseBezier = true;
+                var arrayEntry = screenSet.GetSortedEntries();
                 for (int j = 0; j < arrayEntry.Count; j++)
                 {
                     chart2.GetChartData().DataSets[0].AddEntry(arrayEntry[j]);
@@ -375,9 +375,9 @@ public class BlendCurveEditor : MonoBehaviour
         {
             if (bFirst)
             {
-                LineDataSet d2 = chart3.GetChartData().DataSets[0];
-                d2.UseBezier = true;
-                d2.Entries.Clear();
+                LineDataSet chartSet = chart3.GetChartData().DataSets[0];
+                chartSet.UseBezier = true;
+                chartSet.Entries.Clear();
 
                 chart3.SetDirty();
 
@@ -410,15 +410,15 @@ public class BlendCurveEditor : MonoBehaviour
             }
             else
             {
-                LineDataSet d2 = chart3.GetChartData().DataSets[0];
-                d2.UseBezier = true;
-                d2.Entries.Clear();
+                LineDataSet chartSet = chart3.GetChartData().DataSets[0];
+                chartSet.UseBezier = true;
+                chartSet.Entries.Clear();
 
                 chart3.SetDirty();
 
-                LineDataSet d4 = MP_MultiScreen.Instance.getScreenByID(screenID).DataSets3[0];
-                d4.UseBezier = true;
-                var arrayEntry = d4.GetSortedEntries();
+                LineDataSet screenSet = MP_MultiScreen.Instance.getScreenByID(screenID).DataSets3[0];
+                screenSet.UseBezier = true;
+                var arrayEntry = screenSet.GetSortedEntries();
                 for (int j = 0; j < arrayEntry.Count; j++)
                 {
                     chart3.GetChartData().DataSets[0].AddEntry(arrayEntry[j]);
@@ -432,9 +432,9 @@ public class BlendCurveEditor : MonoBehaviour
             //gr4
             if (bFirst)
             {
-                LineDataSet d2 = chart4.GetChartData().DataSets[0];
-                d2.UseBezier = true;
-                d2.Entries.Clear();
+                LineDataSet chartSet = chart4.GetChartData().DataSets[0];
+                chartSet.UseBezier = true;
+                chartSet.Entries.Clear();
 
                 chart4.SetDirty();
 
@@ -464,15 +464,15 @@ public class BlendCurveEditor : MonoBehaviour
             }
             else
             {
-                LineDataSet d2 = chart4.GetChartData().DataSets[0];
-                d2.UseBezier = true;
-                d2.Entries.Clear();
+                LineDataSet chartSet = chart4.GetChartData().DataSets[0];
+                chartSet.UseBezier = true;
+                chartSet.Entries.Clear();
 
                 chart4.SetDirty();
 
-                LineDataSet d5 = MP_MultiScreen.Instance.getScreenByID(screenID).DataSets4[0];
-                d5.UseBezier = true;
-                var arrayEntry = d5.GetSortedEntries();
+                LineDataSet screenSet = MP_MultiScreen.Instance.getScreenByID(screenID).DataSets4[0];
+                screenSet.UseBezier = true;
+                var arrayEntry = screenSet.GetSortedEntries();
                 for (int j = 0; j < arrayEntry.Count; j++)
                 {
                     chart4.GetChartData().DataSets[0].AddEntry(arrayEntry[j]);
@@ -644,17 +644,17 @@ public class BlendCurveEditor : MonoBehaviour
                 MP_MultiScreen.Instance.getScreenByID(screen_id).DataSets.Add(new LineDataSet());
             }
 
-            LineDataSet d1 = MP_MultiScreen.Instance.getScreenByID(screen_id).DataSets[0];
-            d1.UseBezier = true;
+            LineDataSet screenSet = MP_MultiScreen.Instance.getScreenByID(screen_id).DataSets[0];
+            screenSet.UseBezier = true;
             // Clearing before copying keeps the saved set from piling up old points across edits.
-            d1.Entries.Clear();
+            screenSet.Entries.Clear();
 
-            LineDataSet d5 = chart.GetChartData().DataSets[0];
-            d5.UseBezier = true;
-            var arrayEntry = d5.GetSortedEntries();
+            LineDataSet chartSet = chart.GetChartData().DataSets[0];
+            chartSet.UseBezier = true;
+            var arrayEntry = chartSet.GetSortedEntries();
             for (int j = 0; j < arrayEntry.Count; j++)
             {
-                d1.AddEntry(arrayEntry[j]);
+                screenSet.AddEntry(arrayEntry[j]);
             }
         }
         else if (_edgeway == 1) //top
@@ -664,16 +664,16 @@ public class BlendCurveEditor : MonoBehaviour
                 MP_MultiScreen.Instance.getScreenByID(screen_id).DataSets2.Add(new LineDataSet());
             }
 
-            LineDataSet d1 = MP_MultiScreen.Instance.getScreenByID(screen_id).DataSets2[0];
-            d1.UseBezier = true;
-            d1.Entries.Clear();
+            LineDataSet screenSet = MP_MultiScreen.Instance.getScreenByID(screen_id).DataSets2[0];
+            screenSet.UseBezier = true;
+            screenSet.Entries.Clear();
 
-            LineDataSet d5 = chart2.GetChartData().DataSets[0];
-            d5.UseBezier = true;
-            var arrayEntry = d5.GetSortedEntries();
+            LineDataSet chartSet = chart2.GetChartData().DataSets[0];
+            chartSet.UseBezier = true;
+            var arrayEntry = chartSet.GetSortedEntries();
             for (int j = 0; j < arrayEntry.Count; j++)
             {
-                d1.AddEntry(arrayEntry[j]);
+                screenSet.AddEntry(arrayEntry[j]);
             }
         }
         else if (_edgeway == 2) //right
@@ -683,16 +683,16 @@ public class BlendCurveEditor : MonoBehaviour
                 MP_MultiScreen.Instance.getScreenByID(screen_id).DataSets3.Add(new LineDataSet());
             }
 
-            LineDataSet d1 = MP_MultiScreen.Instance.getScreenByID(screen_id).DataSets3[0];
-            d1.UseBezier = true;
-            d1.Entries.Clear();
+            LineDataSet screenSet = MP_MultiScreen.Instance.getScreenByID(screen_id).DataSets3[0];
+            screenSet.UseBezier = true;
+            screenSet.Entries.Clear();
 
-            LineDataSet d5 = chart3.GetChartData().DataSets[0];
-            d5.UseBezier = true;
-            var arrayEntry = d5.GetSortedEntries();
+            LineDataSet chartSet = chart3.GetChartData().DataSets[0];
+            chartSet.UseBezier = true;
+            var arrayEntry = chartSet.GetSortedEntries();
             for (int j = 0; j < arrayEntry.Count; j++)
             {
-                d1.AddEntry(arrayEntry[j]);
+                screenSet.AddEntry(arrayEntry[j]);
             }
         }
         else if (_edgeway == 3) //bottom
@@ -702,16 +702,16 @@ public class BlendCurveEditor : MonoBehaviour
                 MP_MultiScreen.Instance.getScreenByID(screen_id).DataSets4.Add(new LineDataSet());
             }
 
-            LineDataSet d1 = MP_MultiScreen.Instance.getScreenByID(screen_id).DataSets4[0];
-            d1.UseBezier = true;
-            d1.Entries.Clear();
+            LineDataSet screenSet = MP_MultiScreen.Instance.getScreenByID(screen_id).DataSets4[0];
+            screenSet.UseBezier = true;
+            screenSet.Entries.Clear();
 
-            LineDataSet d5 = chart4.GetChartData().DataSets[0];
-            d5.UseBezier = true;
-            var arrayEntry = d5.GetSortedEntries();
+            LineDataSet chartSet = chart4.GetChartData().DataSets[0];
+            chartSet.UseBezier = true;
+            var arrayEntry = chartSet.GetSortedEntries();
             for (int j = 0; j < arrayEntry.Count; j++)
             {
-                d1.AddEntry(arrayEntry[j]);
+                screenSet.AddEntry(arrayEntry[j]);
             }
         }
     }
@@ -951,7 +951,7 @@ public class BlendCurveEditor : MonoBehaviour
         {
             if (chart.selLineEntryIndicator != null)
             {
-                LineDataSet d1 = chart.GetChartData().DataSets[0];
+                LineDataSet chartSet = chart.GetChartData().DataSets[0];
 
                 // Position is compared exactly with 0 and 255, which are the end positions every
                 // curve here is built with.
@@ -963,9 +963,9 @@ public class BlendCurveEditor : MonoBehaviour
                 }
 
                 // 처음과 끝 조절점은 제외한 값으로.
-                if (d1.Entries.Count > 3)
+                if (chartSet.Entries.Count > 3)
                 {
-                    d1.RemoveEntry(d1.Entries.IndexOf(chart.selLineEntryIndicator.entry));
+                    chartSet.RemoveEntry(chartSet.Entries.IndexOf(chart.selLineEntryIndicator.entry));
                     // The selection and its value popup are cleared, so a later plus or minus
                     // cannot act on the removed point.
                     chart.selLineEntryIndicator = null;
@@ -988,7 +988,7 @@ public class BlendCurveEditor : MonoBehaviour
         {
             if (chart2.selLineEntryIndicator != null)
             {
-                LineDataSet d1 = chart2.GetChartData().DataSets[0];
+                LineDataSet chartSet = chart2.GetChartData().DataSets[0];
 
                 if (chart2.selLineEntryIndicator.entry.Position == 0 ||
                     chart2.selLineEntryIndicator.entry.Position == 255)
@@ -997,9 +997,9 @@ public class BlendCurveEditor : MonoBehaviour
                     return;
                 }
 
-                if (d1.Entries.Count > 3) //처음과 끝 조절점은 제외한 값으로.
+                if (chartSet.Entries.Count > 3) //처음과 끝 조절점은 제외한 값으로.
                 {
-                    d1.RemoveEntry(d1.Entries.IndexOf(chart2.selLineEntryIndicator.entry));
+                    chartSet.RemoveEntry(chartSet.Entries.IndexOf(chart2.selLineEntryIndicator.entry));
                     chart2.selLineEntryIndicator = null;
                     if (chart2.currentValuePopup != null)
                     {
@@ -1020,7 +1020,7 @@ public class BlendCurveEditor : MonoBehaviour
         {
             if (chart3.selLineEntryIndicator != null)
             {
-                LineDataSet d1 = chart3.GetChartData().DataSets[0];
+                LineDataSet chartSet = chart3.GetChartData().DataSets[0];
 
                 if (chart3.selLineEntryIndicator.entry.Position == 0 ||
                     chart3.selLineEntryIndicator.entry.Position == 255)
@@ -1029,9 +1029,9 @@ public class BlendCurveEditor : MonoBehaviour
                     return;
                 }
 
-                if (d1.Entries.Count > 3) //처음과 끝 조절점은 제외한 값으로.
+                if (chartSet.Entries.Count > 3) //처음과 끝 조절점은 제외한 값으로.
                 {
-                    d1.RemoveEntry(d1.Entries.IndexOf(chart3.selLineEntryIndicator.entry));
+                    chartSet.RemoveEntry(chartSet.Entries.IndexOf(chart3.selLineEntryIndicator.entry));
                     chart3.selLineEntryIndicator = null;
                     if (chart3.currentValuePopup != null)
                     {
@@ -1052,7 +1052,7 @@ public class BlendCurveEditor : MonoBehaviour
         {
             if (chart4.selLineEntryIndicator != null)
             {
-                LineDataSet d1 = chart4.GetChartData().DataSets[0];
+                LineDataSet chartSet = chart4.GetChartData().DataSets[0];
 
                 if (chart4.selLineEntryIndicator.entry.Position == 0 ||
                     chart4.selLineEntryIndicator.entry.Position == 255)
@@ -1061,9 +1061,9 @@ public class BlendCurveEditor : MonoBehaviour
                     return;
                 }
 
-                if (d1.Entries.Count > 3) //처음과 끝 조절점은 제외한 값으로.
+                if (chartSet.Entries.Count > 3) //처음과 끝 조절점은 제외한 값으로.
                 {
-                    d1.RemoveEntry(d1.Entries.IndexOf(chart4.selLineEntryIndicator.entry));
+                    chartSet.RemoveEntry(chartSet.Entries.IndexOf(chart4.selLineEntryIndicator.entry));
                     chart4.selLineEntryIndicator = null;
                     if (chart4.currentValuePopup != null)
                     {
@@ -1108,11 +1108,11 @@ public class BlendCurveEditor : MonoBehaviour
         pointsToDraw = chart.bezierPoints[0];
         curveCount = (pointsToDraw.Length - 1) / 3;
 
-        BezierPathBuilder point = new BezierPathBuilder();
+        BezierPathBuilder pathBuilder = new BezierPathBuilder();
         // With 10 segments per curve, each cubic segment is drawn with about 10 steps.
-        point.SegmentsPerCurve = 10;
-        point.SetControlPoints(pointsToDraw);
-        drawingPoints = point.GetDrawingPoints0();
+        pathBuilder.SegmentsPerCurve = 10;
+        pathBuilder.SetControlPoints(pointsToDraw);
+        drawingPoints = pathBuilder.GetDrawingPoints0();
         for (int i = 0; i < drawingPoints.Count; i++)
         {
             // One marker object is created per drawing point. Earlier markers are not removed, so

@@ -402,11 +402,11 @@ public class BlendingPanel : MonoBehaviour
 
     // ■■화면자체 이벤트처리 시작 ■■
 
-    public void OnSetBlendGridCount(int a)
+    public void OnSetBlendGridCount(int count)
     {
         // Setting Value may fire onValueChangeInt, which forwards the count to MP_MultiScreen just
         // as a user change would.
-        spinnerGridCount.Value = a;
+        spinnerGridCount.Value = count;
     }
 
     /// <summary>
@@ -542,12 +542,12 @@ public class BlendingPanel : MonoBehaviour
     }
 
     //사이즈
-    public void OnSetBlendPercent(float a)
+    public void OnSetBlendPercent(float percent)
     {
         // The fraction is dropped, e.g. 12.7 becomes 12. The field and the slider minimum are kept
         // equal.
-        blendPercent = (int)a;
-        sliderBlendPercentC.ValueMin = (int)a;
+        blendPercent = (int)percent;
+        sliderBlendPercentC.ValueMin = (int)percent;
 
     }
 
@@ -585,8 +585,7 @@ public class BlendingPanel : MonoBehaviour
     {
         // Only the lower handle of the range slider is used as the blend width. The upper value is
         // ignored.
-        int value = sliderBlendPercentC.ValueMin;
-        blendPercent = value;
+        blendPercent = sliderBlendPercentC.ValueMin;
 
     }
     
@@ -620,10 +619,10 @@ public class BlendingPanel : MonoBehaviour
     }
     //2번
     //사이즈
-    public void OnSetBlendPercent2(float a)
+    public void OnSetBlendPercent2(float percent)
     {
-        blendPercent2 = (int)a;
-        sliderBlendPercentC2.ValueMin = (int)a;
+        blendPercent2 = (int)percent;
+        sliderBlendPercentC2.ValueMin = (int)percent;
 
     }
 
@@ -657,9 +656,7 @@ public class BlendingPanel : MonoBehaviour
 
     public void OnValueChangeBlendPercent2()
     {
-            int value = sliderBlendPercentC2.ValueMin;
-            
-            blendPercent2 = value;
+            blendPercent2 = sliderBlendPercentC2.ValueMin;
 
     }
 
@@ -687,10 +684,10 @@ public class BlendingPanel : MonoBehaviour
     }
 
     //3번 up
-     public void OnSetBlendPercent3(float a)
+     public void OnSetBlendPercent3(float percent)
     {
-        blendPercent3 = (int)a;
-        sliderBlendPercentC3.ValueMin = (int)a;
+        blendPercent3 = (int)percent;
+        sliderBlendPercentC3.ValueMin = (int)percent;
 
     }
 
@@ -724,9 +721,7 @@ public class BlendingPanel : MonoBehaviour
 
     public void OnValueChangeBlendPercent3()
     {
-            int value = sliderBlendPercentC3.ValueMin;
-            
-                blendPercent3 = value;
+                blendPercent3 = sliderBlendPercentC3.ValueMin;
             
 
     }
@@ -755,10 +750,10 @@ public class BlendingPanel : MonoBehaviour
 
 
     //down 번
-    public void OnSetBlendPercent4(float a)
+    public void OnSetBlendPercent4(float percent)
     {
-        blendPercent4 = (int)a;
-        sliderBlendPercentC4.ValueMin = (int)a;
+        blendPercent4 = (int)percent;
+        sliderBlendPercentC4.ValueMin = (int)percent;
 
     }
 
@@ -792,9 +787,7 @@ public class BlendingPanel : MonoBehaviour
 
     public void OnValueChangeBlendPercent4()
     {
-            int value = sliderBlendPercentC4.ValueMin;
-            
-                blendPercent4 = value;
+                blendPercent4 = sliderBlendPercentC4.ValueMin;
         
 
     }
@@ -1271,12 +1264,12 @@ public class BlendingPanel : MonoBehaviour
     }
     //■■1) 기본곡선 처리 동작■■
     //외부에서 gamma curve 값 넣기
-    public void OnSetGamma(float a)
+    public void OnSetGamma(float gamma)
     {
-        Debug.Log("[uiblending] sldier1 OnSetGamma :" + a + " screen id:"+MP_MultiScreen.Instance.getActiveScreen().screen_id);
+        Debug.Log("[uiblending] sldier1 OnSetGamma :" + gamma + " screen id:"+MP_MultiScreen.Instance.getActiveScreen().screen_id);
         // Setting ValueMin may raise OnValuesChange, which also calls SetGammaCurve1. In that case
         // the explicit call after it makes a second, identical update.
-        sliderGammaC.ValueMin = a;
+        sliderGammaC.ValueMin = gamma;
         SetGammaCurve1();
     }
 
@@ -1339,19 +1332,19 @@ public class BlendingPanel : MonoBehaviour
     //0~1. 0.5, 0.1 가 들어감.
     private void SetGammaCurve1()
     {
-        float a = sliderGammaC.ValueMin;
+        float gamma = sliderGammaC.ValueMin;
         // isUIOnlySetting is passed through unchanged. When it is false, every slider move sends
         // the value to the graph as data, as well as pushing the edge gamma below.
-        BlendCurveEditor.Instance.OnSetBasicGraph(a, 0, MP_MultiScreen.Instance.getActiveScreen().screen_id, isUIOnlySetting);//data
-        MP_MultiScreen.Instance.OnToolChangeEdgeGamma(a, 0);
+        BlendCurveEditor.Instance.OnSetBasicGraph(gamma, 0, MP_MultiScreen.Instance.getActiveScreen().screen_id, isUIOnlySetting);//data
+        MP_MultiScreen.Instance.OnToolChangeEdgeGamma(gamma, 0);
     }
 
 
     //■■2) 기본곡선 처리 동작■■
     //외부에서 gamma curve 값 넣기
-    public void OnSetGamma2(float a)
+    public void OnSetGamma2(float gamma)
     {
-        sliderGammaC2.ValueMin = a;
+        sliderGammaC2.ValueMin = gamma;
         //곡선 처리
         SetGammaCurve2();
     }
@@ -1402,17 +1395,17 @@ public class BlendingPanel : MonoBehaviour
     //0~1. 0.5, 0.1 가 들어감.
     private void SetGammaCurve2()
     {
-        float a = sliderGammaC2.ValueMin;
-        BlendCurveEditor.Instance.OnSetBasicGraph(a, 1, MP_MultiScreen.Instance.getActiveScreen().screen_id,isUIOnlySetting);//data
+        float gamma = sliderGammaC2.ValueMin;
+        BlendCurveEditor.Instance.OnSetBasicGraph(gamma, 1, MP_MultiScreen.Instance.getActiveScreen().screen_id,isUIOnlySetting);//data
 
-        MP_MultiScreen.Instance.OnToolChangeEdgeGamma(a, 1);
+        MP_MultiScreen.Instance.OnToolChangeEdgeGamma(gamma, 1);
     }
 
     //■■3) 기본곡선 처리 동작■■
     //외부에서 gamma curve 값 넣기
-    public void OnSetGamma3(float a)
+    public void OnSetGamma3(float gamma)
     {
-        sliderGammaC3.ValueMin = a;
+        sliderGammaC3.ValueMin = gamma;
         //곡선 처리
         SetGammaCurve3();
     }
@@ -1461,16 +1454,16 @@ public class BlendingPanel : MonoBehaviour
     //0~1. 0.5, 0.1 가 들어감.
     private void SetGammaCurve3()
     {
-        float a = sliderGammaC3.ValueMin;
-         BlendCurveEditor.Instance.OnSetBasicGraph(a, 2, MP_MultiScreen.Instance.getActiveScreen().screen_id,isUIOnlySetting);//data
-        MP_MultiScreen.Instance.OnToolChangeEdgeGamma(a, 2);
+        float gamma = sliderGammaC3.ValueMin;
+         BlendCurveEditor.Instance.OnSetBasicGraph(gamma, 2, MP_MultiScreen.Instance.getActiveScreen().screen_id,isUIOnlySetting);//data
+        MP_MultiScreen.Instance.OnToolChangeEdgeGamma(gamma, 2);
     }
 
     //■■4) 기본곡선 처리 동작■■
     //외부에서 gamma curve 값 넣기
-    public void OnSetGamma4(float a)
+    public void OnSetGamma4(float gamma)
     {
-        sliderGammaC4.ValueMin = a;
+        sliderGammaC4.ValueMin = gamma;
         //곡선 처리
         SetGammaCurve4();
     }
@@ -1519,8 +1512,8 @@ public class BlendingPanel : MonoBehaviour
     //0~1. 0.5, 0.1 가 들어감.
     private void SetGammaCurve4()
     {
-        float a = sliderGammaC4.ValueMin;
-        BlendCurveEditor.Instance.OnSetBasicGraph(a, 3, MP_MultiScreen.Instance.getActiveScreen().screen_id,isUIOnlySetting);//data
-        MP_MultiScreen.Instance.OnToolChangeEdgeGamma(a, 3);
+        float gamma = sliderGammaC4.ValueMin;
+        BlendCurveEditor.Instance.OnSetBasicGraph(gamma, 3, MP_MultiScreen.Instance.getActiveScreen().screen_id,isUIOnlySetting);//data
+        MP_MultiScreen.Instance.OnToolChangeEdgeGamma(gamma, 3);
     }
 }

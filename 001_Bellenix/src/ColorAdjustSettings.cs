@@ -126,19 +126,16 @@ public class ColorAdjustSettings : MonoBehaviour
     {
         // Reads ValueMin after the change event, so the value sent is the slider's current lower
         // handle.
-        float fv = sliderRC.ValueMin;
-        MP_MultiScreen.Instance.OnToolColorRChange(fv);
+        MP_MultiScreen.Instance.OnToolColorRChange(sliderRC.ValueMin);
     }
     protected virtual void ApplyGreen()
     {
-        float fv = sliderGC.ValueMin ;
-        MP_MultiScreen.Instance.OnToolColorGChange(fv);
+        MP_MultiScreen.Instance.OnToolColorGChange(sliderGC.ValueMin);
 
     }
     protected virtual void ApplyBlue()
     {
-        float fv =  sliderBC.ValueMin ;
-        MP_MultiScreen.Instance.OnToolColorBChange(fv);
+        MP_MultiScreen.Instance.OnToolColorBChange(sliderBC.ValueMin);
     }
     #endregion
 
@@ -216,24 +213,20 @@ public class ColorAdjustSettings : MonoBehaviour
     }
     protected virtual void ApplyBrightness()
     {
-        float fv = sliderBrightC.ValueMin;
-        MP_MultiScreen.Instance.OnToolColorProBright(fv);
+        MP_MultiScreen.Instance.OnToolColorProBright(sliderBrightC.ValueMin);
     }
     protected virtual void ApplyContrast()
     {
-        float fv = sliderContrastC.ValueMin;
-        MP_MultiScreen.Instance.OnToolColorProContrast(fv);
+        MP_MultiScreen.Instance.OnToolColorProContrast(sliderContrastC.ValueMin);
 
     }
     protected virtual void ApplyGamma()
     {
-        float fv = sliderGammaC.ValueMin;
-        MP_MultiScreen.Instance.OnToolColorProGamma(fv);
+        MP_MultiScreen.Instance.OnToolColorProGamma(sliderGammaC.ValueMin);
     }
     protected virtual void ApplyLevel()
     {
-        float fv = sliderLevelC.ValueMin;
-        MP_MultiScreen.Instance.OnToolColorProLevel(fv);
+        MP_MultiScreen.Instance.OnToolColorProLevel(sliderLevelC.ValueMin);
     }
     /// <summary>
     /// Copies the four tone values to the mapping data and, if a colour processor is assigned, to
@@ -241,24 +234,24 @@ public class ColorAdjustSettings : MonoBehaviour
     /// </summary>
     public void OnApllyColorPro()
     {
-        float b = sliderBrightC.ValueMin;
-        float c = sliderContrastC.ValueMin;
-        float g = sliderGammaC.ValueMin;
-        float l = sliderLevelC.ValueMin;
+        float brightness = sliderBrightC.ValueMin;
+        float contrast = sliderContrastC.ValueMin;
+        float gamma = sliderGammaC.ValueMin;
+        float level = sliderLevelC.ValueMin;
         // The casts truncate toward zero before saving, e.g. 2.7 is stored as 2 and -2.7 as -2,
         // while colorPro below receives the unrounded floats.
-        MappingDataManager.Instance.fColorBrightness =(int) b;
-        MappingDataManager.Instance.fColorContrast = (int)c;
-        MappingDataManager.Instance.fColorGamma = (int)g;
-        MappingDataManager.Instance.fColorLevel = (int)l;
+        MappingDataManager.Instance.fColorBrightness =(int) brightness;
+        MappingDataManager.Instance.fColorContrast = (int)contrast;
+        MappingDataManager.Instance.fColorGamma = (int)gamma;
+        MappingDataManager.Instance.fColorLevel = (int)level;
         // With no processor assigned, only the mapping data is updated.
         if (colorPro != null)
         {
-            colorPro.brightness = b;
-            colorPro.contrast = c;
-            colorPro.gamma = g;
+            colorPro.brightness = brightness;
+            colorPro.contrast = contrast;
+            colorPro.gamma = gamma;
             // The level slider drives the processor's black output level.
-            colorPro.outputLevelBlack = l;
+            colorPro.outputLevelBlack = level;
         }
     }
     #endregion

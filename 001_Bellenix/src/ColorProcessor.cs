@@ -17,16 +17,16 @@ public class ColorProcessor : MonoBehaviour
     /// </summary>
     public static Color Apply(Color c, float brightness, float contrast, float gamma, float levelBlack)
     {
-        float p = Mathf.Pow(10f, -gamma / 100f);
+        float exponent = Mathf.Pow(10f, -gamma / 100f);
         float black = Mathf.Clamp01(levelBlack / 100f);
-        float[] v = { c.r, c.g, c.b };
-        for (int i = 0; i < 3; i++)
+        float[] channels = { c.r, c.g, c.b };
+        for (int i = 0; i < channels.Length; i++)
         {
-            float x = v[i] + brightness / 100f;
+            float x = channels[i] + brightness / 100f;
             x = (x - 0.5f) * Mathf.Max(0, 1 + contrast / 100f) + 0.5f;
-            x = Mathf.Pow(Mathf.Clamp01(x), p);
-            v[i] = Mathf.Clamp01(black + x * (1 - black));
+            x = Mathf.Pow(Mathf.Clamp01(x), exponent);
+            channels[i] = Mathf.Clamp01(black + x * (1 - black));
         }
-        return new Color(v[0], v[1], v[2], c.a);
+        return new Color(channels[0], channels[1], channels[2], c.a);
     }
 }
