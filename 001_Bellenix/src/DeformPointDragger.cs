@@ -6,7 +6,7 @@ using Random = UnityEngine.Random;
 public class DeformPointDragger : MonoBehaviour
 {
     public Camera curCamera;
-    Vector3 lc;
+    Vector3 screenPoint;
     Vector3 offset;
     public int index;
     public bool isPointDefrom=false;
@@ -16,9 +16,9 @@ public class DeformPointDragger : MonoBehaviour
     public Material matSphere;
     public bool isMoving;
 
-    public void SetIdx(int a)
+    public void SetIdx(int newIndex)
     {
-        index = a;
+        index = newIndex;
         txtMesh.text = index + "";
     }
     
@@ -59,11 +59,11 @@ public class DeformPointDragger : MonoBehaviour
     {
         // Keep the point's screen depth so later mouse positions map back to world space on the
         // same plane.
-        lc = curCamera.WorldToScreenPoint(gameObject.transform.position);
+        screenPoint = curCamera.WorldToScreenPoint(gameObject.transform.position);
         // Offset between the point and the cursor's world position, so the point does not jump to
         // the cursor when the drag starts.
         offset = gameObject.transform.position -
-                 curCamera.ScreenToWorldPoint(new Vector3(Input.mousePosition.x, Input.mousePosition.y, lc.z));
+                 curCamera.ScreenToWorldPoint(new Vector3(Input.mousePosition.x, Input.mousePosition.y, screenPoint.z));
         if (matCube)
         {
             matCube.color = new Color32(0,0,255,100);
@@ -98,7 +98,7 @@ public class DeformPointDragger : MonoBehaviour
                 bStarted = false;
             }
         }
-        Vector3 CurScreenPointVector3 = new Vector3(Input.mousePosition.x, Input.mousePosition.y, lc.z);
+        Vector3 CurScreenPointVector3 = new Vector3(Input.mousePosition.x, Input.mousePosition.y, screenPoint.z);
         // Uses the depth taken in BeginDrag, so the point moves in a plane parallel to the screen.
         Vector3 TargetVector3 = curCamera.ScreenToWorldPoint(CurScreenPointVector3) + offset;
         // Without a deformer the point never moves.

@@ -12,7 +12,7 @@ public class Select : MonoBehaviour {
     public LayerMask ground;
     RaycastHit hit;
     bool move = true;
-    RaycastHit hit1;
+    RaycastHit groundHit;
     public Material mouseOver;
     public Material mouseExit;
     Vector3 position;
@@ -68,11 +68,11 @@ public class Select : MonoBehaviour {
 
     void MouseRingt()
     {
-        if (Physics.Raycast(Camera.main.ScreenPointToRay(Input.mousePosition), out hit1, 1000, ground))
+        if (Physics.Raycast(Camera.main.ScreenPointToRay(Input.mousePosition), out groundHit, 1000, ground))
         {
             if (Input.GetMouseButtonDown(1))
             {
-                position = hit1.point;
+                position = groundHit.point;
                 // Only one move runs at a time; right-clicks during a move change the target but
                 // start no second coroutine.
                 if (move == true)
@@ -91,7 +91,7 @@ public class Select : MonoBehaviour {
         while (incomingObject.transform.position != position)
         {
             incomingObject.transform.position = Vector3.MoveTowards(incomingObject.transform.position, position, speed * Time.deltaTime);
-            incomingObject.transform.LookAt(new Vector3(position.x, position.y, position.z));
+            incomingObject.transform.LookAt(position);
             // Waits at least one frame per step, so each step moves speed times that frame's delta
             // time.
             yield return new WaitForSeconds(.002f);

@@ -171,12 +171,12 @@ public class SurfaceDeform : MonoBehaviour
     /// handle density, reads the mesh's resting vertices and spawns handles. bReady stays false
     /// until the handles and deformer exist, so ApplyPendingDeform does nothing in between.
     /// </summary>
-    public void OnStartDeform(MeshFilter a, DeformType b = DeformType.All_Point)
+    public void OnStartDeform(MeshFilter meshFilter, DeformType deformType = DeformType.All_Point)
     {
 
         // The deform type is stored first because UpdateDeform later branches on it to choose
         // between the corner-only path and the full mesh deformation.
-        curDeformType = b;
+        curDeformType = deformType;
 
         //기존 오브젝트 삭제
         if (transRoot != null)
@@ -285,7 +285,7 @@ public class SurfaceDeform : MonoBehaviour
 
         bReady = false;
 
-        filter = a;
+        filter = meshFilter;
         // originalMeshVertices is the resting shape. Every handle layout except a rebuild through
         // OnRefrehControlPoints is placed from these positions, not from the deformed ones.
         originalMeshVertices = filter.mesh.vertices;
@@ -360,7 +360,7 @@ public class SurfaceDeform : MonoBehaviour
     /// the N by N layouts. In the per-vertex layout a row is MP_MultiScreen.Instance.ROWS + 1
     /// handles long.
     /// </summary>
-    public void OnMoveSelPoint(int a)
+    public void OnMoveSelPoint(int direction)
     {
         int Inow = 0;
 
@@ -368,17 +368,17 @@ public class SurfaceDeform : MonoBehaviour
         {
             Inow = selDragPoint.index;
 
-            if (a == 0)
+            if (direction == 0)
             {
                 // Index arithmetic is linear, so stepping back from the first handle of a row
                 // lands on the last handle of the row above instead of stopping at the edge.
                 Inow -= 1;
             }
-            else if (a == 1)
+            else if (direction == 1)
             {
                 Inow += 1;
             }
-            else if (a == 2)
+            else if (direction == 2)
             {
                 if (controlStep == 1)
                 {
@@ -393,7 +393,7 @@ public class SurfaceDeform : MonoBehaviour
                 }
                 
             }
-            else if (a == 3)
+            else if (direction == 3)
             {
                 if (controlStep == 1)
                 {
@@ -427,11 +427,11 @@ public class SurfaceDeform : MonoBehaviour
 
             // A handle destroyed by a rebuild compares false to Unity's overloaded bool, so a
             // stale list entry is skipped instead of being selected.
-            DeformPointDragger C4 = listDrags[Inow];
+            DeformPointDragger dragPoint = listDrags[Inow];
 
-                if (C4)
+                if (dragPoint)
                 {
-                OnSelctDragpoint(C4);
+                OnSelctDragpoint(dragPoint);
                 
                 }
 
@@ -449,7 +449,7 @@ public class SurfaceDeform : MonoBehaviour
     /// red before the new one is painted a more opaque blue, so the order of these two steps
     /// matters.
     /// </summary>
-    public void OnSelctDragpoint(DeformPointDragger a)
+    public void OnSelctDragpoint(DeformPointDragger dragPoint)
     {
 
         if (selDragPoint)
@@ -463,7 +463,7 @@ public class SurfaceDeform : MonoBehaviour
             
             
         }
-        selDragPoint = a;
+        selDragPoint = dragPoint;
 
         // Assumes the argument is not null. Both callers check the handle before calling.
         if (selDragPoint.matCube)
@@ -478,20 +478,20 @@ public class SurfaceDeform : MonoBehaviour
     /// Selects one of the four corner handles by corner slot 0 to 3, using cornerIds from the last
     /// MakeControlPoints. A slot outside 0 to 3 throws on the array access.
     /// </summary>
-    public void OnSelectCornerPoint(int a)
+    public void OnSelectCornerPoint(int cornerSlot)
     {
         int Inow = 0;
 
-        Inow = cornerIds[a];
+        Inow = cornerIds[cornerSlot];
 
         // Guards against a corner id that is past the current handle list.
         if (Inow < listDrags.Count)
         {
-            DeformPointDragger C4 = listDrags[Inow];
+            DeformPointDragger dragPoint = listDrags[Inow];
 
-            if (C4)
+            if (dragPoint)
             {
-                OnSelctDragpoint(C4);
+                OnSelctDragpoint(dragPoint);
 
             }
         }
@@ -503,9 +503,9 @@ public class SurfaceDeform : MonoBehaviour
     /// The new weight is not applied here. ApplyPendingDeform detects the change against lastWeight
     /// on the next Update and pushes it to the deformer.
     /// </summary>
-    public void OnSetWeight(float a)
+    public void OnSetWeight(float newWeight)
     {
-        weight = a;
+        weight = newWeight;
     }
 
 
@@ -513,11 +513,11 @@ public class SurfaceDeform : MonoBehaviour
 
     /// <summary>
     /// Spawns one draggable handle per control point and builds a new SurfaceMeshDeformer from
-    /// their world positions. With a set to true, the per-vertex layout is placed on the current
+    /// their world positions. With fromDeformed set to true, the per-vertex layout is placed on the current
     /// deformed vertices instead of the resting ones. Afterwards listDrags, controlPoints and
     /// handle indices line up one to one in creation order.
     /// </summary>
-    public void MakeControlPoints(bool a=false)
+    public void MakeControlPoints(bool fromDeformed=false)
     {
 
 
@@ -554,19 +554,19 @@ public class SurfaceDeform : MonoBehaviour
             weight = 10;
 
 
-            // controlStep is 1 here, so this is one handle per mesh vertex. Count4 advances by 1
+            // controlStep is 1 here, so this is one handle per mesh vertex. vertexIndex advances by 1
             // and stays equal to i.
-            int a1 = meshVertexCount / controlStep;
+            int handleCount = meshVertexCount / controlStep;
 
-            controlPoints = new Transform[a1];
+            controlPoints = new Transform[handleCount];
 
 
 
             
 
-            int Count4 = 0;
+            int vertexIndex = 0;
 
-            for (int i = 0; i < a1; i++)
+            for (int i = 0; i < handleCount; i++)
             {
                 GameObject handle = Instantiate(controlPointPrefab, Vector3.zero, Quaternion.identity);
                 
@@ -586,11 +586,11 @@ public class SurfaceDeform : MonoBehaviour
                     // This lines them up only if transRoot shares the mesh's frame.
                     handle.transform.parent = transRoot;
 
-                    if (!a)
+                    if (!fromDeformed)
                     {
                         // fControlZ pulls every handle in front of the surface on z so the raycast
                         // in ClickedObject hits the handle rather than the mesh.
-                        handle.transform.localPosition = new Vector3(originalMeshVertices[Count4].x, originalMeshVertices[Count4].y, fControlZ);
+                        handle.transform.localPosition = new Vector3(originalMeshVertices[vertexIndex].x, originalMeshVertices[vertexIndex].y, fControlZ);
 
                         handle.transform.localScale = new Vector3(fControlSingleSize, fControlSingleSize, fControlSingleSize);
                     }
@@ -598,7 +598,7 @@ public class SurfaceDeform : MonoBehaviour
                     {
                         // On a rebuild the handles start where the vertices already are, so the
                         // deformer built at the end starts from the warped shape.
-                        handle.transform.localPosition = new Vector3(distortedMeshVertices[Count4].x, distortedMeshVertices[Count4].y, fControlZ);
+                        handle.transform.localPosition = new Vector3(distortedMeshVertices[vertexIndex].x, distortedMeshVertices[vertexIndex].y, fControlZ);
 
                         handle.transform.localScale = new Vector3(fControlSingleSize, fControlSingleSize, fControlSingleSize);
                     }
@@ -606,11 +606,11 @@ public class SurfaceDeform : MonoBehaviour
                 }
 
 
-                Count4 += controlStep;
+                vertexIndex += controlStep;
 
 
             }
-            cornerIds = new int[] { 0, countCPRows, (countCPRows + 1) * countCPCols, a1 - 1 };
+            cornerIds = new int[] { 0, countCPRows, (countCPRows + 1) * countCPCols, handleCount - 1 };
 
 
 
@@ -764,8 +764,8 @@ public class SurfaceDeform : MonoBehaviour
 
                 Vector3 vLocalPos = Vector3.zero;
 
-                Vector3 GridV3Dist = cornerPositions[0]+cornerPositions[1] / 3;
-                Vector3 GridV3Dist2 = Vector3.zero;
+                Vector3 GridV3Row = cornerPositions[0]+cornerPositions[1] / 3;
+                Vector3 GridV3Col = Vector3.zero;
 
 
                 for (int i = 0; i < 16; i++)
@@ -777,22 +777,22 @@ public class SurfaceDeform : MonoBehaviour
                         // Reset for each handle so a branch that sets only one offset does not
                         // inherit the previous handle's value.
                         vLocalPos = Vector3.zero;
-                        GridV3Dist2 = Vector3.zero;
+                        GridV3Col = Vector3.zero;
                         if (i == 0)
                         {
                             vLocalPos = cornerPositions[0];
                         }
                         else if (i == 1)
                         {
-                            GridV3Dist = cornerPositions[1] -cornerPositions[0];
-                            vLocalPos = cornerPositions[0]+ GridV3Dist/3;
+                            GridV3Row = cornerPositions[1] -cornerPositions[0];
+                            vLocalPos = cornerPositions[0]+ GridV3Row/3;
                         }
                         else if (i == 2)
                         {
 
 
-                            GridV3Dist = cornerPositions[1] - cornerPositions[0];
-                            vLocalPos = cornerPositions[0] + GridV3Dist / 3 * 2;
+                            GridV3Row = cornerPositions[1] - cornerPositions[0];
+                            vLocalPos = cornerPositions[0] + GridV3Row / 3 * 2;
                             
                         }
                         else if (i == 3)
@@ -801,66 +801,66 @@ public class SurfaceDeform : MonoBehaviour
                         }
                         else if (i == 4)
                         {
-                            GridV3Dist = cornerPositions[3] - cornerPositions[2];
-                            GridV3Dist2 = cornerPositions[2] - cornerPositions[0];
-                            vLocalPos = cornerPositions[0] + GridV3Dist2 / 3;
+                            GridV3Row = cornerPositions[3] - cornerPositions[2];
+                            GridV3Col = cornerPositions[2] - cornerPositions[0];
+                            vLocalPos = cornerPositions[0] + GridV3Col / 3;
 
                         }
                         else if (i == 5)
                         {
-                            GridV3Dist = cornerPositions[3] - cornerPositions[2];
-                            GridV3Dist2 = cornerPositions[2] - cornerPositions[0];
-                            vLocalPos = cornerPositions[0] + GridV3Dist2 / 3 + GridV3Dist / 3;
+                            GridV3Row = cornerPositions[3] - cornerPositions[2];
+                            GridV3Col = cornerPositions[2] - cornerPositions[0];
+                            vLocalPos = cornerPositions[0] + GridV3Col / 3 + GridV3Row / 3;
 
                         }
                         else if (i == 6)
                         {
 
-                            GridV3Dist = cornerPositions[3] - cornerPositions[2];
-                            GridV3Dist2 = cornerPositions[2] - cornerPositions[0];
-                            vLocalPos = cornerPositions[0] + GridV3Dist2 / 3 + GridV3Dist / 3*2;
+                            GridV3Row = cornerPositions[3] - cornerPositions[2];
+                            GridV3Col = cornerPositions[2] - cornerPositions[0];
+                            vLocalPos = cornerPositions[0] + GridV3Col / 3 + GridV3Row / 3*2;
                             
                         }
                         else if (i == 7)
                         {
 
 
-                            GridV3Dist = cornerPositions[3] - cornerPositions[2];
-                            GridV3Dist2 = cornerPositions[2] - cornerPositions[0];
-                            vLocalPos = cornerPositions[0] + GridV3Dist2 / 3 + GridV3Dist ;
+                            GridV3Row = cornerPositions[3] - cornerPositions[2];
+                            GridV3Col = cornerPositions[2] - cornerPositions[0];
+                            vLocalPos = cornerPositions[0] + GridV3Col / 3 + GridV3Row ;
 
 
 
                         }
                         else if (i == 8)
                         {
-                            GridV3Dist = cornerPositions[3] - cornerPositions[2];
-                            GridV3Dist2 = cornerPositions[2] - cornerPositions[0];
-                            vLocalPos = cornerPositions[0] + GridV3Dist2 / 3 * 2 ;
+                            GridV3Row = cornerPositions[3] - cornerPositions[2];
+                            GridV3Col = cornerPositions[2] - cornerPositions[0];
+                            vLocalPos = cornerPositions[0] + GridV3Col / 3 * 2 ;
 
                         }
                         else if (i == 9)
                         {
-                            GridV3Dist = cornerPositions[3] - cornerPositions[2];
-                            GridV3Dist2 = cornerPositions[2] - cornerPositions[0];
-                            vLocalPos = cornerPositions[0] + GridV3Dist2 / 3 * 2 + GridV3Dist / 3;
+                            GridV3Row = cornerPositions[3] - cornerPositions[2];
+                            GridV3Col = cornerPositions[2] - cornerPositions[0];
+                            vLocalPos = cornerPositions[0] + GridV3Col / 3 * 2 + GridV3Row / 3;
                             
                             
                         }
                         else if (i == 10)
                         {
-                            GridV3Dist = cornerPositions[3] - cornerPositions[2];
-                            GridV3Dist2 = cornerPositions[2] - cornerPositions[0];
-                            vLocalPos = cornerPositions[0] + GridV3Dist2 / 3 * 2 + GridV3Dist / 3 * 2;
+                            GridV3Row = cornerPositions[3] - cornerPositions[2];
+                            GridV3Col = cornerPositions[2] - cornerPositions[0];
+                            vLocalPos = cornerPositions[0] + GridV3Col / 3 * 2 + GridV3Row / 3 * 2;
 
 
                             
                         }
                         else if (i == 11)
                         {
-                            GridV3Dist = cornerPositions[3] - cornerPositions[2];
-                            GridV3Dist2 = cornerPositions[2] - cornerPositions[0];
-                            vLocalPos = cornerPositions[0] + GridV3Dist2 / 3 * 2 + GridV3Dist;
+                            GridV3Row = cornerPositions[3] - cornerPositions[2];
+                            GridV3Col = cornerPositions[2] - cornerPositions[0];
+                            vLocalPos = cornerPositions[0] + GridV3Col / 3 * 2 + GridV3Row;
 
 
 
@@ -871,16 +871,16 @@ public class SurfaceDeform : MonoBehaviour
                         }
                         else if (i == 13)
                         {
-                            GridV3Dist = cornerPositions[3] - cornerPositions[2];
-                            GridV3Dist2 = cornerPositions[2] - cornerPositions[0];
-                            vLocalPos = cornerPositions[0] + GridV3Dist2 + GridV3Dist / 3;
+                            GridV3Row = cornerPositions[3] - cornerPositions[2];
+                            GridV3Col = cornerPositions[2] - cornerPositions[0];
+                            vLocalPos = cornerPositions[0] + GridV3Col + GridV3Row / 3;
 
                         }
                         else if (i == 14)
                         {
-                            GridV3Dist = cornerPositions[3] - cornerPositions[2];
-                            GridV3Dist2 = cornerPositions[2] - cornerPositions[0];
-                            vLocalPos = cornerPositions[0] + GridV3Dist2 + GridV3Dist / 3 * 2;
+                            GridV3Row = cornerPositions[3] - cornerPositions[2];
+                            GridV3Col = cornerPositions[2] - cornerPositions[0];
+                            vLocalPos = cornerPositions[0] + GridV3Col + GridV3Row / 3 * 2;
 
                         }
                         else if (i == 15)
@@ -1591,7 +1591,7 @@ public class SurfaceDeform : MonoBehaviour
                         {
                             GridV3Row = cornerPositions[3] - cornerPositions[2];
                             GridV3Col = cornerPositions[2] - cornerPositions[0];
-                            vLocalPos = cornerPositions[0] + GridV3Col / 6 * 2 + GridV3Row / 6 * 4; ;
+                            vLocalPos = cornerPositions[0] + GridV3Col / 6 * 2 + GridV3Row / 6 * 4;
 
                         }
                         else if (i == 19)
@@ -2301,38 +2301,38 @@ public class SurfaceDeform : MonoBehaviour
             if (screenGrid && selDragPoint)
             {
                 //왼쪽상단 
-                DeformPointDragger C = FindDragPointByIndex(0);
-                if (C != null)
+                DeformPointDragger cornerPoint = FindDragPointByIndex(0);
+                if (cornerPoint != null)
                 {
                     // CONNERS_INDEXS rows give the column and row of each grid corner in the
                     // screen grid's own corner order.
                     ColValue = screenGrid.CONNERS_INDEXS[0, 0];
                     RowValue = screenGrid.CONNERS_INDEXS[0, 1];
-                    screenGrid.grid_array.pCol[ColValue].pRow[RowValue].pt = screenGrid.getScreenPt(new Vector2(C.transform.position.x,C.transform.position.y));
+                    screenGrid.grid_array.pCol[ColValue].pRow[RowValue].pt = screenGrid.getScreenPt(new Vector2(cornerPoint.transform.position.x,cornerPoint.transform.position.y));
                 }
-                C = FindDragPointByIndex(1);
-                if (C != null)
+                cornerPoint = FindDragPointByIndex(1);
+                if (cornerPoint != null)
                 {
                     ColValue = screenGrid.CONNERS_INDEXS[1, 0];
                     RowValue = screenGrid.CONNERS_INDEXS[1, 1];
-                    screenGrid.grid_array.pCol[ColValue].pRow[RowValue].pt = screenGrid.getScreenPt(new Vector2(C.transform.position.x, C.transform.position.y));
+                    screenGrid.grid_array.pCol[ColValue].pRow[RowValue].pt = screenGrid.getScreenPt(new Vector2(cornerPoint.transform.position.x, cornerPoint.transform.position.y));
                 }
-                C = FindDragPointByIndex(2);
-                if (C != null)
+                cornerPoint = FindDragPointByIndex(2);
+                if (cornerPoint != null)
                 {
                     // Handle 2, the start of the last vertex column, is written to grid corner
                     // slot 3, and handle 3 is written to slot 2. This pairing must follow any
                     // change to either corner order.
                     ColValue = screenGrid.CONNERS_INDEXS[3, 0];
                     RowValue = screenGrid.CONNERS_INDEXS[3, 1];
-                    screenGrid.grid_array.pCol[ColValue].pRow[RowValue].pt = screenGrid.getScreenPt(new Vector2(C.transform.position.x, C.transform.position.y));
+                    screenGrid.grid_array.pCol[ColValue].pRow[RowValue].pt = screenGrid.getScreenPt(new Vector2(cornerPoint.transform.position.x, cornerPoint.transform.position.y));
                 }
-                C = FindDragPointByIndex(3);
-                if (C != null)
+                cornerPoint = FindDragPointByIndex(3);
+                if (cornerPoint != null)
                 {
                     ColValue = screenGrid.CONNERS_INDEXS[2, 0];
                     RowValue = screenGrid.CONNERS_INDEXS[2, 1];
-                    screenGrid.grid_array.pCol[ColValue].pRow[RowValue].pt = screenGrid.getScreenPt(new Vector2(C.transform.position.x, C.transform.position.y));
+                    screenGrid.grid_array.pCol[ColValue].pRow[RowValue].pt = screenGrid.getScreenPt(new Vector2(cornerPoint.transform.position.x, cornerPoint.transform.position.y));
                 }
                 
 
@@ -2381,16 +2381,15 @@ public class SurfaceDeform : MonoBehaviour
 
         if (screenGrid)
         {
-            int I = 0;
+            int vertexIndex = 0;
             for (int col=0;col< screenGrid.grid_array.pCol.Count; col++)
             {
                 for (int row = 0; row < screenGrid.grid_array.pCol[col].pRow.Count; row++)
                 {
                     // Each deformed local vertex is converted into the screen grid's point space
                     // before it is stored.
-                    Vector2 CpPt = screenGrid.getScreenPt(new Vector3(distortedMeshVertices[I].x, distortedMeshVertices[I].y, distortedMeshVertices[I].z));
-                    screenGrid.grid_array.pCol[col].pRow[row].pt = CpPt;
-                    I++;
+                    screenGrid.grid_array.pCol[col].pRow[row].pt = screenGrid.getScreenPt(distortedMeshVertices[vertexIndex]);
+                    vertexIndex++;
                 }
             }
 
