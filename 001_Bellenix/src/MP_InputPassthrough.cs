@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using DISPLAY_TYPE = MP_MultiScreen.ScreenLayout;
 
 /// <summary>
 /// 미디어서버 입력 전달 (mousesetting 기반).
@@ -339,12 +338,12 @@ public class MP_InputPassthrough : MonoBehaviour
         if (sourceRect != null) return sourceRect;
 
         MP_MultiScreen ms = MP_MultiScreen.Instance;
-        ArrangeController dsm = ArrangeController.Instance;
+        ArrangeController arrange = ArrangeController.Instance;
         ScreenType type = ScreenManager2.Instance.curScreenType;
 
         if (type == ScreenType.Window)
         {
-            if (dsm != null && dsm.rectWinSource != null) return Reported(dsm.rectWinSource);
+            if (arrange != null && arrange.rectWinSource != null) return Reported(arrange.rectWinSource);
             if (ms.rawWarpWindow != null) return Reported(ms.rawWarpWindow.rectTransform);
             return Reported(ms.srcCanvasWindowScaler != null ? ms.srcCanvasWindowScaler.GetComponent<RectTransform>() : null);
         }
@@ -358,7 +357,7 @@ public class MP_InputPassthrough : MonoBehaviour
         }
 
         // RawImage 를 못 찾으면 예전 위치(활성화일 때만)
-        RectTransform rect = dsm != null ? dsm.rectMovieSource : null;
+        RectTransform rect = arrange != null ? arrange.rectMovieSource : null;
         if (rect != null && rect.gameObject.activeInHierarchy) return Reported(rect);
         return Reported(scaler != null ? scaler.GetComponent<RectTransform>() : null);
     }
@@ -469,7 +468,7 @@ public class MP_InputPassthrough : MonoBehaviour
     bool TryGetMouse(out int displayIndex, out Vector2 screen)
     {
         // Without a multi-display layout, display 0 and raw mouse coordinates are used.
-        if (MP_MultiScreen.Instance.layout == DISPLAY_TYPE.DISPLAY_NONE)
+        if (MP_MultiScreen.Instance.layout == MP_MultiScreen.ScreenLayout.DISPLAY_NONE)
         {
             displayIndex = 0;
             screen = new Vector2(Input.mousePosition.x, Input.mousePosition.y);
@@ -729,12 +728,12 @@ public class MP_InputPassthrough : MonoBehaviour
         foreach (KeyValuePair<int, RectTransform> kv in _sensorMarkers)
         {
             if (kv.Value == null) continue;
-            bool eSensor = seen != null && seen.Contains(kv.Key);
-            if (eSensor) _sensorMarkerLastSeen[kv.Key] = now;
+            bool seenNow = seen != null && seen.Contains(kv.Key);
+            if (seenNow) _sensorMarkerLastSeen[kv.Key] = now;
             float last;
             // Markers stay visible for markerHoldSeconds after their last sighting. A null set
             // hides all of them.
-            bool show = eSensor || (seen != null && _sensorMarkerLastSeen.TryGetValue(kv.Key, out last) && (now - last) < markerHoldSeconds);
+            bool show = seenNow || (seen != null && _sensorMarkerLastSeen.TryGetValue(kv.Key, out last) && (now - last) < markerHoldSeconds);
             if (kv.Value.gameObject.activeSelf != show) kv.Value.gameObject.SetActive(show);
             // A session gone past the hold does not come back (a new touch has a new id), so its
             // marker is destroyed rather than kept hidden.

@@ -166,14 +166,14 @@ public class SerialSocket : MonoBehaviour
 				{
 					// Every frame sent is three bytes: the start byte, the payload, then the end
 					// byte.
-					byte[] array = new byte[3];
+					byte[] frame = new byte[3];
 
-					array[0] = byte.Parse(startData, System.Globalization.NumberStyles.HexNumber); 
-					array[1] = data;
-					array[2] = byte.Parse(endData, System.Globalization.NumberStyles.HexNumber); 
+					frame[0] = byte.Parse(startData, System.Globalization.NumberStyles.HexNumber); 
+					frame[1] = data;
+					frame[2] = byte.Parse(endData, System.Globalization.NumberStyles.HexNumber); 
 
 
-					port.Write(array, 0, array.Length);
+					port.Write(frame, 0, frame.Length);
 					Debug.Log("Client sent his message : " + data + " should be received by server");
 				}
 			}
@@ -295,14 +295,14 @@ public class SerialSocket : MonoBehaviour
 
 		while (m_bRunThread)
 		{
-			ushort num2 = 0;
+			ushort dataByte = 0;
 			try
 			{
 				// Only the first port in the list is ever read; the others are opened just so
 				// acknowledgement and end bytes can be written to them.
-				int num3 = (byte)stream[0].ReadByte();
+				int received = (byte)stream[0].ReadByte();
                 bool isStar = false;
-				num2 = (ushort)num3;
+				dataByte = (ushort)received;
 
                 // With startDataBool off, every byte that arrives is treated as a command on its
                 // own, with no framing.
@@ -311,21 +311,20 @@ public class SerialSocket : MonoBehaviour
 
 					Debug.Log("startDataBool2==" + startDataBool);
 					isStar = true;
-					Debug.Log("rxString22==" + num2);
+					Debug.Log("rxString22==" + dataByte);
 
 
-					strLogData = "Data:" + num2.ToString();
-					string a2 = "log";
-					queue.Enqueue(a2);
+					strLogData = "Data:" + dataByte.ToString();
+					queue.Enqueue("log");
 
 					for (idx = 0; idx < socketData.Length; idx++)
 					{
-						if (num2 == Convert.ToInt32(socketData[idx]))
+						if (dataByte == Convert.ToInt32(socketData[idx]))
 						{
 							sendMsg = idx;
 
 							string cmd = socketCmd[idx];
-							Debug.Log("<color=green> sendMsg slot"+idx +   " value :"+ num2 + " cmd :"+ cmd+"</color>");
+							Debug.Log("<color=green> sendMsg slot"+idx +   " value :"+ dataByte + " cmd :"+ cmd+"</color>");
 							OnProcessCmd(cmd);
 						}
 					}
@@ -335,9 +334,9 @@ public class SerialSocket : MonoBehaviour
 					// startData and endData are hex strings, while socketData entries are decimal
 					// strings; with "01" and "03", the frame 01 05 03 matches a socketData entry
 					// of "5".
-					if (num2 == int.Parse(startData, System.Globalization.NumberStyles.HexNumber))
+					if (dataByte == int.Parse(startData, System.Globalization.NumberStyles.HexNumber))
 					{
-						Debug.Log("### startdata : rxString1==" + num2);
+						Debug.Log("### startdata : rxString1==" + dataByte);
 						Debug.Log("int.Parse(startData, System.Globalization.NumberStyles.HexNumber)==" + int.Parse(startData, System.Globalization.NumberStyles.HexNumber));
 						isStar = true;  // 종료문자열이 나올때까지 읽어라
 					}
@@ -348,40 +347,39 @@ public class SerialSocket : MonoBehaviour
 						// Returns only when an endData byte arrives; when one does, the byte read
 						// just before it is the payload, so a frame with several bytes in the
 						// middle acts on the last one only.
-						while (num2 != int.Parse(endData, System.Globalization.NumberStyles.HexNumber))
+						while (dataByte != int.Parse(endData, System.Globalization.NumberStyles.HexNumber))
 						{
-							Debug.Log("<color=yellow> rxString2==" + num2 + " </color>");
-							num3 = (byte)stream[0].ReadByte();
-							if (num3 == int.Parse(endData, System.Globalization.NumberStyles.HexNumber))
+							Debug.Log("<color=yellow> rxString2==" + dataByte + " </color>");
+							received = (byte)stream[0].ReadByte();
+							if (received == int.Parse(endData, System.Globalization.NumberStyles.HexNumber))
 							{
 								//종료문자열이 나오면 참조
-								Debug.Log("<color=yellow> ## enddata : num3==" + num3 + " data num2==" + num2 + " </color>");
+								Debug.Log("<color=yellow> ## enddata : num3==" + received + " data num2==" + dataByte + " </color>");
 
-								strLogData = "Data:" + num2.ToString();
-								string a2 = "log";
-								queue.Enqueue(a2);
+								strLogData = "Data:" + dataByte.ToString();
+								queue.Enqueue("log");
 
 								for (idx = 0; idx < socketData.Length; idx++)
 								{
-									if (num2 == Convert.ToInt32(socketData[idx]))
+									if (dataByte == Convert.ToInt32(socketData[idx]))
 									{
 										sendMsg = idx;
 
 										string cmd = socketCmd[idx];
-										Debug.Log("<color=green> sendMsg slot" + idx + " value :" + num2 + " cmd :" + cmd + "</color>");
+										Debug.Log("<color=green> sendMsg slot" + idx + " value :" + dataByte + " cmd :" + cmd + "</color>");
 										OnProcessCmd(cmd);
 
 									}
 								}
-								num2 = (ushort)num3;
+								dataByte = (ushort)received;
 							}
 							else
 							{
-								num2 = (ushort)num3;
+								dataByte = (ushort)received;
 
 							}
 						}
-						Debug.Log("<color=yellow> ==>loop end num2" + num2 + " </color>");
+						Debug.Log("<color=yellow> ==>loop end num2" + dataByte + " </color>");
 					}
 				}
 			}
@@ -416,15 +414,13 @@ public class SerialSocket : MonoBehaviour
 
 		if (cmd.ToLower() == "stop")
         {
-			string _queue = "stop";
-			queue.Enqueue(_queue);
+			queue.Enqueue("stop");
 			Debug.Log("<color=green> OnProcessCmd stop " + findIdx + " moviePath :" + moviePath + " cmd:" + cmd + "</color>");
 		}
 
 		if (cmd.ToLower() == "pause")
 		{
-			string _queue = "pause";
-			queue.Enqueue(_queue);
+			queue.Enqueue("pause");
 			Debug.Log("<color=green> OnProcessCmd stop " + findIdx + " moviePath :" + moviePath + " cmd:" + cmd + "</color>");
 		}
 
@@ -435,13 +431,12 @@ public class SerialSocket : MonoBehaviour
 			// Movie files are looked up in a "movie" folder under the current working directory.
 			moviePath = movieDir + movieData[findIdx];
 			Debug.Log("<color=green> OnProcessCmd findIdx" + findIdx + " moviePath :" + moviePath + " cmd:" + cmd + "</color>");
-			string _queue = "play";
 			// The index goes in before its "play", so ProcessQueue never takes the "play" without it.
 			if (findIdx < socketCmd.Length)
 			{
 				queueIdx.Enqueue(findIdx);
 			}
-			queue.Enqueue(_queue);
+			queue.Enqueue("play");
 		}
 
 	}
