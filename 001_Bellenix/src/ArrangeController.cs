@@ -177,55 +177,55 @@ public class ArrangeController : MonoBehaviour
     /*
      * @Function : 영상 리소스  정렬
      */ 
-    public void OnSetArrangeData(float a,float b,float c, float d)
+    public void OnSetArrangeData(float x,float y,float sx, float sy)
     {        
         // This flag is set here and never cleared in this class.
         isDataSetting = true;        
 
         // Position is truncated toward zero, so 12.9 becomes 12 and -12.9 becomes -12. Scale keeps
         // its fraction.
-        posX = (int)a;
-        posY = (int)b;        
+        posX = (int)x;
+        posY = (int)y;        
 
-        scaleX = c;
-        scaleY = d;
+        scaleX = sx;
+        scaleY = sy;
 
         // Only the slider's lower handle (ValueMin) carries the value; the upper handle is unused
         // by this controller.
-        sliderX.ValueMin = (int)a;
-        spinnerX.Value = (int)a;
-        sliderY.ValueMin = (int)b;
-        spinnerY.Value = (int)b;
+        sliderX.ValueMin = (int)x;
+        spinnerX.Value = (int)x;
+        sliderY.ValueMin = (int)y;
+        spinnerY.Value = (int)y;
 
-        slideScaleX.ValueMin = c;
-        spinnerSX.Value = c;
-        slideScaleY.ValueMin = d;
-        spinnerSY.Value = d;
+        slideScaleX.ValueMin = sx;
+        spinnerSX.Value = sx;
+        slideScaleY.ValueMin = sy;
+        spinnerSY.Value = sy;
 
         if (curArrangeType == eArrangeType.Movie) OnMoveRect(posX, posY, scaleX, scaleY);
     }
     /*
      * @Function : 윈도우 리소스 정렬
      */
-    public void OnSetArrangeDataWin(float a, float b, float c, float d)
+    public void OnSetArrangeDataWin(float x, float y, float sx, float sy)
     {
         isDataSetting = true;
 
-        posWinX = (int)a;
-        posWinY = (int)b;        
+        posWinX = (int)x;
+        posWinY = (int)y;        
 
-        scaleWinX = c;
-        scaleWinY = d;
+        scaleWinX = sx;
+        scaleWinY = sy;
 
-        sliderWX.ValueMin = (int)a;
-        spinnerWX.Value = (int)a;
-        sliderWY.ValueMin = (int)b;
-        spinnerWY.Value = (int)b;
+        sliderWX.ValueMin = (int)x;
+        spinnerWX.Value = (int)x;
+        sliderWY.ValueMin = (int)y;
+        spinnerWY.Value = (int)y;
 
-        slideScaleWX.ValueMin = c;
-        spinnerWSX.Value = c;
-        slideScaleWY.ValueMin = d;
-        spinnerWSY.Value = d;
+        slideScaleWX.ValueMin = sx;
+        spinnerWSX.Value = sx;
+        slideScaleWY.ValueMin = sy;
+        spinnerWSY.Value = sy;
 
         // The window values belong on the window/Spout rect, never on the movie rect.
         if (curArrangeType == eArrangeType.Window) OnMoveRect(posWinX, posWinY, scaleWinX, scaleWinY);
@@ -302,44 +302,44 @@ public class ArrangeController : MonoBehaviour
         }
     }
 
-    public void OnMovePosX(int a)
+    public void OnMovePosX(int value)
     {
         // anchoredPosition is a struct, so it is copied, changed and written back. Changing the
         // copy alone would not move the rect.
         var pos = curSelRect.anchoredPosition;
-        pos.x = a;
+        pos.x = value;
         curSelRect.anchoredPosition = pos;
     }
-    public void OnMovePosY(int a)
+    public void OnMovePosY(int value)
     {
         var pos = curSelRect.anchoredPosition;
-        pos.y = a;
+        pos.y = value;
         curSelRect.anchoredPosition = pos;
     }
-    public void OnMoveScaleX(float a)
+    public void OnMoveScaleX(float value)
     {
-        var pos = curSelRect.localScale;
-        pos.x = a;
-        curSelRect.localScale = pos;
+        var scale = curSelRect.localScale;
+        scale.x = value;
+        curSelRect.localScale = scale;
     }
-    public void OnMoveScaleY(float a)
+    public void OnMoveScaleY(float value)
     {
-        var pos = curSelRect.localScale;
-        pos.y = a;
+        var scale = curSelRect.localScale;
+        scale.y = value;
         if (ScreenManager2.Instance.curScreenType == ScreenType.Spout)
         {
             // Spout frames keep the scale sign as given. Multiplying by 1 leaves the value
             // unchanged.
-            pos.y *=1;
+            scale.y *=1;
         }
         else
         {
             // Outside Spout mode the Y scale is always negated, so a stored scale of 1 becomes -1
             // on the transform. Only the stored value stays positive; the flip is applied on every
             // write.
-            pos.y *= -1;
+            scale.y *= -1;
         }
-        curSelRect.localScale = pos;
+        curSelRect.localScale = scale;
     }
 
     public virtual void SpinnerXValueChanged()

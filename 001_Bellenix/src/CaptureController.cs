@@ -54,22 +54,22 @@ public class CaptureController : MonoBehaviour
             if (!isValidRight) return;
 
             //左边
-            Texture2D ta1 = uwcTextureLeft.texture;
-            if (ta1 != null && imgTargetLeft)
+            Texture2D texLeft = uwcTextureLeft.texture;
+            if (texLeft != null && imgTargetLeft)
             {
                 // The image is switched off and on around the texture swap, so each frame repaints
                 // it with the new texture.
                 imgTargetLeft.enabled = false;
-                imgTargetLeft.material.mainTexture = ta1; // texture
+                imgTargetLeft.material.mainTexture = texLeft; // texture
                 imgTargetLeft.enabled = true;
             }
 
             //右边
-            Texture2D ta2 = uwcTextureRight.texture;
-            if (ta2 != null && imgTargetRight)
+            Texture2D texRight = uwcTextureRight.texture;
+            if (texRight != null && imgTargetRight)
             {
                 imgTargetRight.enabled = false;
-                imgTargetRight.material.mainTexture = ta2;
+                imgTargetRight.material.mainTexture = texRight;
                 imgTargetRight.enabled = true;
             }
         }
@@ -77,11 +77,11 @@ public class CaptureController : MonoBehaviour
         {
             if (!isValidWin) return;
 
-            Texture2D ta1 = uwcTextureWin.texture;
-            if (ta1 != null && imgTargetWint)
+            Texture2D texWin = uwcTextureWin.texture;
+            if (texWin != null && imgTargetWint)
             {
                 imgTargetWint.enabled = false;
-                imgTargetWint.material.mainTexture = ta1; // texture
+                imgTargetWint.material.mainTexture = texWin; // texture
                 imgTargetWint.enabled = true;
             }
 
@@ -100,47 +100,47 @@ public class CaptureController : MonoBehaviour
         uwcTextureWin.OnStopCapture();
         imgTargetWint.enabled = false;
     }
-    public void OnStopCapture(ScreenType a)
+    public void OnStopCapture(ScreenType type)
     {
-        if (a == ScreenType.Desktop)
+        if (type == ScreenType.Desktop)
         {
             uwcTextureLeft.OnStopCapture();
             uwcTextureRight.OnStopCapture();
             imgTargetLeft.enabled = false;
             imgTargetRight.enabled = false;
         }
-        else if (a == ScreenType.Window)
+        else if (type == ScreenType.Window)
         {
             uwcTextureWin.OnStopCapture();
             imgTargetWint.enabled = false;
         }
     }
-    public void OnReadyCapture(ScreenType a)
+    public void OnReadyCapture(ScreenType type)
     {
-        if (a == ScreenType.Desktop)
+        if (type == ScreenType.Desktop)
         {
             imgTargetLeft.enabled = true;
             imgTargetRight.enabled = true;
         }
-        else if (a == ScreenType.Window)
+        else if (type == ScreenType.Window)
         {
             imgTargetWint.enabled = true;
         }
     }
-    public void OnStartCaptureType(ScreenType a)
+    public void OnStartCaptureType(ScreenType type)
     {
-        curCaptrueType = a;
+        curCaptrueType = type;
     }
-    public void OnSetDesktopIndex(int a, int b)
+    public void OnSetDesktopIndex(int left, int right)
     {
         // Left index must be 0 to 3 while right index may also be 4; if either is out of range
         // nothing changes.
-        if ((a >= 0 && a < 4) && (b >= 0 && b <= 4))
+        if ((left >= 0 && left < 4) && (right >= 0 && right <= 4))
         {
             uwcTextureLeft.OnStopCapture();
             if (uwcTextureLeft)
             {
-                uwcTextureLeft.id = a;
+                uwcTextureLeft.id = left;
             }
             imgTargetLeft.enabled = true;
             uwcTextureLeft.OnStartCapture();
@@ -148,18 +148,18 @@ public class CaptureController : MonoBehaviour
             uwcTextureRight.OnStopCapture();
             if (uwcTextureRight)
             {
-                uwcTextureRight.id = b;
+                uwcTextureRight.id = right;
             }
             imgTargetRight.enabled = true;
             uwcTextureRight.OnStartCapture();
         }
     }
-    public bool OnSetWinName(string a)
+    public bool OnSetWinName(string title)
     {
         // An empty title returns false without a lookup and leaves findWindowID unchanged.
-        if (a.Length > 0)
+        if (title.Length > 0)
         {
-            findWindowID = MeshElement.instance.FindWinodwByTtitle(a);
+            findWindowID = MeshElement.instance.FindWinodwByTtitle(title);
             if (findWindowID != -1)
             {
                 return true;
@@ -184,9 +184,9 @@ public class CaptureController : MonoBehaviour
         }
         return @"";
     }
-    public void OnStatCaptureLogic(string a)
+    public void OnStatCaptureLogic(string windowName)
     {
-        FindwindowName = a;
+        FindwindowName = windowName;
         // Stopping by name before starting keeps a single search loop alive; calling this again
         // with a new title replaces the running loop instead of adding a second one.
         StopCoroutine("_UpdateCaptureLogic");

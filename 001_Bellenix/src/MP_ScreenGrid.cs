@@ -234,21 +234,21 @@ public class MP_ScreenGrid : MonoBehaviour
         int steps = Mathf.Max(1, (int)ms.blend_count);
         List<float> ss = Samples(zoneL, zoneR, edge_masks[0], edge_masks[1], steps);
         List<float> ts = Samples(zoneT, zoneB, edge_masks[2], edge_masks[3], steps);
-        int bc = ss.Count - 1, br = ts.Count - 1;
+        int blendCols = ss.Count - 1, blendRows = ts.Count - 1;
         verts = new Vector3[ss.Count * ts.Count];
         uvs = new Vector2[verts.Length];
         colors = new Color[verts.Length];
-        for (int c = 0; c <= bc; c++)
+        for (int c = 0; c <= blendCols; c++)
         {
-            for (int rr = 0; rr <= br; rr++)
+            for (int rr = 0; rr <= blendRows; rr++)
             {
-                int i = c * (br + 1) + rr;
+                int i = c * (blendRows + 1) + rr;
                 verts[i] = GridPoint(ss[c], ts[rr]);
                 uvs[i] = new Vector2(ss[c], 1 - ts[rr]);
                 colors[i] = new Color(0, 0, 0, 1 - BlendFactor(ss[c], ts[rr]));
             }
         }
-        SetMesh(blendFilter, verts, uvs, colors, bc, br);
+        SetMesh(blendFilter, verts, uvs, colors, blendCols, blendRows);
     }
 
     void InitGrid(MP_MultiScreen ms)

@@ -22,15 +22,15 @@ public class ScreenLayoutController : MonoBehaviour
         RegisterInstance();
     }
 
-    public void SetScreenCount(int a)
+    public void SetScreenCount(int count)
     {
-        if (a == 2)
+        if (count == 2)
         {
             objDualCenter.SetActive(false);
             objTrippleCenter.SetActive(false);
             objCenter.SetActive(true);
         }
-        else if (a == 3)
+        else if (count == 3)
         {
             objDualCenter.SetActive(true);
             objCenter.SetActive(false);
@@ -42,7 +42,7 @@ public class ScreenLayoutController : MonoBehaviour
             recCenterLeft.anchoredPosition = new Vector3(MP_MultiScreen.Instance.screen_width / 2, 0, 0);
             recCenterRight.anchoredPosition = new Vector3(-(MP_MultiScreen.Instance.screen_width / 2), 0, 0);
         }
-        else if (a == 4)
+        else if (count == 4)
         {
             objTrippleCenter.SetActive(true);
             objDualCenter.SetActive(false);

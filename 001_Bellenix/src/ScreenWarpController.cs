@@ -194,10 +194,10 @@ public class ScreenWarpController : MonoBehaviour {
         return curveData;
     }
 
-    public void OnSetCurveData( ScreenCurveData a )
+    public void OnSetCurveData( ScreenCurveData data )
     {
         // Only stores the data; nothing on screen moves until OnUpdateCurveData applies it.
-        curveData = a;
+        curveData = data;
     }
 
     /// <summary>
@@ -263,13 +263,13 @@ public class ScreenWarpController : MonoBehaviour {
     /// Nudges the selected handle one step: 0 up, 1 down, 2 right, 3 left. Any other value does
     /// nothing.
     /// </summary>
-    public void OnMoveCurve(int a)
+    public void OnMoveCurve(int direction)
     {
         Vector3 pos = Vector2.zero;
         bool bMove = false;
         float move = 0.15f;
 
-        switch (a)
+        switch (direction)
         {
             // Step is move times shift_amount, e.g. 0.15 * 0.1 = 0.015 world units per press at
             // the default amount.
@@ -298,13 +298,13 @@ public class ScreenWarpController : MonoBehaviour {
     /// The value is used both as the handle enum and as an index into btnDirImages, so the button
     /// array must follow the WarpHandle order.
     /// </summary>
-    public void OnSetCurveDirection( int a )
+    public void OnSetCurveDirection( int handleIndex )
     {
-        selWarpHandle = (WarpHandle)a;
+        selWarpHandle = (WarpHandle)handleIndex;
 
         for (int i = 0; i < btnDirImages.Length; i++)
         {
-            if (i == a)
+            if (i == handleIndex)
                 btnDirImages[i].color = Color.green;
             else
                 btnDirImages[i].color = Color.white;
@@ -336,9 +336,9 @@ public class ScreenWarpController : MonoBehaviour {
     /// <summary>
     /// Sets the multiplier used by OnMoveCurve. A zero value makes every move a no-op.
     /// </summary>
-    void OnChangeMoveAmount(float a)
+    void OnChangeMoveAmount(float amount)
     {
-        shift_amount = a;
+        shift_amount = amount;
     }
 
     // 리소스 설정 
@@ -351,9 +351,9 @@ public class ScreenWarpController : MonoBehaviour {
     /// Resource toggle handlers only act when the argument is true; the false call from the switch
     /// being turned off is ignored.
     /// </summary>
-    void OnToggleWindowResource(bool revert)
+    void OnToggleWindowResource(bool isOn)
     {
-        if (revert)
+        if (isOn)
         {
             MP_MultiScreen.Instance.OnToolChangeResourceWindow();
             // Window shows no resource panel. Panel 0 belongs to movie, 1 to image, 2 to colour.
@@ -372,9 +372,9 @@ public class ScreenWarpController : MonoBehaviour {
     {
         switchMovie.IsOn = true;
     }
-    void OnToggleMovieResource(bool revert)
+    void OnToggleMovieResource(bool isOn)
     {
-        if (revert)
+        if (isOn)
         {
             MP_MultiScreen.Instance.OnToolChangeResourceMovie();
             objResourcePanels[0].SetActive(true);
@@ -386,9 +386,9 @@ public class ScreenWarpController : MonoBehaviour {
         }
     }
 
-    void OnToggleTexResource(bool revert)
+    void OnToggleTexResource(bool isOn)
     {
-        if (revert)
+        if (isOn)
         {
             MP_MultiScreen.Instance.OnToolChangeResourceTex();
             objResourcePanels[0].SetActive(false);
@@ -401,9 +401,9 @@ public class ScreenWarpController : MonoBehaviour {
         }
     }
 
-    void OnToggleColorResource(bool revert)
+    void OnToggleColorResource(bool isOn)
     {
-        if (revert)
+        if (isOn)
         {
             // The combobox index is cast straight to ToolColorType, so its entries must follow the
             // enum order. An index with no enum member, such as -1 for no selection, falls to
@@ -428,11 +428,11 @@ public class ScreenWarpController : MonoBehaviour {
         MP_MultiScreen.Instance.OnToolChangeResourceColor(ToolColor(curColor));
     }
 
-    Color ToolColor(ToolColorType a)
+    Color ToolColor(ToolColorType colorType)
     {
         // White is the result for any value not matched below.
         var color = Color.white;
-        switch (a)
+        switch (colorType)
         {
             case ToolColorType.Red:
                 color = Color.red;

@@ -440,25 +440,25 @@ namespace Bellenix.ImageWarp
         /// rules as the local setters. They therefore depend on the transform at the moment of the
         /// call.
         /// </summary>
-        public void SetCornerWorldPositionTL(Vector3 a)
+        public void SetCornerWorldPositionTL(Vector3 position)
         {
-            SetCornerLocalPositionTL(transform.InverseTransformPoint(a));
+            SetCornerLocalPositionTL(transform.InverseTransformPoint(position));
         }
 
         /// <summary>
         /// Turns a desired local corner position into the stored offset from the original corner,
         /// adding back the shift that cropping applies. For example, with cropLeft 0.1, cropTop
-        /// 0.2, PreWarpMeshXDiff (100,0,0) and PreWarpMeshYDiff (0,50,0), the offset is a -
+        /// 0.2, PreWarpMeshXDiff (100,0,0) and PreWarpMeshYDiff (0,50,0), the offset is position -
         /// (10,0,0) + (0,10,0) - OriginalCornerPositionTL.
         /// </summary>
-        public void SetCornerLocalPositionTL(Vector3 a)
+        public void SetCornerLocalPositionTL(Vector3 position)
         {
-            cornerOffsetTL = a - m_cropLeft*m_warpManager.PreWarpMeshXDiff + m_cropTop * m_warpManager.PreWarpMeshYDiff - m_warpManager.OriginalCornerPositionTL;
+            cornerOffsetTL = position - m_cropLeft*m_warpManager.PreWarpMeshXDiff + m_cropTop * m_warpManager.PreWarpMeshYDiff - m_warpManager.OriginalCornerPositionTL;
         }
 
-        public void SetCornerWorldPositionTR(Vector3 a)
+        public void SetCornerWorldPositionTR(Vector3 position)
         {
-            SetCornerLocalPositionTR(transform.InverseTransformPoint(a));
+            SetCornerLocalPositionTR(transform.InverseTransformPoint(position));
         }
 
         /// <summary>
@@ -466,34 +466,34 @@ namespace Bellenix.ImageWarp
         /// term, while a bottom crop subtracts it. The same sign pattern holds for every corner and
         /// handle setter below.
         /// </summary>
-        public void SetCornerLocalPositionTR(Vector3 a)
+        public void SetCornerLocalPositionTR(Vector3 position)
         {
-            cornerOffsetTR = a + m_cropRight * m_warpManager.PreWarpMeshXDiff + m_cropTop * m_warpManager.PreWarpMeshYDiff - m_warpManager.OriginalCornerPositionTR;
+            cornerOffsetTR = position + m_cropRight * m_warpManager.PreWarpMeshXDiff + m_cropTop * m_warpManager.PreWarpMeshYDiff - m_warpManager.OriginalCornerPositionTR;
         }
 
-        public void SetCornerWorldPositionBR(Vector3 a)
+        public void SetCornerWorldPositionBR(Vector3 position)
         {
-            SetCornerLocalPositionBR(transform.InverseTransformPoint(a));
+            SetCornerLocalPositionBR(transform.InverseTransformPoint(position));
         }
 
-        public void SetCornerLocalPositionBR(Vector3 a)
+        public void SetCornerLocalPositionBR(Vector3 position)
         {
-            cornerOffsetBR = a + m_cropRight * m_warpManager.PreWarpMeshXDiff - m_cropBottom * m_warpManager.PreWarpMeshYDiff - m_warpManager.OriginalCornerPositionBR;
+            cornerOffsetBR = position + m_cropRight * m_warpManager.PreWarpMeshXDiff - m_cropBottom * m_warpManager.PreWarpMeshYDiff - m_warpManager.OriginalCornerPositionBR;
         }
 
-        public void SetCornerWorldPositionBL(Vector3 a)
+        public void SetCornerWorldPositionBL(Vector3 position)
         {
-            SetCornerLocalPositionBL(transform.InverseTransformPoint(a));
+            SetCornerLocalPositionBL(transform.InverseTransformPoint(position));
         }
 
-        public void SetCornerLocalPositionBL(Vector3 a)
+        public void SetCornerLocalPositionBL(Vector3 position)
         {
-            cornerOffsetBL = a - m_cropLeft * m_warpManager.PreWarpMeshXDiff - m_cropBottom * m_warpManager.PreWarpMeshYDiff - m_warpManager.OriginalCornerPositionBL;
+            cornerOffsetBL = position - m_cropLeft * m_warpManager.PreWarpMeshXDiff - m_cropBottom * m_warpManager.PreWarpMeshYDiff - m_warpManager.OriginalCornerPositionBL;
         }
 
-        public void SetTopBezierWorldPositionHandleA(Vector3 a)
+        public void SetTopBezierWorldPositionHandleA(Vector3 position)
         {
-            SetTopBezierLocalPositionHandleA(transform.InverseTransformPoint(a));
+            SetTopBezierLocalPositionHandleA(transform.InverseTransformPoint(position));
         }
 
         /// <summary>
@@ -501,93 +501,93 @@ namespace Bellenix.ImageWarp
         /// and that corner's current offset. Moving a corner therefore carries its handles along.
         /// Top A anchors on TL and top B on TR.
         /// </summary>
-        public void SetTopBezierLocalPositionHandleA(Vector3 a)
+        public void SetTopBezierLocalPositionHandleA(Vector3 position)
         {
-            topBezierHandleA = a + -m_cropLeft * m_warpManager.PreWarpMeshXDiff + m_cropTop * m_warpManager.PreWarpMeshYDiff - m_warpManager.OriginalCornerPositionTL - m_cornerOffsetTL;
+            topBezierHandleA = position + -m_cropLeft * m_warpManager.PreWarpMeshXDiff + m_cropTop * m_warpManager.PreWarpMeshYDiff - m_warpManager.OriginalCornerPositionTL - m_cornerOffsetTL;
         }
 
-        public void SetTopBezierWorldPositionHandleB(Vector3 a)
+        public void SetTopBezierWorldPositionHandleB(Vector3 position)
         {
-            SetTopBezierLocalPositionHandleB(transform.InverseTransformPoint(a));
+            SetTopBezierLocalPositionHandleB(transform.InverseTransformPoint(position));
         }
 
-        public void SetTopBezierLocalPositionHandleB(Vector3 a)
+        public void SetTopBezierLocalPositionHandleB(Vector3 position)
         {
-            topBezierHandleB = a + m_cropRight*m_warpManager.PreWarpMeshXDiff + m_cropTop* m_warpManager.PreWarpMeshYDiff - m_warpManager.OriginalCornerPositionTR - m_cornerOffsetTR;
+            topBezierHandleB = position + m_cropRight*m_warpManager.PreWarpMeshXDiff + m_cropTop* m_warpManager.PreWarpMeshYDiff - m_warpManager.OriginalCornerPositionTR - m_cornerOffsetTR;
         }
 
-        public void SetRightBezierWorldPositionHandleA(Vector3 a)
+        public void SetRightBezierWorldPositionHandleA(Vector3 position)
         {
-            SetRightBezierLocalPositionHandleA(transform.InverseTransformPoint(a));
+            SetRightBezierLocalPositionHandleA(transform.InverseTransformPoint(position));
         }
 
-        public void SetRightBezierLocalPositionHandleA(Vector3 a)
+        public void SetRightBezierLocalPositionHandleA(Vector3 position)
         {
             // Right A anchors on TR and right B on BR, which follows the edges clockwise from the
             // top.
-            rightBezierHandleA = a + m_cropRight * m_warpManager.PreWarpMeshXDiff + m_cropTop * m_warpManager.PreWarpMeshYDiff - m_warpManager.OriginalCornerPositionTR - m_cornerOffsetTR;
+            rightBezierHandleA = position + m_cropRight * m_warpManager.PreWarpMeshXDiff + m_cropTop * m_warpManager.PreWarpMeshYDiff - m_warpManager.OriginalCornerPositionTR - m_cornerOffsetTR;
         }
 
-        public void SetRightBezierWorldPositionHandleB(Vector3 a)
+        public void SetRightBezierWorldPositionHandleB(Vector3 position)
         {
-            SetRightBezierLocalPositionHandleB(transform.InverseTransformPoint(a));
+            SetRightBezierLocalPositionHandleB(transform.InverseTransformPoint(position));
         }
 
-        public void SetRightBezierLocalPositionHandleB(Vector3 a)
+        public void SetRightBezierLocalPositionHandleB(Vector3 position)
         {
-            rightBezierHandleB = a + m_cropRight * m_warpManager.PreWarpMeshXDiff - m_cropBottom * m_warpManager.PreWarpMeshYDiff - m_warpManager.OriginalCornerPositionBR - m_cornerOffsetBR;
+            rightBezierHandleB = position + m_cropRight * m_warpManager.PreWarpMeshXDiff - m_cropBottom * m_warpManager.PreWarpMeshYDiff - m_warpManager.OriginalCornerPositionBR - m_cornerOffsetBR;
         }
 
-        public void SetBottomBezierWorldPositionHandleA(Vector3 a)
+        public void SetBottomBezierWorldPositionHandleA(Vector3 position)
         {
-            SetBottomBezierLocalPositionHandleA(transform.InverseTransformPoint(a));
+            SetBottomBezierLocalPositionHandleA(transform.InverseTransformPoint(position));
         }
 
-        public void SetBottomBezierLocalPositionHandleA(Vector3 a)
+        public void SetBottomBezierLocalPositionHandleA(Vector3 position)
         {
             // Bottom A anchors on BR and bottom B on BL.
-            bottomBezierHandleA = a + m_cropRight * m_warpManager.PreWarpMeshXDiff - m_cropBottom * m_warpManager.PreWarpMeshYDiff - m_warpManager.OriginalCornerPositionBR - m_cornerOffsetBR;
+            bottomBezierHandleA = position + m_cropRight * m_warpManager.PreWarpMeshXDiff - m_cropBottom * m_warpManager.PreWarpMeshYDiff - m_warpManager.OriginalCornerPositionBR - m_cornerOffsetBR;
         }
 
-        public void SetBottomBezierWorldPositionHandleB(Vector3 a)
+        public void SetBottomBezierWorldPositionHandleB(Vector3 position)
         {
-            SetBottomBezierLocalPositionHandleB(transform.InverseTransformPoint(a));
+            SetBottomBezierLocalPositionHandleB(transform.InverseTransformPoint(position));
         }
 
-        public void SetBottomBezierLocalPositionHandleB(Vector3 a)
+        public void SetBottomBezierLocalPositionHandleB(Vector3 position)
         {
-            bottomBezierHandleB = a - m_cropLeft * m_warpManager.PreWarpMeshXDiff - m_cropBottom * m_warpManager.PreWarpMeshYDiff - m_warpManager.OriginalCornerPositionBL - m_cornerOffsetBL;
+            bottomBezierHandleB = position - m_cropLeft * m_warpManager.PreWarpMeshXDiff - m_cropBottom * m_warpManager.PreWarpMeshYDiff - m_warpManager.OriginalCornerPositionBL - m_cornerOffsetBL;
         }
 
-        public void SetLeftBezierWorldPositionHandleA(Vector3 a)
+        public void SetLeftBezierWorldPositionHandleA(Vector3 position)
         {
-            SetLeftBezierLocalPositionHandleA(transform.InverseTransformPoint(a));
+            SetLeftBezierLocalPositionHandleA(transform.InverseTransformPoint(position));
         }
 
-        public void SetLeftBezierLocalPositionHandleA(Vector3 a)
+        public void SetLeftBezierLocalPositionHandleA(Vector3 position)
         {
             // Left A anchors on BL and left B on TL, which closes the loop back to the top-left
             // corner.
-            leftBezierHandleA = a - m_cropLeft * m_warpManager.PreWarpMeshXDiff - m_cropBottom * m_warpManager.PreWarpMeshYDiff- m_warpManager.OriginalCornerPositionBL- m_cornerOffsetBL;
+            leftBezierHandleA = position - m_cropLeft * m_warpManager.PreWarpMeshXDiff - m_cropBottom * m_warpManager.PreWarpMeshYDiff- m_warpManager.OriginalCornerPositionBL- m_cornerOffsetBL;
         }
 
-        public void SetLeftBezierWorldPositionHandleB(Vector3 a)
+        public void SetLeftBezierWorldPositionHandleB(Vector3 position)
         {
-            SetLeftBezierLocalPositionHandleB(transform.InverseTransformPoint(a));
+            SetLeftBezierLocalPositionHandleB(transform.InverseTransformPoint(position));
         }
 
-        public void SetLeftBezierLocalPositionHandleB(Vector3 a)
+        public void SetLeftBezierLocalPositionHandleB(Vector3 position)
         {
-            leftBezierHandleB = a - m_cropLeft * m_warpManager.PreWarpMeshXDiff + m_cropTop * m_warpManager.PreWarpMeshYDiff - m_warpManager.OriginalCornerPositionTL - m_cornerOffsetTL;
+            leftBezierHandleB = position - m_cropLeft * m_warpManager.PreWarpMeshXDiff + m_cropTop * m_warpManager.PreWarpMeshYDiff - m_warpManager.OriginalCornerPositionTL - m_cornerOffsetTL;
         }
 
         /// <summary>
         /// An unrecognised handle value falls through to Vector3.zero, so callers cannot tell it
         /// apart from a handle that really sits at the origin.
         /// </summary>
-        public Vector3 GetHandleWorldPosition(WarpHandle a)
+        public Vector3 GetHandleWorldPosition(WarpHandle handle)
         {
-            switch (a)
+            switch (handle)
             {
                 case WarpHandle.CornerTL:
                     return cornerWorldPositionTL;
@@ -620,9 +620,9 @@ namespace Bellenix.ImageWarp
             return Vector3.zero;
         }
 
-        public Vector3 GetHandleLocalPosition(WarpHandle a)
+        public Vector3 GetHandleLocalPosition(WarpHandle handle)
         {
-            switch (a)
+            switch (handle)
             {
                 case WarpHandle.CornerTL:
                     return cornerLocalPositionTL;
@@ -658,88 +658,88 @@ namespace Bellenix.ImageWarp
         /// <summary>
         /// An unrecognised handle value is ignored and nothing is changed.
         /// </summary>
-        public void SetHandleWorldPosition(WarpHandle a, Vector3 b)
+        public void SetHandleWorldPosition(WarpHandle handle, Vector3 position)
         {
-            switch (a)
+            switch (handle)
             {
                 case WarpHandle.CornerTL:
-                    SetCornerWorldPositionTL(b);
+                    SetCornerWorldPositionTL(position);
                     break;
                 case WarpHandle.CornerTR:
-                    SetCornerWorldPositionTR(b);
+                    SetCornerWorldPositionTR(position);
                     break;
                 case WarpHandle.CornerBR:
-                    SetCornerWorldPositionBR(b);
+                    SetCornerWorldPositionBR(position);
                     break;
                 case WarpHandle.CornerBL:
-                    SetCornerWorldPositionBL(b);
+                    SetCornerWorldPositionBL(position);
                     break;
                 case WarpHandle.TopBezierHandleA:
-                    SetTopBezierWorldPositionHandleA(b);
+                    SetTopBezierWorldPositionHandleA(position);
                     break;
                 case WarpHandle.TopBezierHandleB:
-                    SetTopBezierWorldPositionHandleB(b);
+                    SetTopBezierWorldPositionHandleB(position);
                     break;
                 case WarpHandle.RightBezierHandleA:
-                    SetRightBezierWorldPositionHandleA(b);
+                    SetRightBezierWorldPositionHandleA(position);
                     break;
                 case WarpHandle.RightBezierHandleB:
-                    SetRightBezierWorldPositionHandleB(b);
+                    SetRightBezierWorldPositionHandleB(position);
                     break;
                 case WarpHandle.BottomBezierHandleA:
-                    SetBottomBezierWorldPositionHandleA(b);
+                    SetBottomBezierWorldPositionHandleA(position);
                     break;
                 case WarpHandle.BottomBezierHandleB:
-                    SetBottomBezierWorldPositionHandleB(b);
+                    SetBottomBezierWorldPositionHandleB(position);
                     break;
                 case WarpHandle.LeftBezierHandleA:
-                    SetLeftBezierWorldPositionHandleA(b);
+                    SetLeftBezierWorldPositionHandleA(position);
                     break;
                 case WarpHandle.LeftBezierHandleB:
-                    SetLeftBezierWorldPositionHandleB(b);
+                    SetLeftBezierWorldPositionHandleB(position);
                     break;
             }
         }
 
-        public void SetHandleLocalPosition(WarpHandle a, Vector3 b)
+        public void SetHandleLocalPosition(WarpHandle handle, Vector3 position)
         {
-            switch (a)
+            switch (handle)
             {
                 case WarpHandle.CornerTL:
-                    SetCornerLocalPositionTL(b);
+                    SetCornerLocalPositionTL(position);
                     break;
                 case WarpHandle.CornerTR:
-                    SetCornerLocalPositionTR(b);
+                    SetCornerLocalPositionTR(position);
                     break;
                 case WarpHandle.CornerBR:
-                    SetCornerLocalPositionBR(b);
+                    SetCornerLocalPositionBR(position);
                     break;
                 case WarpHandle.CornerBL:
-                    SetCornerLocalPositionBL(b);
+                    SetCornerLocalPositionBL(position);
                     break;
                 case WarpHandle.TopBezierHandleA:
-                    SetTopBezierLocalPositionHandleA(b);
+                    SetTopBezierLocalPositionHandleA(position);
                     break;
                 case WarpHandle.TopBezierHandleB:
-                    SetTopBezierLocalPositionHandleB(b);
+                    SetTopBezierLocalPositionHandleB(position);
                     break;
                 case WarpHandle.RightBezierHandleA:
-                    SetRightBezierLocalPositionHandleA(b);
+                    SetRightBezierLocalPositionHandleA(position);
                     break;
                 case WarpHandle.RightBezierHandleB:
-                    SetRightBezierLocalPositionHandleB(b);
+                    SetRightBezierLocalPositionHandleB(position);
                     break;
                 case WarpHandle.BottomBezierHandleA:
-                    SetBottomBezierLocalPositionHandleA(b);
+                    SetBottomBezierLocalPositionHandleA(position);
                     break;
                 case WarpHandle.BottomBezierHandleB:
-                    SetBottomBezierLocalPositionHandleB(b);
+                    SetBottomBezierLocalPositionHandleB(position);
                     break;
                 case WarpHandle.LeftBezierHandleA:
-                    SetLeftBezierLocalPositionHandleA(b);
+                    SetLeftBezierLocalPositionHandleA(position);
                     break;
                 case WarpHandle.LeftBezierHandleB:
-                    SetLeftBezierLocalPositionHandleB(b);
+                    SetLeftBezierLocalPositionHandleB(position);
                     break;
             }
         }
@@ -786,14 +786,14 @@ namespace Bellenix.ImageWarp
         /// its current value does not dirty the mesh. The struct constraint keeps Equals from ever
         /// being called on null. Floats and vectors are compared exactly as Equals defines.
         /// </summary>
-        private bool Set<T>(ref T a, T b) where T : struct
+        private bool Set<T>(ref T field, T value) where T : struct
         {
-            if (a.Equals(b))
+            if (field.Equals(value))
             {
                 return false;
             }
 
-            a = b;
+            field = value;
             return true;
         }
 
@@ -809,9 +809,9 @@ namespace Bellenix.ImageWarp
         /// Runs the stock Image mesh build first, so the four corners and UVs it produces become
         /// the input to the warp. The warp works from that quad and never from the raw sprite.
         /// </summary>
-        protected override void OnPopulateMesh(VertexHelper a)
+        protected override void OnPopulateMesh(VertexHelper vh)
         {
-            base.OnPopulateMesh(a);
+            base.OnPopulateMesh(vh);
 
             // Only the Simple type produces the single quad read below. For other types the
             // unwarped mesh from base is left in place, and a warning is logged on every rebuild.
@@ -851,7 +851,7 @@ namespace Bellenix.ImageWarp
             // For a Simple image the stream is a triangle list of six vertices for two triangles
             // that share two corners. Indices 0, 1, 2 and 4 pick out the four distinct corners.
             // Index 3 repeats corner 2, and index 5 repeats corner 0.
-            a.GetUIVertexStream(m_meshVerts); // stream outs the original uImage verts
+            vh.GetUIVertexStream(m_meshVerts); // stream outs the original uImage verts
 
             // copy verts and uvs to the arrays
             m_meshVertsVec3[0] = m_meshVerts[0].position;
@@ -869,20 +869,20 @@ namespace Bellenix.ImageWarp
 
             // The helper still holds the base quad, so it must be cleared before the warped
             // vertices are added. Otherwise the new indices would point at the wrong vertices.
-            a.Clear();
+            vh.Clear();
 
             // Every vertex gets the graphic's single color, so the warp never produces per-vertex
             // tinting.
             for (int i = 0; i < m_warpedMeshData.m_positions.Length; ++i)
             {
-                a.AddVert(m_warpedMeshData.m_positions[i], color, m_warpedMeshData.m_uvs[i]);
+                vh.AddVert(m_warpedMeshData.m_positions[i], color, m_warpedMeshData.m_uvs[i]);
             }
 
             // The indices are read in groups of three as triangles. The index array length is
             // expected to be a multiple of three.
             for (int i = 0; i < m_warpedMeshData.m_indices.Length; i += 3)
             {
-                a.AddTriangle(m_warpedMeshData.m_indices[i], m_warpedMeshData.m_indices[i + 1], m_warpedMeshData.m_indices[i + 2]);
+                vh.AddTriangle(m_warpedMeshData.m_indices[i], m_warpedMeshData.m_indices[i + 1], m_warpedMeshData.m_indices[i + 2]);
             }
         }
 

@@ -44,14 +44,14 @@ namespace Bellenix.ImageWarp
             m_warpManager.ResetBezierHandlesToDefault(this);
         }
 
-        public Vector3 GetHandleWorldPosition(WarpHandle a)
+        public Vector3 GetHandleWorldPosition(WarpHandle handle)
         {
-            return transform.TransformPoint(m_warpManager.GetHandlePosition(a));
+            return transform.TransformPoint(m_warpManager.GetHandlePosition(handle));
         }
 
-        public void SetHandleWorldPosition(WarpHandle a, Vector3 b)
+        public void SetHandleWorldPosition(WarpHandle handle, Vector3 position)
         {
-            m_warpManager.SetHandlePosition(a, transform.InverseTransformPoint(b), m_settings);
+            m_warpManager.SetHandlePosition(handle, transform.InverseTransformPoint(position), m_settings);
             SetVerticesDirty();
         }
 
@@ -59,10 +59,10 @@ namespace Bellenix.ImageWarp
         /// The RawImage quad (stream indices 0, 1, 2, 4 = BL, TL, TR, BR) and its uvRect UVs are
         /// the input of the warp, and the helper is refilled with the warped grid.
         /// </summary>
-        protected override void OnPopulateMesh(VertexHelper a)
+        protected override void OnPopulateMesh(VertexHelper vh)
         {
-            base.OnPopulateMesh(a);
-            a.GetUIVertexStream(m_stream);
+            base.OnPopulateMesh(vh);
+            vh.GetUIVertexStream(m_stream);
             m_quad[0] = m_stream[0].position;
             m_quad[1] = m_stream[1].position;
             m_quad[2] = m_stream[2].position;
@@ -74,14 +74,14 @@ namespace Bellenix.ImageWarp
 
             m_warpManager.PopulateMesh(m_quad, m_quadUvs, m_settings, ref m_meshData);
 
-            a.Clear();
+            vh.Clear();
             for (int i = 0; i < m_meshData.m_positions.Length; ++i)
             {
-                a.AddVert(m_meshData.m_positions[i], color, m_meshData.m_uvs[i]);
+                vh.AddVert(m_meshData.m_positions[i], color, m_meshData.m_uvs[i]);
             }
             for (int i = 0; i < m_meshData.m_indices.Length; i += 3)
             {
-                a.AddTriangle(m_meshData.m_indices[i], m_meshData.m_indices[i + 1], m_meshData.m_indices[i + 2]);
+                vh.AddTriangle(m_meshData.m_indices[i], m_meshData.m_indices[i + 1], m_meshData.m_indices[i + 2]);
             }
         }
     }
