@@ -25,7 +25,7 @@ namespace MouseTracer.Etc_1.AtCursor_Coordi
 
         // 텍스트       
         public static readonly double _Ori_Text_Size = 16;
-        public static double _Text_Size = 16;
+        public static double _Text_Size = _Ori_Text_Size;
         public static Color _Text_Color = Colors.Black;
         public static FontFamily _Text_FontFamily = new FontFamily("맑은고딕");
         public static FontWeight _Text_FontBold = FontWeights.Regular;             

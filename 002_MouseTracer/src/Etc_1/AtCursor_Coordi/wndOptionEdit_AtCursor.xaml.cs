@@ -21,7 +21,7 @@ namespace MouseTracer.Etc_1.AtCursor_Coordi{
 
         private double _Text_Size=10;
         private Color _Text_Color=Colors.Black;
-        private FontFamily _Text_FontFamily=new FontFamily(new  System.Windows.Media.FontFamily("맑은고딕").ToString());
+        private FontFamily _Text_FontFamily=new FontFamily("맑은고딕");
         private FontWeight _Text_FontBold=FontWeights.Regular;
         private FontStyle _Text_FontItalic=FontStyles.Normal;
 
@@ -158,7 +158,7 @@ namespace MouseTracer.Etc_1.AtCursor_Coordi{
             if(this._Mode==Mode.None) return;
 
             this._Background_Color=this.cpBackground_Color.Color;
-            this._Main_Window._Wnd_AtCursor.borderBackground.Background=new SolidColorBrush((Color)this.cpBackground_Color.Color);
+            this._Main_Window._Wnd_AtCursor.borderBackground.Background=new SolidColorBrush(this.cpBackground_Color.Color);
         }
 
         private void SlBackgroundTransparency_ValueChanged(object sender,RoutedPropertyChangedEventArgs<double> e){
@@ -170,7 +170,7 @@ namespace MouseTracer.Etc_1.AtCursor_Coordi{
             // of 40 gives opacity 0.6.
             this._Main_Window._Wnd_AtCursor.borderBackground.Opacity=1-(this.slBackgroundTransparency.Value/100);
         }
-        private void CbTitle_Size_SelectionChanged(object sender,SelectionChangedEventArgs e){
+        private void CbText_Size_SelectionChanged(object sender,SelectionChangedEventArgs e){
 
             if(this._Mode==Mode.None) return;
 
@@ -205,20 +205,20 @@ namespace MouseTracer.Etc_1.AtCursor_Coordi{
                 this._Main_Window._Wnd_AtCursor.tbTextY_Location_2.Margin.Bottom);
         }
 
-        private void CpTitleColor_OnPick(object sender,EventArgs e){
+        private void CpText_Color_OnPick(object sender,EventArgs e){
 
             if(this._Mode==Mode.None) return;
 
             this._Text_Color=this.cpText_Color.Color;
 
-            this._Main_Window._Wnd_AtCursor.tbTextX_Location_1.Foreground=this._Main_Window._Wnd_AtCursor.tbTextX_Location_2.Foreground=new SolidColorBrush((Color)this.cpText_Color.Color);
-            this._Main_Window._Wnd_AtCursor.tbTextY_Location_1.Foreground=this._Main_Window._Wnd_AtCursor.tbTextY_Location_2.Foreground=new SolidColorBrush((Color)this.cpText_Color.Color);
+            this._Main_Window._Wnd_AtCursor.tbTextX_Location_1.Foreground=this._Main_Window._Wnd_AtCursor.tbTextX_Location_2.Foreground=new SolidColorBrush(this.cpText_Color.Color);
+            this._Main_Window._Wnd_AtCursor.tbTextY_Location_1.Foreground=this._Main_Window._Wnd_AtCursor.tbTextY_Location_2.Foreground=new SolidColorBrush(this.cpText_Color.Color);
         }
         /// <summary>
         /// The font picker is the Windows Forms dialog, so its result is translated into WPF
         /// FontFamily, FontWeight and FontStyle values below.
         /// </summary>
-        private void Button_Click_3(object sender,RoutedEventArgs e){
+        private void BtText_Font_Click(object sender,RoutedEventArgs e){
 
             if(this._Mode==Mode.None) return;
 
@@ -227,7 +227,7 @@ namespace MouseTracer.Etc_1.AtCursor_Coordi{
             if(__dlg.ShowDialog()==System.Windows.Forms.DialogResult.OK){
                 // Only the family name is carried over; the size chosen in the font dialog is
                 // ignored, since text size comes from the size combo box.
-                this._Text_FontFamily=new FontFamily(__dlg.Font.Name.ToString());
+                this._Text_FontFamily=new FontFamily(__dlg.Font.Name);
                 this._Text_FontBold=__dlg.Font.Bold?FontWeights.Bold:FontWeights.Regular;
                 this._Text_FontItalic=__dlg.Font.Italic?FontStyles.Italic:FontStyles.Normal;
 
@@ -240,7 +240,7 @@ namespace MouseTracer.Etc_1.AtCursor_Coordi{
                 this._Main_Window._Wnd_AtCursor.tbTextX_Location_1.FontStyle=this._Main_Window._Wnd_AtCursor.tbTextX_Location_2.FontStyle=this._Text_FontItalic;
                 this._Main_Window._Wnd_AtCursor.tbTextY_Location_1.FontStyle=this._Main_Window._Wnd_AtCursor.tbTextY_Location_2.FontStyle=this._Text_FontItalic;
 
-                this.txtText_FontName.Text=__dlg.Font.Name.ToString();
+                this.txtText_FontName.Text=__dlg.Font.Name;
             }
         
         }
@@ -284,7 +284,7 @@ namespace MouseTracer.Etc_1.AtCursor_Coordi{
         /// <summary>
         /// Up decreases the top margin, moving the text toward the top of the box.
         /// </summary>
-        private void BtTitle_Up_Click(object sender,RoutedEventArgs e){
+        private void BtTextX_Up_Click(object sender,RoutedEventArgs e){
 
             _TextX_Location_1Y-=2;
             _TextX_Location_2Y-=2;
@@ -299,7 +299,7 @@ namespace MouseTracer.Etc_1.AtCursor_Coordi{
                 this._Main_Window._Wnd_AtCursor.tbTextX_Location_2.Margin.Right,
                 this._Main_Window._Wnd_AtCursor.tbTextX_Location_2.Margin.Bottom);
         }
-        private void BtTitle_Down_Click(object sender,RoutedEventArgs e){
+        private void BtTextX_Down_Click(object sender,RoutedEventArgs e){
 
             _TextX_Location_1Y+=2;
             _TextX_Location_2Y+=2;
