@@ -86,7 +86,7 @@ namespace UnityEngine
             if ((object)obj == null || obj.m_Destroyed) return;
             if (obj is GameObject go)
             {
-                if (go.activeInHierarchy) ActiveChanged2(go);
+                if (go.activeInHierarchy) DeactivateTree(go);
                 DestroyTree(go);
                 go.transform.m_Parent?.m_Children.Remove(go.transform);
             }
@@ -106,10 +106,10 @@ namespace UnityEngine
             else obj.m_Destroyed = true;
         }
 
-        static void ActiveChanged2(GameObject go)
+        static void DeactivateTree(GameObject go)
         {
             Deactivate(go);
-            foreach (Transform c in go.transform.m_Children) if (c.gameObject.m_ActiveSelf) ActiveChanged2(c.gameObject);
+            foreach (Transform c in go.transform.m_Children) if (c.gameObject.m_ActiveSelf) DeactivateTree(c.gameObject);
         }
 
         static void DestroyTree(GameObject go)

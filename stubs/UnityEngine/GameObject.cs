@@ -44,10 +44,10 @@ namespace UnityEngine
             if (typeof(Transform).IsAssignableFrom(componentType))
             {
                 if (componentType.IsInstanceOfType(transform)) return transform;
-                var rt = (Transform)Activator.CreateInstance(componentType, true);
-                transform.MoveTo(rt);
-                m_Components[0] = rt;
-                return rt;
+                var newTransform = (Transform)Activator.CreateInstance(componentType, true);
+                transform.MoveTo(newTransform);
+                m_Components[0] = newTransform;
+                return newTransform;
             }
             foreach (RequireComponent rc in componentType.GetCustomAttributes(typeof(RequireComponent), true))
                 if (rc.m_Type0 != null && GetComponent(rc.m_Type0) == null) AddComponent(rc.m_Type0);

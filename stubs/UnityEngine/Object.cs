@@ -97,14 +97,14 @@ namespace UnityEngine
                 if (kv.Key is Component c) CopyFields(c, (Component)kv.Value, map);
             foreach (GameObject go in order) Engine.objects.Add(go);
 
-            Transform rt = root.transform;
-            if (pos.HasValue) { rt.SetParent(parent, false); rt.position = pos.Value; rt.rotation = rot.Value; }
+            Transform rootTransform = root.transform;
+            if (pos.HasValue) { rootTransform.SetParent(parent, false); rootTransform.position = pos.Value; rootTransform.rotation = rot.Value; }
             else if (parent != null)
             {
-                if (worldStays) { rt.m_LocalPosition = src.transform.position; rt.m_LocalRotation = src.transform.rotation; rt.m_LocalScale = src.transform.lossyScale; }
-                rt.SetParent(parent, worldStays);
+                if (worldStays) { rootTransform.m_LocalPosition = src.transform.position; rootTransform.m_LocalRotation = src.transform.rotation; rootTransform.m_LocalScale = src.transform.lossyScale; }
+                rootTransform.SetParent(parent, worldStays);
             }
-            else { rt.m_LocalPosition = src.transform.position; rt.m_LocalRotation = src.transform.rotation; rt.m_LocalScale = src.transform.lossyScale; }
+            else { rootTransform.m_LocalPosition = src.transform.position; rootTransform.m_LocalRotation = src.transform.rotation; rootTransform.m_LocalScale = src.transform.lossyScale; }
 
             foreach (GameObject go in order) if (go.activeInHierarchy) Engine.Activate(go);
             return (T)map[original];
